@@ -1,0 +1,16 @@
+using UnityEngine;
+using System;
+using JsonFx.Serialization;
+
+public class BoardCoopInviteModel : BaseModel
+{
+	/// <summary>
+	/// The reply has no fields of its own beyond BaseModel's.
+	/// </summary>
+	public Param		result	=	new Param();
+	[System.Serializable]
+	public class Param
+	{
+	}
+	public static string URL = "ajax/board/coopinvite";
+}

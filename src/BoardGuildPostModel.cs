@@ -1,0 +1,25 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using JsonFx.Serialization;
+
+/// <summary>
+/// Besides the success flag, the reply returns both unread counts and a message list.
+/// </summary>
+public class BoardGuildPostModel : BaseModel
+{
+	public Param		result	=	new Param();
+	[System.Serializable]
+	public class Param
+	{
+		/// <summary>粗新瀬</summary>
+		public bool success = false;
+		/// <summary>未読件数</summary>
+		public int guildUnreadCount = 0;
+		/// <summary>未読件数</summary>
+		public int partyUnreadCount = 0;
+		/// <summary>メッセージ配列</summary>
+		public List<BoardMessageModel.Param> messages = new List<BoardMessageModel.Param>();
+	}
+	public static string URL = "ajax/board/guildpost";
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Request body for NotificationDeviceModel.URL.
+/// </summary>
+public class NotificationSendParam
+{
+	public string mainToken;
+
+	public string clientVer;
+
+	public string deviceToken;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Sends the client's current crystal count.
+/// </summary>
+public class UserStaminaRecoverySendParam
+{
+	public int nowCrystal;
+}
