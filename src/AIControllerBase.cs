@@ -47,9 +47,9 @@ public class AIControllerBase : ControllerBase
     public void SetupAIController(string path)
     {
         AISystem.AIController aic = null;
-        // The cast throws if the loaded asset is not an AISystem.AIController; only a missing
-        // asset gives null.
-        aic = (AISystem.AIController)UnityEngine.Resources.Load(path);
+        // Asked by type, so a missing asset gives an empty AI (the default behaviour) rather than
+        // another kind of placeholder object.
+        aic = (AISystem.AIController)UnityEngine.Resources.Load(path, typeof(AISystem.AIController));
         if (null == aic)
         {
             Debug.LogError("Laod Failed! AISystemObject : " + path);

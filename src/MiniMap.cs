@@ -164,7 +164,7 @@ public class MiniMap : MonoBehaviour
 			};
         // The prefab must carry a CharaPosCursor component, or GetComponent returns null and the
         // next line throws.
-        CharaPosCursor cur = Instantiate(Resources.Load("MiniMap/" + paths[(int)type])).GetComponent<CharaPosCursor>();
+        CharaPosCursor cur = (Instantiate(Resources.Load("MiniMap/" + paths[(int)type])) as GameObject).GetComponent<CharaPosCursor>();
 
         cur.parentMap = this;
         cur.ParentCharacter = chara;
@@ -184,7 +184,7 @@ public class MiniMap : MonoBehaviour
     /// </summary>
     public void AddGoal(TouchWarpBox box)
     {
-        GoalPosCursor cur = Instantiate(Resources.Load("MiniMap/GoalPosCursor")).GetComponent<GoalPosCursor>();
+        GoalPosCursor cur = (Instantiate(Resources.Load("MiniMap/GoalPosCursor")) as GameObject).GetComponent<GoalPosCursor>();
 
         cur.parentMap = this;
         cur.ParentWarp = box;
@@ -211,19 +211,19 @@ public class MiniMap : MonoBehaviour
 
             if (col is BoxCollider)
             {
-                pm = Instantiate(Resources.Load("MiniMap/PlacementColliderMark")).GetComponent<PlacementColliderMark>();
+                pm = (Instantiate(Resources.Load("MiniMap/PlacementColliderMark")) as GameObject).GetComponent<PlacementColliderMark>();
                 pm.parentMap = this;
                 pm.SetupBox(col as BoxCollider);
             }
             else if (col is SphereCollider)
             {
-                pm = Instantiate(Resources.Load("MiniMap/PlacementColliderMark")).GetComponent<PlacementColliderMark>();
+                pm = (Instantiate(Resources.Load("MiniMap/PlacementColliderMark")) as GameObject).GetComponent<PlacementColliderMark>();
                 pm.parentMap = this;
                 pm.SetupSphere(col as SphereCollider);
             }
             else if (col is CapsuleCollider)
             {
-                pm = Instantiate(Resources.Load("MiniMap/PlacementColliderMark")).GetComponent<PlacementColliderMark>();
+                pm = (Instantiate(Resources.Load("MiniMap/PlacementColliderMark")) as GameObject).GetComponent<PlacementColliderMark>();
                 pm.parentMap = this;
                 pm.SetupCapsule(col as CapsuleCollider);
             }

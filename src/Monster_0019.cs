@@ -1,4 +1,4 @@
-using Refer;
+using static Refer;
 
 using AISystem;
 using UnityEngine;

@@ -566,7 +566,7 @@ public class OutGameManager : Singleton<OutGameManager>
 
 		yield return StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(listPath, owner, (asset) =>
 		{
-			if (asset.error != Error.None)
+			if (asset.Error != Error.None)
 			{
 				ChangeScene(Scene.Fatal);
 				return;

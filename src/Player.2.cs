@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnitModel;
-using CardModel;
-using DeckModel;
-using ReinforcementModel;
-using Refer;
+using static UnitModel;
+using static CardModel;
+using static DeckModel;
+using static ReinforcementModel;
+using static Refer;
 
 public partial class Player : Character
 {

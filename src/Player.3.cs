@@ -728,7 +728,7 @@ public partial class Player : Character
         Motion.CrossFadeWalk(animation, motionType, EquipWeapon.type, jobStyleScene, ref currentAnimationName);
     }
 
-    public virtual void PlayChargeWalk()
+    public override void PlayChargeWalk()
     {
         var weaponType = Refer.WeaponType.Sword;
         if (EquipWeapon != null)

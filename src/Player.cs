@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Galvitia;
-using Network;
+using App.Network;
 using ProtoType;
 using UnityEngine;
 using XsJson;

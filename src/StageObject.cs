@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Network;
+using App.Network;
 
 /**
  * ステージ上に配置される要素のベースクラス

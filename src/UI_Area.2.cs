@@ -206,7 +206,7 @@ public partial class UI_Area : UIController
 					        // Candidates must be displayed, allowed in co-op, and not epic. Among
 					        // them, a lower status replaces the current pick, and failing that, a
 					        // higher quest id does.
-					        if ( q.QuestStatus != QuestModel.Status.Undisplayed &&
+					        if ( q.QuestStatus != QuestModel.Param.Status.Undisplayed &&
 					             q.IsShowCoop &&
 					             !q.IsEpic )
 					        {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Message;
-using Refer;
+using static Refer;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
-using Network;
-using Item;
+using App.Network;
+using static Item;
 
 /// <summary>
 /// Item tab for other items. It adds nothing to the base tab.

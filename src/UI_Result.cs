@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Text = Message.Common_msg;
-using Refer;
+using static Refer;
 
 /// <summary>
 /// The order of these values is load-bearing: OpenImp, Skip and the button handlers move forward

@@ -10,7 +10,7 @@ using Neko.Type;
 using Neko.UI;
 using ParameterType;
 using Parameter;
-using Player;
+using static Player;
 
 public class UI_ResultRewardDialog : MonoBehaviour
 {

@@ -7,7 +7,7 @@ using SM;
 using Evolution;
 using App;
 using Message;
-using Network;
+using App.Network;
 using Master;
 
 /// <summary>

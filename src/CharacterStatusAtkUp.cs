@@ -1,0 +1,22 @@
+/// <summary>
+/// 攻撃力UP. The rate or value (hit.type) is read by the owner's parameter update.
+/// </summary>
+public class CharacterStatusAtkUp : CharacterStatus
+{
+	public override void Setup(Character owner, AttackTable.HitData hit)
+	{
+		base.Setup(owner, hit, (int)EffectManager.Effect.AtkUp);
+		statusId = Refer.Status.AtkUp;
+	}
+
+	public override bool IsBad()
+	{
+		return false;
+	}
+
+	protected override float GetEffectTime()
+	{
+		// The duration goes through the owner's buff-time scaling.
+		return owner.GetBuffTime(base.GetEffectTime());
+	}
+}

@@ -1,0 +1,22 @@
+/// <summary>
+/// ダメージカット（率）
+/// </summary>
+public class CharacterStatusDamageCut : CharacterStatus
+{
+	public override void Setup(Character owner, AttackTable.HitData hit)
+	{
+		base.Setup(owner, hit, (int)EffectManager.Effect.DamageCut);
+		statusId = Refer.Status.DamageCut;
+	}
+
+	public override bool IsBad()
+	{
+		return false;
+	}
+
+	protected override float GetEffectTime()
+	{
+		// The duration goes through the owner's buff-time scaling.
+		return owner.GetBuffTime(base.GetEffectTime());
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The crusade event to reset.
+/// </summary>
+public class CrusadeResetSendModel
+{
+	public int eventId;
+}

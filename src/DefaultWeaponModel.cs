@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// 初期装備: the default weapon of each weapon type, looked up by WeaponModel.GetDefaultWeapon.
+/// </summary>
+public class DefaultWeaponModel : BaseModel
+{
+	[System.Serializable]
+	public class Param
+	{
+		public List<WeaponModel.Param> weapons = new List<WeaponModel.Param>();
+	}
+
+	public Param result = new Param();
+
+	public static string URL = "ajax/weapon/default";
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// The user to follow.
+/// </summary>
+public class FriendFollowSendParam
+{
+	public int friendUserId;
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Result of a skipped quest; the same result a played quest gets.
+/// </summary>
+public class QuestSkipCompleteModel : BaseModel
+{
+	public QuestCompleteModel.Param result = new QuestCompleteModel.Param();
+
+	public static string URL = "ajax/quest/skipcomplete";
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// ステージデータ
+/// </summary>
+public class StageData
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// ステージ状態の基底
+/// </summary>
+public class StageManagerStateBase : StateBase<StageManager>
+{
+	public StageManagerStateBase(StageManager sm) : base(sm)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// ステージ状態
+/// </summary>
+public class StageManagerStateContinue : StageManagerStateBase
+{
+	public StageManagerStateContinue(StageManager sm) : base(sm)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// ステージ状態
+/// </summary>
+public class StageManagerStateResult : StageManagerStateBase
+{
+	public StageManagerStateResult(StageManager sm) : base(sm)
+	{
+	}
+}

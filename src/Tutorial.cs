@@ -1,0 +1,6 @@
+/// <summary>
+/// チュートリアル
+/// </summary>
+public class Tutorial
+{
+}

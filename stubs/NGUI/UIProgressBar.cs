@@ -1,0 +1,6 @@
+// Stand-in for NGUI (UIProgressBar): a bar the game only holds.
+using UnityEngine;
+
+public class UIProgressBar : MonoBehaviour
+{
+}

@@ -1,0 +1,4 @@
+// Stand-in for NGUI (UIScrollBar): a scroll bar the game only holds.
+public class UIScrollBar : UIProgressBar
+{
+}

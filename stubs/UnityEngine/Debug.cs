@@ -1,0 +1,33 @@
+// Stand-in for the Unity engine (UnityEngine.Debug): writes the game's log to the console.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log(object message)
+		{
+			Console.WriteLine(message);
+		}
+
+		public static void LogWarning(object message)
+		{
+			Console.WriteLine("Warning: " + message);
+		}
+
+		public static void LogError(object message)
+		{
+			Console.Error.WriteLine("Error: " + message);
+		}
+
+		public static void LogError(object message, Object context)
+		{
+			LogError(message);
+		}
+
+		internal static void LogException(Exception exception)
+		{
+			Console.Error.WriteLine("Exception: " + exception);
+		}
+	}
+}

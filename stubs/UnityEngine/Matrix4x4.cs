@@ -1,0 +1,122 @@
+// Stand-in for the Unity engine (UnityEngine.Matrix4x4): a 4x4 transformation matrix (row r, column c in m[r, c]).
+namespace UnityEngine
+{
+	public struct Matrix4x4
+	{
+		float[] m;
+
+		float this[int r, int c]
+		{
+			get { return m == null ? 0f : m[r * 4 + c]; }
+			set { if (m == null) m = new float[16]; m[r * 4 + c] = value; }
+		}
+
+		internal static Matrix4x4 identity
+		{
+			get
+			{
+				Matrix4x4 r = new Matrix4x4();
+				for (int i = 0; i < 4; i++) r[i, i] = 1f;
+				return r;
+			}
+		}
+
+		// Translation * rotation * scale: scales, then turns, then moves a point.
+		internal static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		{
+			Vector3 ax = q * new Vector3(s.x, 0f, 0f);
+			Vector3 ay = q * new Vector3(0f, s.y, 0f);
+			Vector3 az = q * new Vector3(0f, 0f, s.z);
+			Matrix4x4 r = new Matrix4x4();
+			r[0, 0] = ax.x; r[0, 1] = ay.x; r[0, 2] = az.x; r[0, 3] = pos.x;
+			r[1, 0] = ax.y; r[1, 1] = ay.y; r[1, 2] = az.y; r[1, 3] = pos.y;
+			r[2, 0] = ax.z; r[2, 1] = ay.z; r[2, 2] = az.z; r[2, 3] = pos.z;
+			r[3, 3] = 1f;
+			return r;
+		}
+
+		// Standard perspective projection (camera looking down -z, depth mapped to -1..1).
+		internal static Matrix4x4 Perspective(float fov, float aspect, float near, float far)
+		{
+			float f = 1f / Mathf.Tan(fov * Mathf.Deg2Rad * 0.5f);
+			Matrix4x4 r = new Matrix4x4();
+			r[0, 0] = f / aspect;
+			r[1, 1] = f;
+			r[2, 2] = (far + near) / (near - far);
+			r[2, 3] = 2f * far * near / (near - far);
+			r[3, 2] = -1f;
+			return r;
+		}
+
+		internal static Matrix4x4 Ortho(float left, float right, float bottom, float top, float near, float far)
+		{
+			Matrix4x4 r = new Matrix4x4();
+			r[0, 0] = 2f / (right - left);
+			r[1, 1] = 2f / (top - bottom);
+			r[2, 2] = -2f / (far - near);
+			r[0, 3] = -(right + left) / (right - left);
+			r[1, 3] = -(top + bottom) / (top - bottom);
+			r[2, 3] = -(far + near) / (far - near);
+			r[3, 3] = 1f;
+			return r;
+		}
+
+		// Inverse by Gauss-Jordan elimination with partial pivoting; a singular matrix gives zeros.
+		internal Matrix4x4 inverse
+		{
+			get
+			{
+				float[,] a = new float[4, 8];
+				for (int r = 0; r < 4; r++)
+				{
+					for (int c = 0; c < 4; c++) a[r, c] = this[r, c];
+					a[r, 4 + r] = 1f;
+				}
+				for (int c = 0; c < 4; c++)
+				{
+					int p = c;
+					for (int r = c + 1; r < 4; r++) if (Mathf.Abs(a[r, c]) > Mathf.Abs(a[p, c])) p = r;
+					if (Mathf.Abs(a[p, c]) < 1e-12f) return new Matrix4x4();
+					for (int k = 0; k < 8; k++) { float t = a[c, k]; a[c, k] = a[p, k]; a[p, k] = t; }
+					float d = a[c, c];
+					for (int k = 0; k < 8; k++) a[c, k] /= d;
+					for (int r = 0; r < 4; r++)
+					{
+						if (r == c) continue;
+						float f = a[r, c];
+						if (f == 0f) continue;
+						for (int k = 0; k < 8; k++) a[r, k] -= f * a[c, k];
+					}
+				}
+				Matrix4x4 inv = new Matrix4x4();
+				for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) inv[r, c] = a[r, 4 + c];
+				return inv;
+			}
+		}
+
+		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+		{
+			Matrix4x4 r = new Matrix4x4();
+			for (int i = 0; i < 4; i++)
+				for (int j = 0; j < 4; j++)
+					r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
+			return r;
+		}
+
+		public static Vector4 operator *(Matrix4x4 a, Vector4 v)
+		{
+			return new Vector4(
+				a[0, 0] * v.x + a[0, 1] * v.y + a[0, 2] * v.z + a[0, 3] * v.w,
+				a[1, 0] * v.x + a[1, 1] * v.y + a[1, 2] * v.z + a[1, 3] * v.w,
+				a[2, 0] * v.x + a[2, 1] * v.y + a[2, 2] * v.z + a[2, 3] * v.w,
+				a[3, 0] * v.x + a[3, 1] * v.y + a[3, 2] * v.z + a[3, 3] * v.w);
+		}
+
+		// Moves and turns a point (w = 1).
+		internal Vector3 MultiplyPoint(Vector3 p)
+		{
+			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
+			return r.w != 0f && r.w != 1f ? new Vector3(r.x / r.w, r.y / r.w, r.z / r.w) : new Vector3(r.x, r.y, r.z);
+		}
+	}
+}
