@@ -12,9 +12,12 @@ public class ActionSkillTable
 	public class Data
 	{
 		public int skillId;
+		public string skillName = string.Empty;		//!< スキル名
 		public Refer.ActionSkillCategory category;
 		public int sp;								//!< 必要SP
 		public List<int> attackIds = new List<int>();	//!< 順に出す攻撃 (AttackTable)
+		public bool isInvincible;					//!< スキル中ダメージを受けない
+		public bool isSuperArmor;					//!< スキル中のけぞらない
 		public bool Touchable;						//!< スキル中のタッチ追加アクションがあるか
 		public int TouchActionLength;				//!< タッチ追加アクションの数
 

@@ -8,8 +8,8 @@ using UnityEngine;
 /// </summary>
 public class AngleArea : MonoBehaviour
 {
-	/// <summary>Which objects the Get*Inside calls keep.</summary>
-	public delegate bool Filter(StageObject obj);
+	/// <summary>Which objects the Get*Inside calls keep (owner: the area's owner).</summary>
+	public delegate bool Filter(StageObject owner, StageObject obj);
 
 	public StageObject owner;
 	public Color color = Color.white;
@@ -21,13 +21,13 @@ public class AngleArea : MonoBehaviour
 	public float endValue;
 
 	/// <summary>Keeps everything but the owner.</summary>
-	public bool FilterOwner(StageObject obj)
+	public bool FilterOwner(StageObject owner, StageObject obj)
 	{
 		return obj != owner;
 	}
 
 	/// <summary>Keeps the objects of other teams than the owner's.</summary>
-	public bool FilterOtherTeamId(StageObject obj)
+	public bool FilterOtherTeamId(StageObject owner, StageObject obj)
 	{
 		if (owner == null) {
 			return true;
@@ -83,7 +83,7 @@ public class AngleArea : MonoBehaviour
 		}
 		foreach (Character chara in Singleton<CharacterManager>.I.characters) {
 			if (chara == null || !chara.gameObject.activeInHierarchy) continue;
-			if (filter != null && !filter(chara)) continue;
+			if (filter != null && !filter(owner, chara)) continue;
 			if (!IsInside(chara)) continue;
 			list.Add(chara);
 		}
@@ -98,7 +98,7 @@ public class AngleArea : MonoBehaviour
 		}
 		foreach (StageObject obj in Singleton<StageManager>.I.stageObjects) {
 			if (obj == null || obj is Character || !obj.gameObject.activeInHierarchy) continue;
-			if (filter != null && !filter(obj)) continue;
+			if (filter != null && !filter(owner, obj)) continue;
 			if (!IsInside(obj)) continue;
 			list.Add(obj);
 		}

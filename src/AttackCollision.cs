@@ -326,7 +326,7 @@ public class AttackCollision : CachedObject
 	//--------------------------------------------------------
 	// ダメージ情報をクリエイトして返す
 	//--------------------------------------------------------
-	public DamageData CreateDamageData(StageObject.Defence defence, bool isBackAttack)
+	public DamageData CreateDamageData(StageObject.Defence defence, bool isBackAttack = false)
 	{
 		var color = DamageFont.ColorType.ToUser;
 		if(Singleton<InGameManager>.IsValid() && Singleton<InGameManager>.I.IsEnemy(defence.defencer)) {
@@ -439,7 +439,13 @@ public class AttackCollision : CachedObject
 	/// <param name="parent"></param>
 	/// <param name="time"></param>
 	/// <returns></returns>
-	public static AttackCollision CreateAttackBoxCollision(StageObject attacker, GameObject attackerObj, AttackTable.Data attack, int hitId, Vector3 center, Vector3 size, string parent, float time)
+	public static AttackCollision CreateAttackBoxCollision(StageObject attacker, GameObject attackerObj, AttackTable.Data attack, int hitId = 0)
+	{
+		// A unit box on the attacker object with no lifetime (one hit at once).
+		return CreateAttackBoxCollision(attacker, attackerObj, attack, hitId, Vector3.zero, Vector3.one, string.Empty, 0.0f);
+	}
+
+	public static AttackCollision CreateAttackBoxCollision(StageObject attacker, GameObject attackerObj, AttackTable.Data attack, int hitId, Vector3 center, Vector3 size, string parent, float time = 0.0f)
 	{
 		// 渡されたhitIdに対応するデータがあるか
 		if(hitId < 0 || attack.hitDatas.Count <= hitId) {

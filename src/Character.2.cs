@@ -513,8 +513,8 @@ public partial class Character : StageObject
 
 			for( int i = 0 ; i < cacheCharaList.Count ; ++i )
 			{
-				cacheCharaList[i].BeHurt(cacheCharaList[i].GetWeakPointTransform().gameObject, ac);
-				List<Character.ExtWeakPointInfo> extpoints = cacheCharaList[i].GetExtWeakPointsTransform();
+				cacheCharaList[i].BeHurt(cacheCharaList[i].GetWeakPointTransform(null).gameObject, ac);
+				List<Character.ExtWeakPointInfo> extpoints = cacheCharaList[i].GetExtWeakPointsTransform(null);
 				if (extpoints != null)
 				{
 					foreach( Character.ExtWeakPointInfo info in extpoints )
@@ -589,7 +589,7 @@ public partial class Character : StageObject
 	{
 		if( null == TargetObject ) return TargetPosition;
 
-		Vector3 position = TargetObject.GetWeakPointTransform().position;
+		Vector3 position = TargetObject.GetWeakPointTransform(null).position;
 		// The height is flattened to this character's own y, so facing stays horizontal.
 		position.y = myTransform.position.y;
 
@@ -1000,7 +1000,7 @@ public partial class Character : StageObject
 		return action;
 	}
 
-	public CharacterStateAction PlayActionPath( string skillPath , ActingActionMode actingActiong ,bool isNoDamage )
+	public CharacterStateAction PlayActionPath( string skillPath , ActingActionMode actingActiong = ActingActionMode.Normal ,bool isNoDamage = false )
 	{
 		CharacterStateAction action = new CharacterStateAction( this );
 		action.SetupSkillPath( skillPath , actingActiong );

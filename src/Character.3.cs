@@ -345,7 +345,7 @@ public partial class Character : StageObject
                         // this character's position.
                         if (ac.Attacker != null)
                         {
-                            spDamageData = ac.CreateSpDamageData(isCombo: true);
+                            spDamageData = ac.CreateSpDamageData(isDrawFont: true);
                         }
                         else
                         {
@@ -358,7 +358,7 @@ public partial class Character : StageObject
                         SpDamageData spDamageData;
                         if (ac.Attacker != null)
                         {
-                            spDamageData = ac.CreateSpDamageData(isCombo: true);
+                            spDamageData = ac.CreateSpDamageData(isDrawFont: true);
                         }
                         else
                         {

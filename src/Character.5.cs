@@ -610,7 +610,7 @@ public partial class Character : StageObject
 		// 有効エリアを消す
 		if (effectArea != null)
 		{
-			EraseAngleArea(effectArea);
+			EraseAngleArea(effectArea, 0f);
 			effectArea = null;
 		}
 		
@@ -653,7 +653,7 @@ public partial class Character : StageObject
 				this.stageEnemyData.data.appear != 7 && 
 				this.stageEnemyData.data.appear != 8 && 
 				Singleton<InGameManager>.I.result.destroyEnemyIds.FindIndex((o) => {
-					return o.value == this.stageEnemyData.data.id;
+					return o == this.stageEnemyData.data.id;
 				}) == -1)
 			{
 				Singleton<InGameManager>.I.result.destroyEnemyIds.Add (this.stageEnemyData.data.id);

@@ -285,6 +285,14 @@ public partial class Character : StageObject
 	}
 
 	/// <summary>
+	/// 一定量のヘイトを加える (蓄積 1).
+	/// </summary>
+	public void AddHate(StageObject chara)
+	{
+		AddHate(chara, 0f, 1f);
+	}
+
+	/// <summary>
 	/// Hate caused by an enemy-relation party player is spread to every living member of that
 	/// player's side, so the whole group is threatened together. Any other source adds hate only to
 	/// itself.

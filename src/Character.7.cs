@@ -728,17 +728,17 @@ public partial class Character : StageObject {
 
 		// statusId must be below statusList.Length. An id of 5 with a list of length 5 has no
 		// slot, so the component is destroyed and null is returned.
-		if ( status.statusId < statusList.Length ) {
+		if ( (int)status.statusId < statusList.Length ) {
 
 			// まだこのステータスにかかっていなければ
-			if ( statusAilments != null && stageEnemyData != null && statusList[ status.statusId ] == null ) {
+			if ( statusAilments != null && stageEnemyData != null && statusList[ (int)status.statusId ] == null ) {
 				// 状態異常が追加されたら状態異常のレジストの強化状態を更新
-				statusAilments.UpdateAilmentRegist( status.statusId );
+				statusAilments.UpdateAilmentRegist( (int)status.statusId );
 			}
 
 			// The slot is overwritten even if it already held an instance, so the most recently
 			// registered component wins.
-			statusList[ status.statusId ] = status;
+			statusList[ (int)status.statusId ] = status;
 
 			return status;
 		} else {
@@ -828,7 +828,7 @@ public partial class Character : StageObject {
 		}
 
 		// This overload only clears the slot. The component itself is not destroyed here.
-		int index = status.statusId;
+		int index = (int)status.statusId;
 		if ( index >= statusList.Length ) {
 			return;
 		}

@@ -2584,7 +2584,7 @@ public class CharacterManager : Singleton<CharacterManager>
 		
 		chara.SetupParameterFromUnitModel(unit);
 		
-		chara.SetupShadow();
+		chara.SetupShadow(chara.GetRadius());
 		chara.ShadowRoot.SetActive(false);
 
 		(chara.transform.FindChild("HitForOtherChara") as Transform).gameObject.SetActive(false);

@@ -12,7 +12,7 @@ public class CharacterStatusRuleNoChange : CharacterStatusRule
     {
         base.Setup(owner, hit,1815);
 
-        statusId = 54;
+        statusId = (Refer.Status)54;
     }
     //相手のステータスセットアップ
     public void Setup(Character owner, AttackTable.HitData hit,int breakEffectId,bool hostFlag = true)
@@ -24,7 +24,7 @@ public class CharacterStatusRuleNoChange : CharacterStatusRule
         else
             breakRuleEffectId = 1860;//魔法陣
 
-        statusId = 54;
+        statusId = (Refer.Status)54;
 
         // Copies made by SetPartyPlayer arrive with hostFlag false, so they do not spread again.
         if (hostFlag)

@@ -10,7 +10,7 @@ public class CharacterStatusRuleNoRolling : CharacterStatusRule
     {   
         base.Setup(owner, hit,1814);
 
-        statusId = 49;
+        statusId = (Refer.Status)49;
         
     }
     //相手のステータスセットアップ
@@ -23,7 +23,7 @@ public class CharacterStatusRuleNoRolling : CharacterStatusRule
         else
             breakRuleEffectId = 1860;
 
-        statusId = 49;
+        statusId = (Refer.Status)49;
         
 
         if (hostFlag)

@@ -7,7 +7,7 @@ public class CharacterStatusRuleNoRun : CharacterStatusRule
     {
         base.Setup(owner, hit, 0);
 
-        statusId = 50;
+        statusId = (Refer.Status)50;
     }
 
     //相手のステータスセットアップ
@@ -20,7 +20,7 @@ public class CharacterStatusRuleNoRun : CharacterStatusRule
         else
             breakRuleEffectId = 1860;
 
-        statusId = 50;
+        statusId = (Refer.Status)50;
 
         if (hostFlag)
         {

@@ -9,7 +9,7 @@ public class CharacterStatusRuleNoSkill : CharacterStatusRule
     public override void Setup(Character owner, AttackTable.HitData hit)
     {
         base.Setup(owner, hit,1813);
-        statusId = 48;
+        statusId = (Refer.Status)48;
     }
 
     //相手のステータスセットアップ
@@ -22,7 +22,7 @@ public class CharacterStatusRuleNoSkill : CharacterStatusRule
         else
             this.breakRuleEffectId = 1860;
 
-        statusId = 48;
+        statusId = (Refer.Status)48;
 
 
         if (hostFlag)

@@ -54,7 +54,7 @@ public class CharacterStatusShock : CharacterStatus
         // パラメーターの設定
         base.Setup(owner, hit, 401);
 
-        statusId = 19;
+        statusId = (Refer.Status)19;
         // Idle plus the charge and normal-attack-index resets drop any combo in progress, so the
         // next normal attack starts from the first motion.
         this.owner.Idle();
@@ -97,7 +97,7 @@ public class CharacterStatusShock : CharacterStatus
         IState state = owner.StateContext.CurrentState;
 
         // 攻撃中だったら
-        if (state != null && state.GetID() == (int)BaseStateType.ATTACK)
+        if (state != null && state.GetID() == (int)Player.StateID.Attack)
         {
             // ステータスを再設定
             owner.Idle();

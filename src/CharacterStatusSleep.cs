@@ -150,7 +150,7 @@ public class CharacterStatusSleep : CharacterStatus
         IState state = owner.StateContext.CurrentState;
 
         // 攻撃中だったら
-        if (state != null && state.GetID() == (int)BaseStateType.ATTACK)
+        if (state != null && state.GetID() == (int)Player.StateID.Attack)
         {
             // ステータスを再設定
             owner.Idle();

@@ -13,7 +13,7 @@ public class CharacterStatusSpPartyRegen : CharacterStatusSpaceTimeEffectBase
 	public void Setup(Character owner, SpHealData spHealData, AttackTable.HitData hit, bool partyFlag = false)
 	{
 		base.Setup(owner, hit, 511);
-		statusId = StatusType.PartySpHeal;
+		statusId = Refer.Status.PartySPRegen;
 		this.spHealData = spHealData;
 		// Only the first instance, created with partyFlag true, registers the party heal and hands
 		// copies to teammates.

@@ -20,7 +20,7 @@ public class CharacterStatusSpPoison : CharacterStatusSpaceTimeEffectBase
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
 		base.Setup(owner, hit, effectId);
-		statusId = StatusType.SpPoison;
+		statusId = Refer.Status.SpPoison;
 		owner.StatusColor = statusColor;
 		damageValue = hit.statVal1;
 	}
@@ -33,7 +33,7 @@ public class CharacterStatusSpPoison : CharacterStatusSpaceTimeEffectBase
 	public override void Setup(Character owner, AttackTable.HitData hit, int weaponParamStatVal1)
 	{
 		base.Setup(owner, hit, effectId);
-		statusId = StatusType.SpPoison;
+		statusId = Refer.Status.SpPoison;
 		owner.StatusColor = statusColor;
 		damageValue = weaponParamStatVal1;
 	}
@@ -51,9 +51,9 @@ public class CharacterStatusSpPoison : CharacterStatusSpaceTimeEffectBase
 		// Returns the owner to idle so it does not stay in the damaged state after the poison
 		// ends.
 		IState currentState = owner.StateContext.CurrentState;
-		if (currentState != null && currentState.GetID() == StateID.Damaged)
+		if (currentState != null && currentState.GetID() == (int)Character.StateID.Damage)
 		{
-			owner.Idle(canStatus: false);
+			owner.Idle(false);
 		}
 	}
 }

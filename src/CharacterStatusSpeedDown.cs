@@ -63,7 +63,7 @@ public class CharacterStatusSpeedDown : CharacterStatus
 	private void Setup(Character owner, float speedScale, float time)
 	{
 		base.Setup(owner, hit, 27);
-		statusId = StatusType.SpeedDown;
+		statusId = Refer.Status.SpeedDown;
 		// baseSpeed is kept so Update can reapply it every frame.
 		baseSpeed = (base.owner.MoveSpeedCoefficient = speedScale);
 		base.owner.StatusColor = Color.cyan;

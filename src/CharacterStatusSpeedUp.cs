@@ -7,7 +7,7 @@ public class CharacterStatusSpeedUp : CharacterStatus
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
 		base.Setup(owner, hit, 26);
-		statusId = StatusType.SpeedUp;
+		statusId = Refer.Status.SpeedUp;
 		if (hit.stat != 0)
 		{
 			// statVal1 30 with BuffBoostRate 0.1 gives 1 + 0.3 + 0.1 = 1.4.

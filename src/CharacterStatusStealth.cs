@@ -3,7 +3,7 @@ public class CharacterStatusStealth : CharacterStatus
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
 		Setup(owner, hit, -1);
-		statusId = StatusType.Stealth;
+		statusId = Refer.Status.Stealth;
 		// The owner is dropped from every enemy's hate map only at setup.
 		foreach (Character enemy in Singleton<CharacterManager>.I.GetEnemies())
 		{

@@ -12,10 +12,10 @@ public class CharacterStatusStickiness : CharacterStatus
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
 		Setup(owner, hit, 25);
-		statusId = StatusType.Stickiness;
+		statusId = Refer.Status.Stickiness;
 		owner.StatusColor = Color.green;
 		remainTouchCount = 10;
-		owner.Idle(canStatus: false);
+		owner.Idle(false);
 		// Only a UserController can tap free. Other controllers wait for the timer.
 		controller = (owner.controller as UserController);
 		if (controller != null)

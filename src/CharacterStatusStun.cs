@@ -3,11 +3,11 @@ public class CharacterStatusStun : CharacterStatus
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
 		Setup(owner, hit, 25);
-		statusId = StatusType.Stun;
+		statusId = Refer.Status.Stun;
 		// An ongoing predation state is left uninterrupted.
 		if (!(owner.StateContext.CurrentState is CharacterStatePredation))
 		{
-			owner.Idle(canStatus: false);
+			owner.Idle(false);
 		}
 		// Clears any charge and restarts the attack combo.
 		UserController userController = owner.controller as UserController;
@@ -34,9 +34,9 @@ public class CharacterStatusStun : CharacterStatus
 		base.OnDestroy();
 		IState currentState = owner.StateContext.CurrentState;
 		// Returns the owner to idle so it does not stay in the damaged state after the stun.
-		if (currentState != null && currentState.GetID() == StateID.Damaged)
+		if (currentState != null && currentState.GetID() == (int)Character.StateID.Damage)
 		{
-			owner.Idle(canStatus: false);
+			owner.Idle(false);
 		}
 	}
 }

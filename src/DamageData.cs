@@ -852,7 +852,7 @@ public class DamageData
 		return 3;
 	}
 
-	public DamageFont PlayHitEffect(int value, int elementDamageValue, Vector3 fontStartPosition, Vector3 attackerPosition, StageObject parent, bool isDispFont)
+	public DamageFont PlayHitEffect(int value, int elementDamageValue, Vector3 fontStartPosition, Vector3 attackerPosition, StageObject parent, bool isDispFont = true)
 	{
 		// The hit effect is spawned only in the Quality graphics mode. Sounds and fonts play in
 		// every mode.

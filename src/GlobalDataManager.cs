@@ -302,7 +302,7 @@ public class GlobalDataManager : Singleton<GlobalDataManager>
 						Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.tips.endId > 0
 						&& Singleton<SceneManager>.I.IsTargetOldScene(SceneManager.Scene.InGame)
 						&& Singleton<OutGameManager>.IsValid()
-						&& Singleton<OutGameManager>.I.GetCurrentScene() == OutGameManager.Scene.InGame
+						&& Singleton<OutGameManager>.I.GetCurrentScene() == OutGameManager.Scene.GoToInGame
 					) {
 						return Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.tips.endTipsIndex;
 					}
@@ -2181,8 +2181,8 @@ public class GlobalDataManager : Singleton<GlobalDataManager>
 				int maxAreaId = -1;
 				foreach(var a in m_CurrentWorld.areas) {
 					// As a fallback, this picks the highest-id non-event area whose status is
-					// neither None nor Closed. If none qualifies, the current area stays as it is.
-					if(a.AreaStatus == AreaModel.Param.Status.None || a.AreaStatus == AreaModel.Param.Status.Closed) {
+					// neither Lock nor Closed. If none qualifies, the current area stays as it is.
+					if(a.AreaStatus == AreaModel.Param.Status.Lock || a.AreaStatus == AreaModel.Param.Status.Closed) {
 						continue;
 					}
 					if(a.IsEvent) {

@@ -220,12 +220,12 @@ public class InGameManager : Singleton<InGameManager>
 			return total;
 		}
 
-		private int SumElement(Refer.WeaponType weaponType, Refer.ElementType element, Func<LeaderSkill, int> value)
+		private int SumElement(Refer.WeaponType weaponType, int element, Func<LeaderSkill, int> value)
 		{
 			int total = 0;
 			foreach (LeaderSkill skill in skills)
 			{
-				if (IsTarget(skill, weaponType) && (skill.ElementType == element || skill.ElementType == Refer.ElementType.All))
+				if (IsTarget(skill, weaponType) && ((int)skill.ElementType == element || skill.ElementType == Refer.ElementType.All))
 				{
 					total += value(skill);
 				}
@@ -245,7 +245,8 @@ public class InGameManager : Singleton<InGameManager>
 		public float GetSpHealUpRate(Refer.WeaponType w) { return Sum(w, s => s.SpHealUpRate); }
 		public float GetAttackSpeedUpRate(Refer.WeaponType w) { return Sum(w, s => s.AttackSpeedUpRate); }
 
-		public int GetElementUpRate(Refer.WeaponType w, Refer.ElementType element, List<int> tribes)
+		/// <summary>属性攻撃の上昇率 (リーダースキルの値は%)</summary>
+		public float GetElementUpRate(Refer.WeaponType w, int element, List<int> tribes)
 		{
 			int total = SumElement(w, element, s => s.ElementUpRate);
 			foreach (LeaderSkill skill in skills)
@@ -255,13 +256,13 @@ public class InGameManager : Singleton<InGameManager>
 					total += skill.ElementUpTribeRate;
 				}
 			}
-			return total;
+			return total * 0.01f;
 		}
-		public int GetElementUpFixed(Refer.WeaponType w, Refer.ElementType element) { return SumElement(w, element, s => s.ElementUpFixed); }
-		public int GetElementNormalUpRate(Refer.WeaponType w, Refer.ElementType element) { return SumElement(w, element, s => s.ElementNormalUpRate); }
-		public int GetElementNormalUpFixed(Refer.WeaponType w, Refer.ElementType element) { return SumElement(w, element, s => s.ElementNormalUpFixed); }
-		public int GetElementActionSkillUpRate(Refer.WeaponType w, Refer.ElementType element) { return SumElement(w, element, s => s.ElementActionSkillUpRate); }
-		public int GetElementActionSkillUpFixed(Refer.WeaponType w, Refer.ElementType element) { return SumElement(w, element, s => s.ElementActionSkillUpFixed); }
+		public int GetElementUpFixed(Refer.WeaponType w, int element) { return SumElement(w, element, s => s.ElementUpFixed); }
+		public float GetElementNormalUpRate(Refer.WeaponType w, int element) { return SumElement(w, element, s => s.ElementNormalUpRate) * 0.01f; }
+		public int GetElementNormalUpFixed(Refer.WeaponType w, int element) { return SumElement(w, element, s => s.ElementNormalUpFixed); }
+		public float GetElementActionSkillUpRate(Refer.WeaponType w, int element) { return SumElement(w, element, s => s.ElementActionSkillUpRate) * 0.01f; }
+		public int GetElementActionSkillUpFixed(Refer.WeaponType w, int element) { return SumElement(w, element, s => s.ElementActionSkillUpFixed); }
 
 		/// <summary>建物効果アップ率 (全員共通)</summary>
 		public float BuildingEffectUpRate
@@ -577,8 +578,6 @@ public class InGameManager : Singleton<InGameManager>
 				continue;
 			}
 			player.PlayerSlotNo = slot;
-			player.StateContext = new PlayerStateContext();
-			player.StateContext.SetState(new CharacterStateIdle(player));
 			players[slot] = player;
 			partyMembers.Add(player);
 		}

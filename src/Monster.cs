@@ -90,6 +90,16 @@ public class Monster : Character
 		return ids;
 	}
 
+	/// <summary>
+	/// 壊し部位: a breakable part of a bigger monster, spawned as an enemy of its own but with no
+	/// model of its own. Its kind digit (the ten-millions place, after Small 0, Middle 1, Large 2
+	/// and humanoid 3) is 4.
+	/// </summary>
+	public static bool IsBreakablePart(int monsterId)
+	{
+		return monsterId / 10000000 % 10 == 4;
+	}
+
 	/// <summary>Monster_#### type → effects its class plays itself.</summary>
 	private static readonly Dictionary<int, int[]> classEffectIds = new Dictionary<int, int[]>
 	{
@@ -97,6 +107,15 @@ public class Monster : Character
 		{ 15,	new int[] { (int)EffectManager.Effect.InvalidDamage } },
 		{ 1022,	new int[] { (int)EffectManager.Effect.BulletDropPoint } },
 	};
+
+	protected override void Awake()
+	{
+		base.Awake();
+
+		// A coop boss gets the synced context (CharacterManager) in place of this one.
+		StateContext = new StateContext<Monster>();
+		StateContext.SetState(new CharacterStateIdle(this));
+	}
 
 	protected override void Start()
 	{
@@ -235,6 +254,26 @@ public class Monster : Character
 		SetupSensorArea(Color.yellow, 360f, GetSensorRadius());
 	}
 
+	/// <summary>
+	/// Damage taken, raised by the attacking player's race killers (passive skills and the
+	/// RaceKillerAdd buff, rates of GlobalDataManager.m_RaceKillerMaster) against this monster's races.
+	/// </summary>
+	protected override int CalculateDamage(DamageData damage)
+	{
+		int value = base.CalculateDamage(damage);
+
+		Player player = damage.Attacker as Player;
+		if (player == null) {
+			return value;
+		}
+		List<int> races = new List<int> { Race, Race2, Race3 };
+		float rate = player.GetRaceKillerRatePS(races) + player.GetRaceKillerRateAdd(races);
+		if (rate > 0f) {
+			value = Util.Ftoi(value * rate);
+		}
+		return value;
+	}
+
 	public override void Status(StatusData status)
 	{
 		if (!IsDebuffEnabled && IsDebuff(status)) {
@@ -313,6 +352,12 @@ public class Monster : Character
 			return -1;
 		}
 		return monsterData.skills[Random.Range(0, monsterData.skills.Count)];
+	}
+
+	/// <summary>発射: a bullet of the current attack's hit hitId, from the body's centre straight ahead.</summary>
+	public BulletController Shoot(int hitId, int type, float speed)
+	{
+		return Shoot(hitId, type, speed, 0f, string.Empty, Vector3.zero);
 	}
 
 	/// <summary>Whether obj stands behind this monster.</summary>

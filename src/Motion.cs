@@ -11,6 +11,15 @@ public class Motion
 	public const int MotionTypeNumericalPositionNo = 1000000;
 	public const int WeaponNumericalPositionNo = 10000;
 
+	/// <summary>
+	/// 武器種別のアクションの番号 (GetActionNameByType). 1 is the win, as in the type animations.
+	/// </summary>
+	public enum Action
+	{
+		ResultWin = 1,		//!< 勝利
+		ResultSwing = 2,	//!< 素振り
+	}
+
 	public static void CrossFadeIdle( Animation animation , int motionType , Refer.WeaponType weaponType , CardModel.Param.JobStyleScene scene , ref string currentAnimationName )
 	{
 		int weaponTypeValue = (int)weaponType;

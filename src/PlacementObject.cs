@@ -150,7 +150,7 @@ public class PlacementObject : StageObject
 
 		base.Awake();
 
-		StateContext = new StateContext<PlacementObject>();
+		StateContext = new PlacementObjectStateContext<PlacementObject>();
 	}
 
 	protected override void Start()

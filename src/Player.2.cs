@@ -292,10 +292,10 @@ public partial class Player : Character
 
 			// 状態異常キラー
 			if (ps.BadStatusKiller != null && ps.BadStatusKiller.IsActive) {
-				// Only target indexes below StatusAilment.min are counted. Other targets are
+				// Only target indexes below Refer.Status.Num are counted. Other targets are
 				// ignored silently.
 				int status = ps.BadStatusKiller.TargetStatus;
-				if(status < (int)StatusAilment.min){
+				if(status < (int)Refer.Status.Num){
 					HasBadStatusKiller = true;
 					BadStatusKiller[status] += ps.BadStatusKiller.Ratio;
 				}
@@ -303,7 +303,7 @@ public partial class Player : Character
 			// マルチ用状態異常キラー
 			if (ps.MultiBadStatusKiller != null && ps.MultiBadStatusKiller.IsActive) {
 				foreach(int status in ps.MultiBadStatusKiller.TargetStatuses){
-					if(status < (int)StatusAilment.min){
+					if(status < (int)Refer.Status.Num){
 						HasBadStatusKiller = true;
 						BadStatusKiller[status] += ps.MultiBadStatusKiller.Ratio;
 					}

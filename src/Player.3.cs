@@ -325,7 +325,7 @@ public partial class Player : Character
                 
                 // Distance is measured to the target's weak point and compared squared, which
                 // gives the same nearest target without a square root.
-                float distQ = (chara.GetWeakPointTransform().position - myTransform.position).sqrMagnitude;
+                float distQ = (chara.GetWeakPointTransform(null).position - myTransform.position).sqrMagnitude;
 
                 if (distQ < minDistQ)
                 {
@@ -872,8 +872,7 @@ public partial class Player : Character
 
         var currentStateId = StateContext.CurrentState.GetID();
         // A player already dead or reviving cannot die again.
-        if (currentStateId == (int)StateID.Dead
-            || currentStateId == (int)StateID.Revival || currentStateId == (int)StateID.Dead2)
+        if (currentStateId == (int)Character.StateID.Dead)
             return false;
 
         return base.CurrentStateCanDie();
@@ -995,14 +994,14 @@ public partial class Player : Character
         // While knocked back, rolling or warping by cannon, a non-enemy player takes no hits.
         if (!IsEnemy())
         {
-            StateID stateID = (StateID) StateContext.CurrentState.GetID();
+            Character.StateID stateID = (Character.StateID) StateContext.CurrentState.GetID();
             switch (stateID)
             {
-                case StateID.DamageBlast:
-                case StateID.DamageUpper:
-                case StateID.Rolling:
-                case StateID.StandbyCannonWarp:
-                case StateID.CannonWarp:
+                case Character.StateID.DamageBlast:
+                case Character.StateID.DamageUpper:
+                case Character.StateID.Rolling:
+                case Character.StateID.StandbyCannonWarp:
+                case Character.StateID.CannonWarp:
                     return false;
             }
         }

@@ -521,7 +521,7 @@ public partial class Player : Character
 		Util.SetLayerInChildren(base.transform, "Monster");
 		// Only the standalone or host instance swaps in the enemy AI. Other clients keep their
 		// controller and follow the host.
-		if (CoopMode == StageObject.CoopModeType.STANDALONE || CoopMode == StageObject.CoopModeType.HOST)
+		if (CoopMode == StageObject.CoopModeType.STANDALONE || CoopMode == StageObject.CoopModeType.ORIGINAL)
 		{
 			prevPlayerController = controller;
 			prevPlayerController.enabled = false;

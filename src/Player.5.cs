@@ -84,7 +84,7 @@ public partial class Player : Character
         if (isRequestBurst)
         {
             // ココで Burst する。
-            hitBullet.Burst();
+            hitBullet.Burst(null);
         }
     }
 
@@ -820,7 +820,7 @@ public partial class Player : Character
 
 		this.IsShieldBreak = damage.IsShieldBreak;
 		if (damage.IsShieldBreak)
-			this.ShieldBreakTime = this.ShieldBreakTimeMax;
+			this.ShieldBreakTime = Player.ShieldBreakTimeMax;
 
 		// Knockback is applied only on the controlling client; puppet copies receive the movement
 		// through sync instead.

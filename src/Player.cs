@@ -160,7 +160,7 @@ public partial class Player : Character {
 		hasKIllGain = false;
 	}
 
-	PassiveSkill.PenetrateType m_penetrateType = PassiveSkill.PenetrateType.None;
+	PassiveSkill.PenetrateType m_penetrateType = PassiveSkill.PenetrateType.NONE;
 
 	private bool isAttracted;
 	private float attractRadius;

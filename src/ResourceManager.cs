@@ -2,15 +2,13 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using App.Network;
 using Object = UnityEngine.Object;
 
 /// <summary>
 /// リソース管理.
-/// Loads assets by path from the Resources folder (the path's extension is dropped, as
-/// Resources.Load takes it), keeps each loaded asset with the objects that asked for it (its
-/// owners), and releases it when the last owner lets it go or is gone.
+/// Loads assets by path from the Resources folder, keeps each loaded asset with the objects that
+/// asked for it (its owners), and releases it when the last owner lets it go or is gone.
 /// </summary>
 public class ResourceManager : Singleton<ResourceManager>
 {
@@ -211,23 +209,10 @@ public class ResourceManager : Singleton<ResourceManager>
 
 	static AssetModel LoadFromResources(string path)
 	{
+		// The path keeps its extension; a missing asset is a blank one of the kind the extension
+		// names.
 		AssetModel model = new AssetModel();
-		string extension = Path.GetExtension(path);
-		string resourcePath = string.IsNullOrEmpty(extension) ? path : path.Substring(0, path.Length - extension.Length);
-		// Data files are read as text assets (a missing one is a blank text asset, as missing art
-		// is a blank object).
-		switch (extension)
-		{
-			case ".txt":
-			case ".json":
-			case ".bytes":
-			case ".csv":
-				model.asset = Resources.Load(resourcePath, typeof(TextAsset));
-				break;
-			default:
-				model.asset = Resources.Load(resourcePath);
-				break;
-		}
+		model.asset = Resources.Load(path);
 		if (model.asset == null)
 		{
 			Debug.LogWarning("[Resource] not found: " + path);

@@ -44,6 +44,9 @@ namespace UnityEngine
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
+		// Blends angles in degrees along the shorter way round.
+		public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
+
 		// Shortest signed difference between two angles in degrees, in -180..180.
 		public static float DeltaAngle(float current, float target)
 		{

@@ -1,23 +1,34 @@
-// Stand-in for the Unity engine (UnityEngine.Matrix4x4): a 4x4 transformation matrix (row r, column c in m[r, c]).
+// Stand-in for the Unity engine (UnityEngine.Matrix4x4): a 4x4 transformation matrix, indexed [row, column].
 namespace UnityEngine
 {
 	public struct Matrix4x4
 	{
-		float[] m;
+		// Entry mRC is row R, column C.
+		float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 
-		float this[int r, int c]
-		{
-			get { return m == null ? 0f : m[r * 4 + c]; }
-			set { if (m == null) m = new float[16]; m[r * 4 + c] = value; }
-		}
-
-		internal static Matrix4x4 identity
+		public float this[int row, int column]
 		{
 			get
 			{
-				Matrix4x4 r = new Matrix4x4();
-				for (int i = 0; i < 4; i++) r[i, i] = 1f;
-				return r;
+				switch (row * 4 + column)
+				{
+					case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
+					case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
+					case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
+					case 12: return m30; case 13: return m31; case 14: return m32; case 15: return m33;
+				}
+				throw new System.IndexOutOfRangeException("Invalid matrix index!");
+			}
+			set
+			{
+				switch (row * 4 + column)
+				{
+					case 0: m00 = value; break; case 1: m01 = value; break; case 2: m02 = value; break; case 3: m03 = value; break;
+					case 4: m10 = value; break; case 5: m11 = value; break; case 6: m12 = value; break; case 7: m13 = value; break;
+					case 8: m20 = value; break; case 9: m21 = value; break; case 10: m22 = value; break; case 11: m23 = value; break;
+					case 12: m30 = value; break; case 13: m31 = value; break; case 14: m32 = value; break; case 15: m33 = value; break;
+					default: throw new System.IndexOutOfRangeException("Invalid matrix index!");
+				}
 			}
 		}
 
@@ -94,15 +105,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-		{
-			Matrix4x4 r = new Matrix4x4();
-			for (int i = 0; i < 4; i++)
-				for (int j = 0; j < 4; j++)
-					r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
-			return r;
-		}
-
 		public static Vector4 operator *(Matrix4x4 a, Vector4 v)
 		{
 			return new Vector4(
@@ -110,13 +112,6 @@ namespace UnityEngine
 				a[1, 0] * v.x + a[1, 1] * v.y + a[1, 2] * v.z + a[1, 3] * v.w,
 				a[2, 0] * v.x + a[2, 1] * v.y + a[2, 2] * v.z + a[2, 3] * v.w,
 				a[3, 0] * v.x + a[3, 1] * v.y + a[3, 2] * v.z + a[3, 3] * v.w);
-		}
-
-		// Moves and turns a point (w = 1).
-		internal Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
-			return r.w != 0f && r.w != 1f ? new Vector3(r.x / r.w, r.y / r.w, r.z / r.w) : new Vector3(r.x, r.y, r.z);
 		}
 	}
 }

@@ -76,7 +76,7 @@ namespace UnityEngine
 		}
 
 		// Turns forward (z) onto the given direction, keeping y as near to upwards as it can.
-		internal static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
 			Vector3 f = forward.normalized;
 			if (f.sqrMagnitude < 1e-10f) return identity;
@@ -92,7 +92,7 @@ namespace UnityEngine
 			return FromBasis(r, u, f);
 		}
 
-		internal static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
 		// Quaternion of the rotation matrix whose columns are the axes r, u, f.
 		static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
@@ -140,6 +140,44 @@ namespace UnityEngine
 			t = Mathf.Clamp01(t);
 			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+		}
+
+		// Turns from towards to by at most maxDegreesDelta degrees, along the shortest way.
+		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+		{
+			float angle = Angle(from, to);
+			if (angle == 0f) return to;
+			return Slerp(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
+		}
+
+		// The angle in degrees of the turn between two rotations.
+		internal static float Angle(Quaternion a, Quaternion b)
+		{
+			float d = Mathf.Min(Mathf.Abs(Dot(Normalize(a), Normalize(b))), 1f);
+			return d > 1f - 1e-6f ? 0f : Mathf.Acos(d) * 2f * Mathf.Rad2Deg;
+		}
+
+		// Spherical blend along the shorter way at constant angular speed (t not clamped).
+		static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+		{
+			a = Normalize(a);
+			b = Normalize(b);
+			float cos = Dot(a, b);
+			if (cos < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); cos = -cos; }
+			float wa, wb;
+			if (cos > 0.9995f)
+			{
+				wa = 1f - t;
+				wb = t;
+			}
+			else
+			{
+				float th = Mathf.Acos(cos);
+				float sin = Mathf.Sin(th);
+				wa = Mathf.Sin((1f - t) * th) / sin;
+				wb = Mathf.Sin(t * th) / sin;
+			}
+			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

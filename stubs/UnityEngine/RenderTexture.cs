@@ -3,9 +3,6 @@ namespace UnityEngine
 {
 	public class RenderTexture : Texture
 	{
-		internal int width;
-		internal int height;
-
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
 			this.width = width;

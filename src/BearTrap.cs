@@ -1,0 +1,6 @@
+/// <summary>
+/// トラバサミ (a floor trap): a placed stage gimmick on the floor; player bullets pass through it (BulletController).
+/// </summary>
+public class BearTrap : PlacementObject
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// ベルトコンベア: a placed stage gimmick on the floor; player bullets pass through it (BulletController).
+/// </summary>
+public class BeltConveyor : PlacementObject
+{
+}

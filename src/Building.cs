@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// 街の建物
+public class Building : MonoBehaviour
+{
+}

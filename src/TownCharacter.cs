@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// 街の住人
+public class TownCharacter : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// 街の管理
+public class TownManager : Singleton<TownManager>
+{
+}

@@ -1,0 +1,72 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Parental lock password: Register sets a password (typed twice), Unregister clears it after
+/// the password is typed (ajax/user/resetparentpass, which sets the password sent, empty for none).
+/// m_OnClose gets whether it succeeded and the password typed; the dialog then goes away.
+/// </summary>
+public class UI_ParentalLock : MonoBehaviour
+{
+	public enum Type
+	{
+		Register,
+		Unregister,
+	}
+
+	[SerializeField] private UIInput m_InputPassword;
+	[SerializeField] private UIInput m_InputConfirm;		//!< Register only
+	[SerializeField] private UILabel m_LabelError;
+
+	public Action<bool, string> m_OnClose;
+
+	private Type m_Type;
+
+	public void Open(Type type)
+	{
+		m_Type = type;
+		m_InputConfirm.gameObject.SetActive(type == Type.Register);
+		m_LabelError.text = string.Empty;
+		gameObject.SetActive(true);
+	}
+
+	void OnButtonOK()
+	{
+		string password = m_InputPassword.value;
+		if (string.IsNullOrEmpty(password))
+		{
+			m_LabelError.text = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.ERR_ADVANCED_PARAMETER_PASSWORD_NULL);
+			return;
+		}
+		if (m_Type == Type.Register && password != m_InputConfirm.value)
+		{
+			m_LabelError.text = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.ERR_ADVANCED_PARAMETER_PASSWORD_NOT_CONFIRM);
+			return;
+		}
+		var param = new UserResetParentPassSendParam();
+		param.password = m_Type == Type.Register ? password : string.Empty;
+		Singleton<NetworkManager>.I.Request<UserResetParentPassSendParam, UserResetParentPassModel>(UserResetParentPassModel.URL, param, (ret) =>
+		{
+			if (ret.Error != App.Network.Error.None)
+			{
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+				return;
+			}
+			Close(ret.result.success != 0, password);
+		});
+	}
+
+	void OnButtonCancel()
+	{
+		Close(false, string.Empty);
+	}
+
+	private void Close(bool success, string password)
+	{
+		if (m_OnClose != null)
+		{
+			m_OnClose(success, password);
+		}
+		Destroy(gameObject);
+	}
+}

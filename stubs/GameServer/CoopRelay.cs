@@ -1,0 +1,175 @@
+// Stand-in for the coop server (the WebSocket server a room names in RoomModel.UserLobby.wsHost and
+// wsPorts): a plain relay on 127.0.0.1. A client joins a room by connecting to
+// ws://127.0.0.1:<port>/<room id>; each text message it sends is passed as is to the other
+// clients of that room. It reads nothing of the packets and keeps nothing but who is in which room.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.WebSockets;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace GameServer
+{
+	public class CoopRelay : IDisposable
+	{
+		/// <summary>
+		/// Port from the setting COOP_RELAY_PORT, 18081 when unset (the port a room's wsPorts
+		/// should name).
+		/// </summary>
+		public static int DefaultPort
+		{
+			get
+			{
+				int port;
+				return int.TryParse(Environment.GetEnvironmentVariable("COOP_RELAY_PORT"), out port) ? port : 18081;
+			}
+		}
+
+		public int Port { get; private set; }
+		//!< The host a room's wsHost should name.
+		public string Host { get { return "127.0.0.1"; } }
+
+		class Client
+		{
+			public WebSocket Socket;
+			public readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
+		}
+
+		readonly Dictionary<string, List<Client>> m_Rooms = new Dictionary<string, List<Client>>();
+		HttpListener m_Listener;
+		Thread m_Thread;
+
+		public CoopRelay(int port = 0)
+		{
+			Port = (port > 0) ? port : DefaultPort;
+		}
+
+		public void Start()
+		{
+			m_Listener = new HttpListener();
+			m_Listener.Prefixes.Add("http://" + Host + ":" + Port + "/");
+			m_Listener.Start();
+			m_Thread = new Thread(Serve);
+			m_Thread.IsBackground = true;
+			m_Thread.Start();
+		}
+
+		public void Stop()
+		{
+			if (m_Listener == null)
+			{
+				return;
+			}
+			m_Listener.Close();
+			m_Listener = null;
+			m_Thread.Join();
+		}
+
+		public void Dispose()
+		{
+			Stop();
+		}
+
+		void Serve()
+		{
+			HttpListener listener = m_Listener;
+			while (listener.IsListening)
+			{
+				HttpListenerContext context;
+				try
+				{
+					context = listener.GetContext();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				if (!context.Request.IsWebSocketRequest)
+				{
+					context.Response.StatusCode = 400;
+					context.Response.Close();
+					continue;
+				}
+				string room = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.Trim('/'));
+				Task.Run(() => Join(context, room));
+			}
+		}
+
+		async Task Join(HttpListenerContext context, string room)
+		{
+			Client client = new Client();
+			try
+			{
+				client.Socket = (await context.AcceptWebSocketAsync(null).ConfigureAwait(false)).WebSocket;
+			}
+			catch (Exception)
+			{
+				return;
+			}
+			lock (m_Rooms)
+			{
+				List<Client> members;
+				if (!m_Rooms.TryGetValue(room, out members))
+				{
+					m_Rooms[room] = members = new List<Client>();
+				}
+				members.Add(client);
+			}
+			byte[] buffer = new byte[8192];
+			MemoryStream message = new MemoryStream();
+			try
+			{
+				while (client.Socket.State == WebSocketState.Open)
+				{
+					WebSocketReceiveResult result = await client.Socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).ConfigureAwait(false);
+					if (result.MessageType == WebSocketMessageType.Close)
+					{
+						await client.Socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None).ConfigureAwait(false);
+						break;
+					}
+					message.Write(buffer, 0, result.Count);
+					if (result.EndOfMessage)
+					{
+						await Pass(room, client, message.ToArray()).ConfigureAwait(false);
+						message.SetLength(0);
+					}
+				}
+			}
+			catch (Exception)
+			{
+			}
+			lock (m_Rooms)
+			{
+				m_Rooms[room].Remove(client);
+			}
+			client.Socket.Dispose();
+		}
+
+		// Each of the others of the room gets the message, one send at a time per socket.
+		async Task Pass(string room, Client from, byte[] message)
+		{
+			List<Client> others;
+			lock (m_Rooms)
+			{
+				others = m_Rooms[room].FindAll(c => c != from);
+			}
+			foreach (Client to in others)
+			{
+				await to.SendLock.WaitAsync().ConfigureAwait(false);
+				try
+				{
+					await to.Socket.SendAsync(new ArraySegment<byte>(message), WebSocketMessageType.Text, true, CancellationToken.None).ConfigureAwait(false);
+				}
+				catch (Exception)
+				{
+				}
+				finally
+				{
+					to.SendLock.Release();
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in for the InputTouches plugin (DragInfo): a drag's screen position.
+using UnityEngine;
+
+public class DragInfo
+{
+	public Vector2 pos;
+
+	public DragInfo(Vector2 pos)
+	{
+		this.pos = pos;
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the InputTouches plugin (PinchInfo): how far two fingers moved apart (negative: together).
+public class PinchInfo
+{
+	public float magnitude;
+
+	public PinchInfo(float magnitude)
+	{
+		this.magnitude = magnitude;
+	}
+}
