@@ -12,5 +12,12 @@ public class BoardCoopInviteModel : BaseModel
 	public class Param
 	{
 	}
+	/// <summary>
+	/// The board's room type sent with an invite (BoardCoopInviteSendParam.roomType).
+	/// </summary>
+	public enum Category
+	{
+		COOP = 1,
+	}
 	public static string URL = "ajax/board/coopinvite";
 }

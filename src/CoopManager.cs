@@ -152,6 +152,7 @@ public class CoopManager : Singleton<CoopManager>
 	public bool IsCoop4 { get { return IsCoop && gameType == GameType.Coop; } }
 	public bool IsGTSingle2p { get { return gameType == GameType.Single2p; } }
 	public bool IsQuestResultSync { get { return RoomInfo != null && RoomInfo.userLobby != null && RoomInfo.userLobby.isQuestSync; } }
+	public bool IsReceiving { get; private set; }	//!< 受信したインゲームのパケットを反映している間 true
 
 	private KtbWebSocket socket;
 	private bool inRoom;
@@ -255,6 +256,16 @@ public class CoopManager : Singleton<CoopManager>
 		param.hard = Singleton<GlobalDataManager>.I.m_CommonSaveData.isLastDifficultHard ? 1 : 0;
 		param.gt = (int)gameType;
 		RequestRoom(RoomModel.RequestJoinNormal.path, param, onComplete);
+	}
+
+	/// <summary>パーティ番号のルームに入る (questId -1: any quest)</summary>
+	public void JoinRoom(int questId, string partyNumber, Action<Error> onComplete)
+	{
+		RoomModel.RequestJoin param = new RoomModel.RequestJoin();
+		param.questId = questId;
+		param.partyNumber = partyNumber;
+		param.gt = (int)gameType;
+		RequestRoom(RoomModel.RequestJoin.path, param, onComplete);
 	}
 
 	private void RequestRoom<TParam>(string path, TParam param, Action<Error> onComplete)
@@ -897,7 +908,15 @@ public class CoopManager : Singleton<CoopManager>
 		}
 		else
 		{
-			ApplyInGamePacket(model);
+			IsReceiving = true;
+			try
+			{
+				ApplyInGamePacket(model);
+			}
+			finally
+			{
+				IsReceiving = false;
+			}
 		}
 	}
 

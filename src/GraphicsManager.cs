@@ -48,7 +48,7 @@ public class GraphicsManager : Singleton<GraphicsManager>
 	}
 
 	/// ニアファー
-	public void SetupLightMapTexture(Texture2D far, Texture2D near)
+	public void SetupLightMapTexture(Texture2D far, Texture2D near = null)
 	{
 		// Either texture alone is enough to install a directional lightmap; only when both are
 		// null are lightmaps cleared.

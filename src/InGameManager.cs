@@ -551,31 +551,38 @@ public class InGameManager : Singleton<InGameManager>
 	/// パーティを出す. The leader is controlled by the user; the other members wait in reserve
 	/// (hidden) for a character change; the helper follows the leader by AI.
 	/// </summary>
+	/// <summary>
+	/// プレイヤーを作る. Single play: the deck's party (the leader is controlled, the rest wait
+	/// off the field) and the helper. Coop of 4: one character per applied member in slot order,
+	/// the local member's controlled. Coop of 2: the local party at players[0..3] (partyMembers)
+	/// and the partner's at players[4..7] (buddyMembers), the partner's buddyPlayerSlotNo on the
+	/// field first. The others' characters are puppets driven by their packets.
+	/// </summary>
 	private void SetupPlayers()
 	{
 		partyMembers.Clear();
 		buddyMembers.Clear();
+		System.Array.Clear(players, 0, players.Length);
+		CoopManager coop = Singleton<CoopManager>.IsValid() ? Singleton<CoopManager>.I : null;
+		if (coop != null && coop.IsCoop4)
+		{
+			SetupCoop4Players(coop);
+			return;
+		}
+
 		DeckModel.Param deck = Singleton<GlobalDataManager>.I.m_Player.CurrentDeck;
 		List<UnitModel.Param> units = (deck != null) ? deck.HandUnits : new List<UnitModel.Param>();
-		Vector3 position = Vector3.zero;
-		Quaternion rotation = Quaternion.identity;
 		CharacterManager characterManager = Singleton<CharacterManager>.I;
 		for (int slot = 0; slot < units.Count && slot < UI_InGame.maxPlayerNum; slot++)
 		{
-			Player player;
-			if (slot == (int)PartyMemberType.Leader)
-			{
-				player = (Player)characterManager.PopUserPlayer<UserController>(units[slot], position, rotation);
-				characterManager.myChara = player;
-			}
-			else
-			{
-				player = (Player)characterManager.PopAIPlayer(units[slot], position, rotation);
-				player.gameObject.SetActive(false);
-			}
+			Player player = PopPartyPlayer(units[slot], slot == (int)PartyMemberType.Leader, false);
 			if (player == null)
 			{
 				continue;
+			}
+			if (slot == (int)PartyMemberType.Leader)
+			{
+				characterManager.myChara = player;
 			}
 			player.PlayerSlotNo = slot;
 			players[slot] = player;
@@ -583,10 +590,16 @@ public class InGameManager : Singleton<InGameManager>
 		}
 		CurrentCharacterSlotNo = (int)PartyMemberType.Leader;
 
+		if (coop != null && coop.IsCoop2p)
+		{
+			SetupBuddyPlayers(coop);
+			return;
+		}
+
 		UnitModel.Param helper = Singleton<GlobalDataManager>.I.m_Helper;
 		if (helper != null)
 		{
-			Player helperPlayer = (Player)characterManager.PopAIPlayer(helper, position, rotation);
+			Player helperPlayer = (Player)characterManager.PopAIPlayer(helper, Vector3.zero, Quaternion.identity);
 			if (helperPlayer != null)
 			{
 				helperPlayer.IsHelper = true;
@@ -599,6 +612,120 @@ public class InGameManager : Singleton<InGameManager>
 				characterManager.helper = helperPlayer;
 			}
 		}
+	}
+
+	/// <summary>
+	/// 1体を作る: controlled (the user's controller, the original of the packets), a waiting
+	/// party member (off the field), or another member's (a puppet).
+	/// </summary>
+	private Player PopPartyPlayer(UnitModel.Param unit, bool isControlled, bool isPuppet)
+	{
+		if (unit == null || unit.Card == null)
+		{
+			return null;
+		}
+		CharacterManager characterManager = Singleton<CharacterManager>.I;
+		Player player;
+		if (isControlled)
+		{
+			player = (Player)characterManager.PopUserPlayer<UserController>(unit, Vector3.zero, Quaternion.identity);
+		}
+		else
+		{
+			player = (Player)characterManager.PopAIPlayer(unit, Vector3.zero, Quaternion.identity);
+		}
+		if (player == null)
+		{
+			return null;
+		}
+		player.CoopMode = isPuppet ? StageObject.CoopModeType.PUPPET : StageObject.CoopModeType.ORIGINAL;
+		if (!isControlled && !isPuppet)
+		{
+			player.gameObject.SetActive(false);
+		}
+		return player;
+	}
+
+	/// <summary>4人協力: slot i of the room is players[i]</summary>
+	private void SetupCoop4Players(CoopManager coop)
+	{
+		CoopManager.ClientInfo local = coop.GetLocalClientInfo();
+		int localSlot = (local != null) ? local.slotIndex : -1;
+		CoopManager.SlotInfo[] slots = coop.SlotList;
+		for (int i = 0; slots != null && i < slots.Length && i < UI_InGame.maxPlayerNum; i++)
+		{
+			CoopManager.SlotInfo slot = slots[i];
+			if (slot == null || slot.status != RoomModel.SlotInfo.Status.APPLIED || slot.clientInfo == null)
+			{
+				continue;
+			}
+			bool isLocal = (i == localSlot);
+			Player player = PopPartyPlayer(slot.clientInfo.UnitParam, isLocal, !isLocal);
+			if (player == null)
+			{
+				continue;
+			}
+			player.PlayerSlotNo = i;
+			players[i] = player;
+			if (isLocal)
+			{
+				Singleton<CharacterManager>.I.myChara = player;
+				CurrentCharacterSlotNo = i;
+				partyMembers.Add(player);
+			}
+		}
+	}
+
+	/// <summary>2人協力: the partner's party at players[4..7]</summary>
+	private void SetupBuddyPlayers(CoopManager coop)
+	{
+		if (coop.buddyInfo == null)
+		{
+			return;
+		}
+		UnitModel.Param[] units = coop.buddyInfo.UnitParams;
+		for (int i = 0; i < units.Length && i < UI_InGame.maxPlayerNum; i++)
+		{
+			int slotNo = UI_InGame.maxPlayerNum + i;
+			Player player = PopPartyPlayer(units[i], false, true);
+			if (player == null)
+			{
+				continue;
+			}
+			player.PlayerSlotNo = slotNo;
+			players[slotNo] = player;
+			buddyMembers.Add(player);
+			if (slotNo != coop.buddyPlayerSlotNo)
+			{
+				player.gameObject.SetActive(false);
+			}
+		}
+	}
+
+	/// <summary>
+	/// プレイヤーをIDの順に: every client numbers them alike (packets address them by their
+	/// stage object id). Coop of 2 puts the room owner's party first, as each client has its own
+	/// party at players[0..3].
+	/// </summary>
+	public List<Player> GetPlayersInIdOrder()
+	{
+		List<Player> list = new List<Player>();
+		CoopManager coop = Singleton<CoopManager>.IsValid() ? Singleton<CoopManager>.I : null;
+		if (coop != null && coop.IsCoop2p)
+		{
+			bool isOwner = coop.IsRoomOwner();
+			list.AddRange(isOwner ? partyMembers : buddyMembers);
+			list.AddRange(isOwner ? buddyMembers : partyMembers);
+			return list;
+		}
+		foreach (Player player in players)
+		{
+			if (player != null)
+			{
+				list.Add(player);
+			}
+		}
+		return list;
 	}
 	#endregion
 

@@ -170,16 +170,15 @@ public class PlacementObject : StageObject
 		base.OnDestroy();
 	}
 
-	/// <summary>クエストデータのセットアップ: takes the placement's data (HP, team) as its own.</summary>
+	/// <summary>
+	/// クエストデータのセットアップ: the placement's data (HP, team) becomes its own, so what
+	/// happens to it outlasts the stage.
+	/// </summary>
 	public virtual void SetupQuestData(InGameManager.PlacementObject data)
 	{
 		baseData = data;
 		if (data.questData == null) {
 			data.questData = CreateQuestData();
-		}
-		if (data.generateData != null && data.generateData.hp > 0) {
-			MaxHp = data.generateData.hp;
-			Hp = data.generateData.hp;
 		}
 		IsBreakTarget = data.isBreakTarget;
 		IsDefenceTarget = data.isDefenceTarget;

@@ -417,12 +417,8 @@ public class StageManager : Singleton<StageManager>
 		Transform start = GetStartTransform(out is3d);
 		Vector3 position = (start != null) ? start.position : Vector3.zero;
 		Quaternion rotation = (start != null) ? start.rotation : Quaternion.identity;
-		foreach (Player player in Singleton<InGameManager>.I.players)
+		foreach (Player player in Singleton<InGameManager>.I.GetPlayersInIdOrder())
 		{
-			if (player == null)
-			{
-				continue;
-			}
 			player.myTransform.position = position;
 			player.myTransform.rotation = rotation;
 			player.TargetRotate = rotation;

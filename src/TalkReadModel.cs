@@ -19,6 +19,32 @@ public class TalkReadModel : BaseModel
 	}
 	public Param result = new Param();
 
+	/// <summary>
+	/// RequestSendForm.baType: which of the quest's talks was read (b = before, a = after the quest).
+	/// </summary>
+	public enum REQUEST_BA_TYPE_INDEX
+	{
+		BEFORE_TALK = 0,
+		AFTER_TALK = 1,
+	}
+
+	/// <summary>
+	/// RequestSendForm.hard: the difficulty, 1 = hard as in the other requests.
+	/// </summary>
+	public enum REQUEST_TALK_TYPE
+	{
+		NORMAL = 0,
+		HARD = 1,
+	}
+
+	/// <summary>
+	/// Param.reward.rewardType: NONE when reading gave nothing, else a QuestCompleteModel.RewardTypeIndex.
+	/// </summary>
+	public enum REWARD_TYPE
+	{
+		NONE = 0,
+	}
+
 	public class RequestSendForm
 	{
 		public int qid;

@@ -901,4 +901,69 @@ public partial class UI_Area : UIController
 		// モーションアセットの読み込み
 		yield return StartCoroutine( Singleton<ResourceManager>.I.LoadAsync ( paths, m_PlaceCrusade ) );
 	}
+
+	/// <summary>
+	/// Puts one crusade boss under m_BossMonsterRoot and plays its idle. Its assets were loaded by
+	/// LoadAsyncCrusadeTopData under m_PlaceCrusade; breakable parts have none and are skipped.
+	/// The object goes into m_BossMonsters, which CloseCrusadeTOP destroys.
+	/// </summary>
+	IEnumerator PlayMonsterAnimation( CrusadeBosssInfo monsterInfo )
+	{
+		bool isHuman = monsterInfo.id / 10000000 % 10 == 3;
+		if ( !isHuman && Monster.IsBreakablePart( monsterInfo.id ) )
+		{
+			yield break;
+		}
+		string path = isHuman ?
+			CardModel.Param.GetModelPath( monsterInfo.modelId, CardModel.Param.JobStyleScene.InGame ) :
+			AssetModel.Monster.GetAssetPath( monsterInfo.modelId );
+		GameObject prefab = null;
+		yield return StartCoroutine( Singleton<ResourceManager>.I.LoadAsync( path, m_PlaceCrusade, asset => { prefab = asset.asset as GameObject; } ) );
+		if ( prefab == null || m_CrusadeInfo.m_BossMonsterRoot == null )
+		{
+			yield break;
+		}
+
+		GameObject monster = Instantiate( prefab ) as GameObject;
+		monster.transform.parent = m_CrusadeInfo.m_BossMonsterRoot.transform;
+		monster.transform.localPosition = Vector3.zero;
+		monster.transform.localScale = Vector3.one;
+		monster.transform.localRotation = Quaternion.identity;
+		GameObjectHelper.SetLayerRecursively( monster, m_CrusadeInfo.m_BossMonsterRoot.layer );
+		m_CrusadeInfo.m_BossMonsters.Add( monster );
+
+		Animation anim = monster.animation;
+		if ( anim == null )
+		{
+			yield break;
+		}
+		string idleName = null;
+		if ( isHuman )
+		{
+			// The inn idle of its weapon, as LoadMotionsEnemyHuman loaded it.
+			idleName = Motion.GetAnimationNameByType( 0, 2, monsterInfo.modelId / 100000 % 10, CardModel.Param.JobStyleScene.Inn );
+			AnimationClip clip = Singleton<ResourceManager>.I.Load( "Character/Animations/Player/" + idleName + ".anim" ) as AnimationClip;
+			if ( clip != null )
+			{
+				anim.AddClip( clip, idleName );
+			}
+		}
+		else if ( Singleton<GlobalDataManager>.I.monsterMotions.ContainsKey( monsterInfo.id ) )
+		{
+			Singleton<CharacterManager>.I.SetupMonsterMotion( monster, monsterInfo.id );
+			// Motion number 0 (MonsterData.MotionType.Idle) ends the clip name in "000".
+			foreach ( string name in Singleton<GlobalDataManager>.I.monsterMotions[monsterInfo.id] )
+			{
+				if ( name.EndsWith( "000" ) )
+				{
+					idleName = "anm_" + name;
+					break;
+				}
+			}
+		}
+		if ( idleName != null && anim.GetClip( idleName ) != null )
+		{
+			anim.Play( idleName );
+		}
+	}
 }

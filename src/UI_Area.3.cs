@@ -289,6 +289,68 @@ public partial class UI_Area : UIController
 	}
 	#endregion
 
+	/// <summary>
+	/// Rebuilds the quest list of the current location from m_LocationInfo.m_Quests: a row for each
+	/// shown quest, 160 apart from y = 255 as the helper list, and under a cleared quest whose
+	/// after-talk is unread a talk row (a child of the quest row, so it goes with it). A quest row
+	/// makes its quest current and goes to the helper list; a talk row plays the talk, reports it
+	/// read and rebuilds the list. The warning shows when the location has no quest.
+	/// </summary>
+	void UpdateQuestList()
+	{
+		foreach (UI_QuestListItem questListItem in m_LocationInfo.m_QuestListItems)
+		{
+			Destroy(questListItem.gameObject);
+		}
+		m_LocationInfo.m_QuestListItems.Clear();
+		Util.ClearPanelScroll(m_LocationInfo.m_QuestList, Vector3.zero);
+
+		int locationId = Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId;
+		List<QuestModel.Param> quests = m_LocationInfo.m_Quests.FindAll(q => q.locationId == locationId && q.QuestStatus != QuestModel.Param.Status.Undisplayed);
+		int row = 0;
+		for (int i = 0; i < quests.Count; i++)
+		{
+			QuestModel.Param quest = quests[i];
+			GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_QuestListItem")) as GameObject;
+			obj.transform.parent = m_LocationInfo.m_QuestList.transform;
+			obj.transform.localScale = Vector3.one;
+			obj.transform.localPosition = Vector3.up * 255f + Vector3.down * 160f * row++;
+			// "Quest 3-2": the area and the quest's place in the location's list.
+			string questCode = string.Format("{0}-{1}", Singleton<GlobalDataManager>.I.m_CurrentArea.areaId, i + 1);
+			UI_QuestListItem item = obj.GetComponent<UI_QuestListItem>();
+			item.Open(quest, (item_) =>
+			{
+				Singleton<GlobalDataManager>.I.m_CurrentQuest = item_.m_Quest;
+				m_CurrentQuestCode = questCode;
+				ChangePlace(Place.Friend);
+			});
+			m_LocationInfo.m_QuestListItems.Add(item);
+
+			if (quest.IsCleared && !quest.IsComplete)
+			{
+				GameObject talkObj = Instantiate(Resources.Load("UI/Prefabs/UI_QuestListTalkItem")) as GameObject;
+				talkObj.transform.parent = obj.transform;
+				talkObj.transform.localScale = Vector3.one;
+				talkObj.transform.localPosition = Vector3.down * 160f;
+				row++;
+				talkObj.GetComponent<UI_QuestListTalkItem>().Open(quest, (talkItem) =>
+				{
+					string talkName = talkItem.m_Quest.afterTalkEventName;
+					Singleton<UIManager>.I.CommonUI.OpenTalk(talkName, gameObject, () =>
+					{
+						SendTalkReadModel(talkItem, talkName, () =>
+						{
+							talkItem.m_Quest.afterRead = 1;
+							UpdateQuestList();
+							m_LocationInfo.m_ShowParamIndex = ChangeQuestViewMode(m_LocationInfo.m_ShowParamIndex);
+						});
+					});
+				});
+			}
+		}
+		m_LocationInfo.m_ObjWarnNoQuest.SetActive(quests.Count <= 0);
+	}
+
 	void SendTalkReadModel(UI_QuestListTalkItem item, string talkName, System.Action onComplete)
 	{
 		var form = new TalkReadModel.RequestSendForm();
@@ -312,7 +374,7 @@ public partial class UI_Area : UIController
 			{
 				Singleton<GlobalDataManager>.I.m_Player.status = talkRead.result.userStatus;
 
-				if (talkRead.result.reward.rewardType != TalkReadModel.REWARD_TYPE.NONE)
+				if (talkRead.result.reward.rewardType != (int)TalkReadModel.REWARD_TYPE.NONE)
 				{
 					Singleton<OutGameManager>.I.Menu.AreaTalkReadReward.SetupReward(talkRead.result, () =>
 					{

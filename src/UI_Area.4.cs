@@ -778,7 +778,7 @@ public partial class UI_Area : UIController
 								m_LocationInfo.AnimateFromBackWard(delegate
 								{
 									onCompleteToLocation();
-								}, is_banner_animation: false);
+								}, false);
 							}));
 						}));
 					});

@@ -251,9 +251,9 @@ public partial class UI_Area : UIController
 		});
 	}
 
-	private void SetOverAll( bool bEnable )
+	private void SetOverAll( bool on )
 	{
-		m_OverAll.SetActive( bEnable );
+		m_OverAll.SetActive( on );
 	}
 
 	private UI_AreaLocation CreateAreaLocation( Vector2 pos, int locationNo, LocationModel.Param location, QuestModel.Param.Status status, bool isCompletedAndSubMissionComplete, bool isSecret, Texture2D tex, bool isEventIcon = false, LocationGachaModel.Param gacha = null )

@@ -7,6 +7,9 @@ public partial class UI_Area : UIController
 	public interface IHasLocationPrefabObject
 	{
 		GameObject LocationPrefabObject { get; set; }
+		UITexture TextureImage { get; }
+		RenderTexture RenderTexture { get; }
+		Shader RenderShader { get; }
 	}
 
 	[System.Serializable]

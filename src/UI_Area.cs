@@ -328,6 +328,149 @@ public partial class UI_Area : UIController
     }
 
     /// <summary>
+    /// The world, the area and its quest list, the crusade event, the daily bonus and the elite
+    /// rewards are fetched; then the map's assets, the locations and the leader standing at the last
+    /// location. Back from a quest the screen returns where the quest was chosen: the crusade, the
+    /// event list, or the location unless a map talk is pending (DoesNeedBackToMap); otherwise the
+    /// map opens. onComplete gets true once the first place is set.
+    /// </summary>
+    private IEnumerator Open_Impl(Action<bool> onComplete)
+    {
+        bool isDone = false;
+        RequestWorldList(() => RequestAreaList(() => RequestQuestList(() => RequestCrusade(() => isDone = true))));
+        while (!isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        // A failed request retries through its dialog and sets the bonus later.
+        m_DailyBonus = null;
+        StartCoroutine(RequestDailyBonus(bonus => m_DailyBonus = bonus));
+        while (m_DailyBonus == null)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        isDone = false;
+        GetEliteRewards(() => isDone = true);
+        while (!isDone)
+        {
+            yield return new WaitForEndOfFrame();
+        }
+        // The bonus screens wait hidden until the map chain shows them.
+        if (m_DailyBonus.loginBonus != null)
+        {
+            GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_DailyBonus")) as GameObject;
+            obj.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+            obj.transform.localScale = Vector3.one;
+            obj.transform.localPosition = Vector3.zero;
+            obj.SetActive(false);
+            m_DailyBonusUI = obj.GetComponent<UI_DailyBonus>();
+        }
+        if (m_DailyBonus.loginStamp != null)
+        {
+            GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_LoginStamp")) as GameObject;
+            obj.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+            obj.transform.localScale = Vector3.one;
+            obj.transform.localPosition = Vector3.zero;
+            obj.SetActive(false);
+            m_LoginStampUI = obj.GetComponent<UI_LoginStamp>();
+        }
+
+        AreaModel.Param area = Singleton<GlobalDataManager>.I.m_CurrentArea;
+        m_LocationInfo.m_Quests = area.questList.quests;
+        m_FriendInfo.m_HelperInfos = area.questList.friends;
+
+        // The map pictures, the location icons, the epic monsters with their weapons and the map
+        // gachas, kept in m_Resources for the screen's life.
+        List<string> paths = new List<string>();
+        paths.Add(AreaModel.GetImageBGPath(area.areaId));
+        paths.Add(AreaModel.GetImageMapPath(area.areaId));
+        paths.Add(AreaModel.GetImageHolizonPath(area.areaId));
+        foreach (LocationModel.Param location in area.questList.locations)
+        {
+            if (!string.IsNullOrEmpty(location.iconName))
+            {
+                paths.Add(AreaModel.GetImageIconPath(area.areaId, location.iconName));
+            }
+            if (location.IsEpic())
+            {
+                paths.Add(AssetModel.Monster.GetAssetPath(location.epic.monsterId));
+                paths.Add(AssetModel.Monster.GetMotionAssetPath(location.epic.monsterId, location.epic.motionName));
+                paths.Add(AssetModel.EpicMonster.GetMapEffectAssetPath(location.epic.epicId));
+                paths.Add(AssetModel.EpicMonster.GetWeaponAssetPath(location.epic.weapon.weaponId));
+            }
+        }
+        foreach (LocationGachaModel.Param gacha in area.questList.mapGachas)
+        {
+            paths.Add(gacha.getPrefabString());
+            paths.Add(gacha.getEffectPrefabString());
+        }
+        yield return StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(paths, this, assets => m_Resources = assets));
+        m_MapInfo.m_BG.mainTexture = m_Resources.results[AreaModel.GetImageBGPath(area.areaId)].asset as Texture;
+        m_MapInfo.m_Map.mainTexture = m_Resources.results[AreaModel.GetImageMapPath(area.areaId)].asset as Texture;
+        m_MapInfo.m_Holizon.mainTexture = m_Resources.results[AreaModel.GetImageHolizonPath(area.areaId)].asset as Texture;
+
+        GameObject dropWeapon = Instantiate(Resources.Load("UI/Prefabs/UI_DropWeapon")) as GameObject;
+        dropWeapon.transform.parent = m_LocationInfo.m_DropWeaponLocator;
+        dropWeapon.transform.localScale = Vector3.one;
+        dropWeapon.transform.localPosition = Vector3.zero;
+        dropWeapon.SetActive(false);
+        m_DropWeapon = dropWeapon.GetComponent<UI_DropWeapon>();
+
+        // The leader walks the map's paths (WalkCharacter).
+        yield return StartCoroutine(Singleton<CharacterManager>.I.LoadLeaderUnitArea());
+        UnitModel.Param leader = Singleton<GlobalDataManager>.I.m_Player.CurrentDeck.HandLeaderUnit;
+        m_MapInfo.m_Character = Singleton<CharacterManager>.I.PopAreaCharacter(leader, Vector3.zero, Quaternion.identity, m_MapInfo.m_CharacterAdjust.layer);
+        m_MapInfo.m_Character.transform.parent = m_MapInfo.m_CharacterAdjust.transform;
+        m_MapInfo.m_Character.transform.localPosition = Vector3.zero;
+        m_MapInfo.m_Character.TargetRotate = Quaternion.AngleAxis(m_MapInfo.m_CharaSlant, Vector3.right) * Quaternion.AngleAxis(180f, Vector3.down);
+
+        AreaLocationEventUpdate();
+        if (area.IsEvent)
+        {
+            // The event icon has no location; a tap opens the event list.
+            m_AreaLocations.Add(CreateAreaLocation(area.eventIconPos, m_AreaLocations.Count, null, QuestModel.Param.Status.Undisplayed, false, false, null, true));
+        }
+        int lastLocationId = Singleton<GlobalDataManager>.I.m_CommonSaveData.lastLocationId;
+        int lastLocationNo = m_AreaLocations.FindIndex(l => l.m_Location != null && l.m_Location.locationId == lastLocationId);
+        m_CurrentLocationNo = Mathf.Max(0, lastLocationNo);
+        if (m_AreaLocations.Count > 0)
+        {
+            m_AreaLocations[m_CurrentLocationNo].PlayAnimation();
+            WalkCharacter(-1, m_CurrentLocationNo);
+            MoveCameraToCurrentLocation(null);
+        }
+        SetupMapInAnimationFirst();
+
+        bool isBackFromQuest = Singleton<SceneManager>.I.IsTargetOldScene(SceneManager.Scene.InGame);
+        GlobalDataManager.CommonSaveData save = Singleton<GlobalDataManager>.I.m_CommonSaveData;
+        if (save.isCrusadeMode && Singleton<GlobalDataManager>.I.crusadeEventId > 0)
+        {
+            isOpenCrusade = true;
+            RequestCrusadeEvent(() => ChangePlace(Place.Crusade));
+        }
+        else if (save.isLastQuestEvent)
+        {
+            // Read once: the event list opens after an event quest (or from a news link).
+            save.isLastQuestEvent = false;
+            RequestEventQuestList();
+        }
+        else if (isBackFromQuest && lastLocationNo >= 0 && !DoesNeedBackToMap())
+        {
+            Singleton<GlobalDataManager>.I.m_CurrentLocation = m_AreaLocations[lastLocationNo].m_Location;
+            save.isEventMode = false;
+            ChangePlace(Place.Location);
+        }
+        else
+        {
+            ChangePlace(Place.Map);
+        }
+        if (onComplete != null)
+        {
+            onComplete(true);
+        }
+    }
+
+    /// <summary>
     /// Returns true when the location has no quests at all, since nothing can clear allCleared.
     /// </summary>
     private bool IsLocationCompleted(int locationId)
@@ -416,6 +559,40 @@ public partial class UI_Area : UIController
                     if (sel == Dialog.Result.Yes)
                     {
                         RequestAreaList(onComplete);
+                    }
+                    else
+                    {
+                        SceneManager.ChangeOutGame(OutGameManager.Scene.Fatal);
+                    }
+                });
+            }
+        }, string.Empty);
+    }
+
+    /// <summary>
+    /// The current area's quests, locations, map gachas and helpers (hard ones when the area is
+    /// cleared and hard was played last) go into m_CurrentArea.questList.
+    /// </summary>
+    private void RequestQuestList(Action onComplete)
+    {
+        QuestListSendParam sendParam = new QuestListSendParam();
+        sendParam.wid = Singleton<GlobalDataManager>.I.m_CurrentWorld.worldId;
+        sendParam.aid = Singleton<GlobalDataManager>.I.m_CurrentArea.areaId;
+        sendParam.hard = (Singleton<GlobalDataManager>.I.m_CurrentArea.AreaStatus == AreaModel.Param.Status.Cleared && Singleton<GlobalDataManager>.I.m_CommonSaveData.isLastDifficultHard) ? 1 : 0;
+        Singleton<NetworkManager>.I.Request<QuestListSendParam, QuestListModel>(QuestListModel.URL, sendParam, delegate (QuestListModel ret)
+        {
+            if (ret.Error == App.Network.Error.None)
+            {
+                Singleton<GlobalDataManager>.I.m_CurrentArea.questList = ret.result;
+                onComplete();
+            }
+            else
+            {
+                Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.YesNo, ret.Error, delegate (Dialog.Result sel)
+                {
+                    if (sel == Dialog.Result.Yes)
+                    {
+                        RequestQuestList(onComplete);
                     }
                     else
                     {
@@ -531,7 +708,7 @@ public partial class UI_Area : UIController
                     if (error == App.Network.Error.None)
                     {
                         Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
-                        SetOverAll(flg: true);
+                        SetOverAll(on: true);
                         // The chosen deck and whether this quest came from event mode are saved
                         // before the scene change, since this screen is destroyed by it.
                         Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo = m_DeckInfo.m_CurrentDeckNo;
@@ -540,7 +717,7 @@ public partial class UI_Area : UIController
                         Singleton<SoundManager>.I.Play(SoundManager.JINGLE.Missionstart, false);
                         Singleton<SoundManager>.I.StopBGM(0f);
                         Singleton<CoopManager>.I.Clear();
-                        Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.GoToInGame, isShowLoading: true);
+                        Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.GoToInGame, true);
                     }
                     else
                     {

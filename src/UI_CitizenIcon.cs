@@ -117,12 +117,12 @@ public class UI_CitizenIcon : MonoBehaviour
         eventLogoCollider = eventLogoObject.GetComponent<BoxCollider>();
         // The balloon shows when any of talk events 0 to 4 is viewable, or when love has reached
         // loveMax and event 5 is still unreleased.
-        if ((card.talkEventName0Status == (int)CardModel.TalkEventStatus.Viewable) ||
-            (card.talkEventName1Status == (int)CardModel.TalkEventStatus.Viewable) ||
-            (card.talkEventName2Status == (int)CardModel.TalkEventStatus.Viewable) ||
-            (card.talkEventName3Status == (int)CardModel.TalkEventStatus.Viewable) ||
-            (card.talkEventName4Status == (int)CardModel.TalkEventStatus.Viewable) ||
-            ((card.loveMax <= card.love) && (card.talkEventName5Status == (int)CardModel.TalkEventStatus.Unreleased)))
+        if ((card.talkEventName0Status == (int)CardModel.Param.TalkEventStatus.Open) ||
+            (card.talkEventName1Status == (int)CardModel.Param.TalkEventStatus.Open) ||
+            (card.talkEventName2Status == (int)CardModel.Param.TalkEventStatus.Open) ||
+            (card.talkEventName3Status == (int)CardModel.Param.TalkEventStatus.Open) ||
+            (card.talkEventName4Status == (int)CardModel.Param.TalkEventStatus.Open) ||
+            ((card.loveMax <= card.love) && (card.talkEventName5Status == (int)CardModel.Param.TalkEventStatus.Lock)))
         {
             ShowEventIcon(true);
         }

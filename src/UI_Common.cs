@@ -68,7 +68,7 @@ public class UI_Common : MonoBehaviour
 		m_IsNextNoImageHint = true;
 	}
 
-	public void OpenDialog(Dialog.Type type, string message, Action<Dialog.Result> onComplete, bool timeStop = true)
+	public void OpenDialog(Dialog.Type type, string message, Action<Dialog.Result> onComplete = null, bool timeStop = true)
 	{
 		m_Dialog.Open(type, string.Empty, message, onComplete, timeStop);
 	}
@@ -77,7 +77,7 @@ public class UI_Common : MonoBehaviour
 	/// A request's error: its text is the message of the same name (ERR_UNKNOWN for the client's
 	/// own codes).
 	/// </summary>
-	public void OpenDialog(Dialog.Type type, Error error, Action<Dialog.Result> onComplete, bool timeStop = true)
+	public void OpenDialog(Dialog.Type type, Error error, Action<Dialog.Result> onComplete = null, bool timeStop = true)
 	{
 		OpenDialog(type, GetErrorMessage(error), onComplete, timeStop);
 	}

@@ -13,7 +13,8 @@ public class UI_EventLog : CachedObject {
 		Idle,
 		Move,
 		Remove,
-		DestroyWait
+		DestroyWait,
+		Hide
 	}
 
 	public const float	hight = 32f;

@@ -190,9 +190,9 @@ public class UI_WeaponTradeDetail : MonoBehaviour
                 // The model is moved onto the SystemGUI layer so the UI camera renders it.
                 Util.SetLayerInChildren(m_WeaponObject.transform, "SystemGUI");
 
-                m_WeaponObject.transform.localPosition = WeaponPositionTable[m_Weapon.WeaponType - 1];
-                m_WeaponObject.transform.localScale = WeaponScaleTable[m_Weapon.WeaponType - 1];
-                m_WeaponObject.transform.localRotation = WeaponRotationTable[m_Weapon.WeaponType - 1];
+                m_WeaponObject.transform.localPosition = WeaponPositionTable[(int)m_Weapon.WeaponType - 1];
+                m_WeaponObject.transform.localScale = WeaponScaleTable[(int)m_Weapon.WeaponType - 1];
+                m_WeaponObject.transform.localRotation = WeaponRotationTable[(int)m_Weapon.WeaponType - 1];
             }, true, false, true
             ));
         }

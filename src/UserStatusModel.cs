@@ -153,7 +153,7 @@ public class UserStatusModel : BaseModel {
 		/// cast of a very large gap can overflow.
 		/// </summary>
 		public int restBonusCurrentPoints { get {
-				int data = (int) ((DateTime.Now.Ticks - lastUpdate) / DateTime.TicksPerSecond);
+				int data = (int) ((DateTime.Now.Ticks - lastUpdate) / TimeSpan.TicksPerSecond);
 				return restBonusPoints + data;
 			}}
 		/// <summary>

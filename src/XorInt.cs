@@ -32,6 +32,11 @@ public struct XorInt
 		return ((int)this).ToString();
 	}
 
+	public string ToString(string format)
+	{
+		return ((int)this).ToString(format);
+	}
+
 	private class Converter : JsonConverter<XorInt>
 	{
 		public override XorInt ReadJson(JsonReader reader, Type objectType, XorInt existingValue, bool hasExistingValue, JsonSerializer serializer)

@@ -3,7 +3,7 @@ namespace Message
 	/// <summary>
 	/// Each member's number is its index into the text lookup table, so the numbers, not the names,
 	/// must stay in step with that table. Every member has an explicit value, and the values run
-	/// from 0 to 1560 without gaps. New entries should be appended before MAX_NUM rather than
+	/// from 0 to 1564 without gaps. New entries should be appended before MAX_NUM rather than
 	/// inserted into their topical group; inserting would shift every later index and make each
 	/// text resolve to the wrong row.
 	/// </summary>
@@ -1654,12 +1654,16 @@ namespace Message
 		CMN_TRIBE = 1557,
 		CMN_CHARTYPE = 1558,
 		WEAPON_EVO_CONFIRM_WEAPON = 1559,
+		GACHA_LOCATION_LOCK_DIALOG_CHARACTER = 1560,
+		GACHA_LOCATION_LOCK_DIALOG_WEAPON = 1561,
+		GACHA_LOCATION_OK_DIALOG_CHARACTER = 1562,
+		GACHA_LOCATION_OK_DIALOG_WEAPON = 1563,
 		/// <summary>
-		/// MAX_NUM is not a message. Its value, 1560, is the number of real entries (0 to 1559), so
+		/// MAX_NUM is not a message. Its value, 1564, is the number of real entries (0 to 1563), so
 		/// it serves as the table length and as the exclusive upper bound when checking an index.
 		/// It must stay last and keep a value one greater than the final real entry. Looking it up
 		/// as a text would read one row past the end.
 		/// </summary>
-		MAX_NUM = 1560,
+		MAX_NUM = 1564,
 	};
 }

@@ -104,11 +104,5 @@ namespace UnityEngine
 		{
 			foreach (AnimationState s in states) s.Halt();
 		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = this[name];
-			if (s != null) s.Halt();
-		}
 	}
 }

@@ -12,6 +12,7 @@ namespace UnityEngine
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
 		public Color backgroundColor { get; set; } = Color.black;
+		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public int eventMask { get; set; } = -1;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);

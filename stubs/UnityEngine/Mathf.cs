@@ -11,8 +11,7 @@ namespace UnityEngine
 		public static float Sin(float f) { return (float)System.Math.Sin(f); }
 		public static float Cos(float f) { return (float)System.Math.Cos(f); }
 		public static float Tan(float f) { return (float)System.Math.Tan(f); }
-		public static float Asin(float f) { return (float)System.Math.Asin(f); }
-		public static float Acos(float f) { return (float)System.Math.Acos(f); }
+		internal static float Acos(float f) { return (float)System.Math.Acos(f); }
 		public static float Atan(float f) { return (float)System.Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
@@ -43,9 +42,6 @@ namespace UnityEngine
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-
-		// Blends angles in degrees along the shorter way round.
-		public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
 
 		// Shortest signed difference between two angles in degrees, in -180..180.
 		public static float DeltaAngle(float current, float target)

@@ -54,6 +54,12 @@ namespace UnityEngine
 			EngineLoop.QueueDestroy(obj, t);
 		}
 
+		// The older name of Destroy.
+		public static void DestroyObject(Object obj)
+		{
+			Destroy(obj);
+		}
+
 		public static void DestroyImmediate(Object obj)
 		{
 			EngineLoop.DestroyNow(obj);
