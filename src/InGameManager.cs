@@ -392,6 +392,10 @@ public class InGameManager : Singleton<InGameManager>
 		generate = Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest;
 		TimeAttackRestTime = IsTimeAttack ? generate.timeAttackTime : 0.0f;
 		SetupLeaderSkills();
+		if (Singleton<GlobalDataManager>.I.placementObjectDatas == null)
+		{
+			yield return StartCoroutine(Singleton<GlobalDataManager>.I.LoadPlacementObjectData(null));
+		}
 		SetupStages();
 
 		Singleton<CharacterManager>.I.Init();
@@ -401,6 +405,7 @@ public class InGameManager : Singleton<InGameManager>
 		SetupUI();
 		SetupPlayers();
 		InGameUI.SetupPlayerInfos();
+		AttachPlayerInfos();
 		InGameUI.SetupQuestInfos();
 
 		if (!Singleton<StageManager>.IsValid())
@@ -535,6 +540,27 @@ public class InGameManager : Singleton<InGameManager>
 			data.questData.maxHp = generateData.hp;
 		}
 		return data;
+	}
+
+	/// <summary>
+	/// HUD のキャラクター表示にプレイヤーを付ける (UI slot of each player; the helper's portrait
+	/// shows the helper), then lays the portraits out again now that they have their players.
+	/// </summary>
+	private void AttachPlayerInfos()
+	{
+		foreach (Player player in players)
+		{
+			int uiSlotNo = (player != null) ? InGameUI.GetUISlotNo(player.PlayerSlotNo) : -1;
+			if (uiSlotNo >= 0 && uiSlotNo < InGameUI.playerInfos.Length)
+			{
+				InGameUI.playerInfos[uiSlotNo].AttachPlayer(player);
+			}
+		}
+		if (Singleton<CharacterManager>.I.helper != null)
+		{
+			InGameUI.uiInGameHelper.AttachPlayer((Player)Singleton<CharacterManager>.I.helper);
+		}
+		InGameUI.SetupTransforms(InGameUI.GetUISlotNo(CurrentCharacterSlotNo));
 	}
 
 	/// <summary>HUD を作る</summary>

@@ -110,6 +110,11 @@ public class Monster : Character
 
 	protected override void Awake()
 	{
+		// Every monster model plays its motions through an Animation (a bare model is given one).
+		if (null == animation) {
+			gameObject.AddComponent<Animation>();
+		}
+
 		base.Awake();
 
 		// A coop boss gets the synced context (CharacterManager) in place of this one.

@@ -24,6 +24,13 @@ public class SceneManager : Singleton<SceneManager>
 	//!< 一つ前のシーン.
 	public static Scene OldScene { get; private set; }
 
+	protected override void Awake()
+	{
+		base.Awake();
+		// The Common scene (the managers) stays loaded under every scene loaded after it.
+		DontDestroyOnLoad(gameObject);
+	}
+
 	void Start()
 	{
 		// The Common scene holds the managers; from it the game goes on to the scene that

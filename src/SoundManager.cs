@@ -137,9 +137,10 @@ public class SoundManager : Singleton<SoundManager>
 	JINGLE? m_LastJingle = null;
 	string m_LastVoice = string.Empty;
 
-	float m_VolumeBGM = 1f;
-	float m_VolumeSE = 1f;
-	float m_VolumeVoice = 1f;
+	//!< 音量: the config's (GlobalDataManager.m_Config), which the options show and the save data keeps.
+	float m_VolumeBGM { get { return Singleton<GlobalDataManager>.I.m_Config.volumeBgm; } set { Singleton<GlobalDataManager>.I.m_Config.volumeBgm = value; } }
+	float m_VolumeSE { get { return Singleton<GlobalDataManager>.I.m_Config.volumeSe; } set { Singleton<GlobalDataManager>.I.m_Config.volumeSe = value; } }
+	float m_VolumeVoice { get { return Singleton<GlobalDataManager>.I.m_Config.volumeVoice; } set { Singleton<GlobalDataManager>.I.m_Config.volumeVoice = value; } }
 
 	//!< ボイスのアセットパス.
 	public static string GetAssetVoicePath(int cardId, VoiceType type)

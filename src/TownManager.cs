@@ -250,6 +250,7 @@ public class TownManager : Singleton<TownManager>
 		yield return StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(paths, this));
 
 		MainCamera.enabled = true;
+		Singleton<CharacterManager>.I.Init();
 		CreateField();
 		foreach (TownModel.BuiltBuildingInfo info in town.userCityBuildingArr)
 		{
@@ -262,6 +263,8 @@ public class TownManager : Singleton<TownManager>
 
 		if (!IsFriendTown)
 		{
+			// 大工 (monster 80) のモーション一覧が LoadCarpenter の前に要る
+			yield return StartCoroutine(Singleton<GlobalDataManager>.I.LoadMonsterMotions(new List<int>() { 80 }, null, false, this));
 			yield return StartCoroutine(Singleton<CharacterManager>.I.LoadCarpenter());
 			for (int i = 0; i < town.carpenterNum; i++)
 			{

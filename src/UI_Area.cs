@@ -336,6 +336,14 @@ public partial class UI_Area : UIController
     /// </summary>
     private IEnumerator Open_Impl(Action<bool> onComplete)
     {
+        // The world and area chosen on the world map (or played last) are the ones picked again
+        // from the fresh lists.
+        GlobalDataManager data = Singleton<GlobalDataManager>.I;
+        if (data.m_CurrentWorld != null && data.m_CurrentArea != null)
+        {
+            data.m_CommonSaveData.lastWorldId = data.m_CurrentWorld.worldId;
+            data.m_CommonSaveData.lastAreaId = data.m_CurrentArea.areaId;
+        }
         bool isDone = false;
         RequestWorldList(() => RequestAreaList(() => RequestQuestList(() => RequestCrusade(() => isDone = true))));
         while (!isDone)

@@ -23,7 +23,8 @@ public class UI_Inn : UIController
 		{
 			yield break;
 		}
-		yield return StartCoroutine(Singleton<ResourceManager>.I.LoadAsync(BGPath, this, (asset) =>
+		// Run by OutGameManager's coroutine: the inn itself is hidden then and cannot run one.
+		yield return Singleton<ResourceManager>.I.LoadAsync(BGPath, this, (asset) =>
 		{
 			GameObject prefab = asset.asset as GameObject;
 			if (prefab != null)
@@ -33,7 +34,7 @@ public class UI_Inn : UIController
 				m_BG.transform.localPosition = Vector3.zero;
 				m_BG.transform.localScale = Vector3.one;
 			}
-		}));
+		});
 	}
 
 	/// <summary>

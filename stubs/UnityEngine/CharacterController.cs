@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.CharacterController): an upright capsule that moves its object as told,
-// without colliding, sliding or falling.
+// without colliding or sliding; moving down, it stands on the top of a solid (not trigger) collider beneath it.
 namespace UnityEngine
 {
 	public class CharacterController : Collider
@@ -12,7 +12,19 @@ namespace UnityEngine
 
 		public void Move(Vector3 motion)
 		{
-			transform.position = transform.position + motion;
+			Vector3 next = transform.position + motion;
+			if (motion.y < 0f)
+			{
+				float bottom = transform.position.y + stepOffset;
+				foreach (Collider c in Object.FindObjectsOfType<Collider>())
+				{
+					Vector3 min, max;
+					if (c == this || c is CharacterController || c.isTrigger || !c.enabled || !c.GetWorldBox(out min, out max)) continue;
+					if (next.x < min.x || next.x > max.x || next.z < min.z || next.z > max.z) continue;
+					if (max.y <= bottom && max.y > next.y) next.y = max.y;
+				}
+			}
+			transform.position = next;
 		}
 
 		// Moves along the ground at a speed per second; the upward part is ignored.

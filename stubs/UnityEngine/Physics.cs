@@ -35,10 +35,11 @@ namespace UnityEngine
 			return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
 		}
 
-		// Every collider the sphere touches on its way, those it touches at the start with distance 0.
+		// Every collider the sphere touches on its way; as in the Unity 4 the game is written for (Component.renderer),
+		// not those it overlaps at the start (MoveObject casts from inside its own box).
 		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float maxDistance)
 		{
-			return Cast(origin, direction.normalized, radius, maxDistance, ~(1 << IgnoreRaycastLayer), true).ToArray();
+			return Cast(origin, direction.normalized, radius, maxDistance, ~(1 << IgnoreRaycastLayer), false).ToArray();
 		}
 
 		// Casts a ray, or a sphere of the radius (each box grown by it), against each collider's world box.

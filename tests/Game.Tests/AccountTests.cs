@@ -1,0 +1,170 @@
+using System;
+using System.Linq;
+using App.Network;
+using UnityEngine;
+using Xunit;
+
+public class AccountTests
+{
+	static GameObject Open(string prefab)
+	{
+		GameObject go = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/" + prefab)) as GameObject;
+		go.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+		return go;
+	}
+
+	static string Body(GameHarness h, string path)
+	{
+		return h.Server.Received.Last(r => r.Key == path).Value;
+	}
+
+	[Fact]
+	public void AnAccountIsRegisteredNamedAndSet()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		GlobalDataManager g = Singleton<GlobalDataManager>.I;
+
+		// register: the reply's tutorial step, server time and language are applied
+		h.Reply("ajax/regist/create", new { result = new { userId = 7, userInfo = new { id = 7, name = UserInfoModel.SYS_DEFAULT_NAME } }, tutorial = 1, st = 1600000000, languageId = 2 });
+		UserRegisterModel reg = OutGameSetup.Send<UserRegisterSendParam, UserRegisterModel>(UserRegisterModel.URL, new UserRegisterSendParam { region = 3 });
+		Assert.Contains("\"region\":3", Body(h, "ajax/regist/create"));
+		Assert.Equal(1, g.m_Tutorial.step);
+		Assert.InRange((g.m_CurrentTime - GlobalDataManager.UnixEpoch.AddSeconds(1600000000)).TotalSeconds, 0, 60);
+		g.m_Player.info = reg.result.userInfo;
+		Assert.Equal(2, g.PlayerLanguageId);
+		Assert.False(g.IsNameRegistered());
+
+		// user name: typed, confirmed, sent; the reply's user info becomes the player's
+		GameObject nameInput = Open("UI_InputUserName");
+		bool nameClosed = false;
+		nameInput.GetComponent<UI_InputUserName>().m_OnClose = () => nameClosed = true;
+		nameInput.transform.Find("Input Name").GetComponent<UIInput>().value = "Alice";
+		h.Reply("ajax/user/updatename", new { result = new { userInfo = new { id = 7, name = "Alice" } } });
+		OutGameSetup.Press(nameInput, "Button OK");
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(GameHarness.RunUntil(() => nameClosed));
+		Assert.Contains("\"name\":\"Alice\"", Body(h, "ajax/user/updatename"));
+		Assert.True(g.IsNameRegistered());
+
+		// birthday, comment and password check
+		h.Reply("ajax/user/birthday", new { result = new { id = 7, birthday = "2000-01-02" } });
+		Assert.Equal("2000-01-02", OutGameSetup.Send<UserRegisterBirthdaySendParam, UserBirthdayModel>(UserBirthdayModel.URL, new UserRegisterBirthdaySendParam { year = "2000", month = "1", day = "2" }).result.birthday);
+		h.Reply("ajax/user/updatecomment", new { result = new { id = 7, comment = "hi" } });
+		Assert.Equal("hi", OutGameSetup.Send<UserUpadateCommentSendParam, UserUpadateCommentModel>(UserUpadateCommentModel.URL, new UserUpadateCommentSendParam()).result.comment);
+		h.Reply("ajax/user/checkpassword", new { result = new { bCorrect = true } });
+		Assert.True(OutGameSetup.Send<UserCheckPasswordSendParam, UserCheckPasswordModel>(UserCheckPasswordModel.URL, new UserCheckPasswordSendParam { password = "pw" }).result.bCorrect);
+		Assert.Contains("\"password\":\"pw\"", Body(h, "ajax/user/checkpassword"));
+
+		// stopper: set from the options once the server has confirmed it
+		GameObject option = Open("UI_Option");
+		option.GetComponent<UI_Option>().Open(false, null);
+		h.Reply("ajax/user/setstopper", new { result = new { success = 1 } });
+		OutGameSetup.Press(option, "Group Stopper/Button Stopper ON");
+		OutGameSetup.Answer("OnButtonOK");
+		Assert.True(g.m_Player.info.IsStopperSet);
+		Assert.False(option.transform.Find("Group Stopper/Button Stopper ON").GetComponent<Collider>().enabled);
+
+		// language: saved, then the game restarts from the empty scene
+		h.Reply("ajax/user/setuserlanguage", new { result = new { success = true } });
+		g.UpdateUserLanguage(3);
+		Assert.True(GameHarness.RunUntil(() => Application.loadedLevelName == "EmptyScene"));
+		Assert.Contains("\"languageId\":3", Body(h, "ajax/user/setuserlanguage"));
+		Assert.Equal(3, SaveData.GetInt(SaveData.Key.Language));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void RepliesApplyOnlyWhatTheServerSent()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		GlobalDataManager g = Singleton<GlobalDataManager>.I;
+		g.m_Tutorial.step = 4;
+		g.m_Player.info.id = 7;
+		g.PlayerLanguageId = 2;
+		h.Reply("ajax/user/setstopper", new { error = (int)App.Network.Error.ERR_USER_SETSTOPPER_DB_ERROR });
+		UserSetStopperModel ret = null;
+		Singleton<NetworkManager>.I.Request<UserSetStopperModel>(UserSetStopperModel.URL, r => ret = r);
+		Assert.True(GameHarness.RunUntil(() => ret != null));
+		Assert.Equal(App.Network.Error.ERR_USER_SETSTOPPER_DB_ERROR, ret.Error);
+		Assert.Equal(4, g.m_Tutorial.step);
+		Assert.Equal(2, g.PlayerLanguageId);
+	}
+
+	[Fact]
+	public void AStopperErrorLeavesTheStopperAsItWas()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		GameObject option = Open("UI_Option");
+		option.GetComponent<UI_Option>().Open(false, null);
+
+		// the server's own refusal: told, nothing changes
+		h.Reply("ajax/user/setstopper", new { error = (int)App.Network.Error.ERR_USER_SETSTOPPER_DB_ERROR });
+		OutGameSetup.Press(option, "Group Stopper/Button Stopper ON");
+		OutGameSetup.Answer("OnButtonOK");
+		Assert.False(Singleton<GlobalDataManager>.I.m_Player.info.IsStopperSet);
+		Assert.True(option.transform.Find("Group Stopper/Button Stopper ON").GetComponent<Collider>().enabled);
+
+		// no answer: asked to retry; Yes sends again, No leaves for the fatal screen
+		System.IO.File.Delete(System.IO.Path.Combine(h.Server.Folder, "ajax/user/setstopper.json"));
+		OutGameSetup.Press(option, "Group Stopper/Button Stopper ON");
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(OutGameSetup.DialogOpen());
+		Assert.Equal(3, h.Server.Received.Count(r => r.Key == "ajax/user/setstopper"));
+		Assert.True(Singleton<UIManager>.I.CommonUI.FrontalCollider);
+		OutGameSetup.Answer("OnButtonNo");
+		Assert.Equal(OutGameManager.Scene.Fatal, OutGameManager.m_DefaultScene);
+		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;	// the screen a boot opens, for the tests after
+		Assert.False(Singleton<GlobalDataManager>.I.m_Player.info.IsStopperSet);
+	}
+
+	[Fact]
+	public void AFailedLanguageChangeKeepsTheLanguage()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		Singleton<GlobalDataManager>.I.m_Player.info.id = 7;
+		Singleton<GlobalDataManager>.I.UpdateUserLanguage(3);
+		OutGameSetup.Answer("OnButtonNo");
+		Assert.Equal(OutGameManager.Scene.Fatal, OutGameManager.m_DefaultScene);
+		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;	// the screen a boot opens, for the tests after
+		Assert.Equal(1, SaveData.GetInt(SaveData.Key.Language, 1));
+	}
+
+	[Fact]
+	public void TheReservedNameIsRefused()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		GameObject nameInput = Open("UI_InputUserName");
+		nameInput.transform.Find("Input Name").GetComponent<UIInput>().value = UserInfoModel.SYS_DEFAULT_NAME;
+		OutGameSetup.Press(nameInput, "Button OK");
+		OutGameSetup.Answer("OnButtonOK");
+		GameHarness.RunUntil(() => false, 10);
+		Assert.Empty(h.Server.Received);
+	}
+
+	[Fact]
+	public void TheParentalLockNeedsThePasswordTwice()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		GameObject option = Open("UI_Option");
+		option.GetComponent<UI_Option>().Open(false, null);
+		OutGameSetup.Press(option, "Group Parent/Button Parent ON");
+		GameObject lockDialog = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[5].transform.GetChild(0).gameObject;
+		lockDialog.transform.Find("Input Password").GetComponent<UIInput>().value = "1234";
+		lockDialog.transform.Find("Input Confirm").GetComponent<UIInput>().value = "1235";
+		OutGameSetup.Press(lockDialog, "Button OK");
+		GameHarness.RunUntil(() => false, 10);
+		Assert.Empty(h.Server.Received);
+
+		h.Reply("ajax/user/resetparentpass", new { result = new { success = 1 } });
+		lockDialog.transform.Find("Input Confirm").GetComponent<UIInput>().value = "1234";
+		OutGameSetup.Press(lockDialog, "Button OK");
+		Assert.True(GameHarness.RunUntil(() => Singleton<GlobalDataManager>.I.m_Player.info.IsParentPassSet));
+		Assert.Contains("\"password\":\"1234\"", Body(h, "ajax/user/resetparentpass"));
+	}
+}

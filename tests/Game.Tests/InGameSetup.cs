@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// An in-game world for tests, joined as the game joins it: the common managers, the user's party
+/// and a generated one-stage quest in GlobalDataManager, then the InGame scene's InGameManager,
+/// whose Start builds the stage, the players and the HUD and starts StageManager's flow.
+/// </summary>
+public static class InGameSetup
+{
+	public const int StageId = 1;				// src/Resources/Stage/00000001.asset.json
+	public const int SwordCardId = 10100000;	// a sword user (CardModel.cIdToWeaponType)
+	public const int MonsterId = 10010;			// src/Resources/Data/MonsterTable: a small monster (LowMonster)
+
+	/// <summary>
+	/// The Common scene's managers, and a plain UI root (UIManager with the common UI's object
+	/// layer and message dialog) in place of the boot scene's.
+	/// </summary>
+	public static void Managers()
+	{
+		GameObject common = GameHarness.Create("Common", typeof(App.Network.NetworkManager), typeof(GlobalDataManager), typeof(ResourceManager), typeof(TimeManager),
+			typeof(SoundManager), typeof(EffectManager), typeof(CoopManager), typeof(CameraManager), typeof(CachedObjectManager), typeof(MessageManager), typeof(GraphicsManager), typeof(TransitionManager), typeof(CharacterManager));
+		GameObject ui = new GameObject("UIRoot");
+		ui.transform.parent = common.transform;
+		UIManager uiManager = ui.AddComponent<UIManager>();
+		Set(uiManager, "m_UIParent", Child(ui, "UIParent"));
+		Set(uiManager, "m_SystemGUIParent", Child(ui, "SystemGUIParent"));
+		Set(uiManager, "m_UIHpBars", Child(ui, "HpBars").AddComponent<UIPanel>());
+		Set(uiManager, "m_BossHpBar", Child(ui, "BossHpBar"));
+		UI_Common commonUI = Child(ui, "CommonUI").AddComponent<UI_Common>();
+		commonUI.m_ObjectLayer = new GameObject[] { Child(commonUI.gameObject, "GameGUI") };
+		GameObject dialogObj = Child(commonUI.gameObject, "Dialog");
+		Dialog dialog = dialogObj.AddComponent<Dialog>();
+		Set(dialog, "m_LabelBody", Child(dialogObj, "Body").AddComponent<UILabel>());
+		foreach (string button in new[] { "OK", "Yes", "No" })
+		{
+			Set(dialog, "m_Button" + button, Child(dialogObj, button));
+		}
+		dialogObj.SetActive(false);
+		Set(commonUI, "m_Dialog", dialog);
+		GameObject line = Child(commonUI.gameObject, "LineDialog");
+		line.SetActive(false);
+		Set(commonUI, "m_LineDialog", line.AddComponent<UI_LineDialog>());
+		Set(uiManager, "m_CommonUI", commonUI);
+	}
+
+	/// <summary>The InGame scene's cameras: the field camera (3D) and the UI camera (2D).</summary>
+	static void Cameras()
+	{
+		CameraManager cameras = Singleton<CameraManager>.I;
+		cameras.root3D = GameHarness.Create("FieldCamera", typeof(Camera), typeof(FieldCamera)).GetComponent<Camera>();
+		cameras.root2D = GameHarness.Create("UICamera", typeof(Camera)).GetComponent<Camera>();
+	}
+
+	/// <summary>
+	/// A party member (level 1, one-hit combo, the default weapon of the card's weapon type);
+	/// skillId is its first action skill (-1: none).
+	/// </summary>
+	public static UnitModel.Param Unit(int cardId, int order, int hp = 1000, int atk = 100, int def = 50, int skillId = -1)
+	{
+		UnitModel.Param unit = new UnitModel.Param();
+		unit.order = order;
+		unit.Card = new CardModel.Param { cardId = cardId, modelId = cardId, level = 1, hp = hp, sp = 100, atk = atk, def = def, hit = 100, agi = 100, comboNum = 1, asId1 = skillId };
+		unit.Weapon = null;
+		return unit;
+	}
+
+	/// <summary>
+	/// A quest of one stage with the given enemies (monster ids), for the user's party.
+	/// </summary>
+	public static QuestGenerateModel.Param Quest(params int[] monsterIds)
+	{
+		QuestGenerateModel.Param quest = new QuestGenerateModel.Param();
+		QuestGenerateModel.Stage stage = new QuestGenerateModel.Stage { stageId = StageId };
+		for (int i = 0; i < monsterIds.Length; i++)
+		{
+			stage.enemies.Add(new QuestGenerateModel.Stage.Enemy { id = i + 1, spawnId = 1, smonId = i + 1, appear = 0 });
+			stage.enemyParams.Add(new QuestGenerateModel.Stage.EnemyParam { smonId = i + 1, monsterId = monsterIds[i], hp = 500, atk = 80, def = 20, hit = 100, agi = 50, level = 1, ai = 0 });
+		}
+		quest.stages.Add(stage);
+		return quest;
+	}
+
+	/// <summary>
+	/// Starts the quest with the party (the first unit is the leader) and runs frames until the
+	/// stage is being played. Returns the InGameManager.
+	/// </summary>
+	public static InGameManager Start(QuestGenerateModel.Param quest, params UnitModel.Param[] party)
+	{
+		GlobalDataManager data = Singleton<GlobalDataManager>.I;
+		data.m_Player.decks = new List<DeckModel.Param> { new DeckModel.Param { units = new List<UnitModel.Param>(party) } };
+		data.m_CurrentGeneratedQuest = quest;
+		data.m_CurrentQuest = new QuestModel.Param { name = "Quest" };
+		data.m_CurrentLocation = new LocationModel.Param { name = "Location" };
+		Cameras();
+		GameHarness.Create("InGameManager", typeof(InGameManager));
+		GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 300);
+		return Singleton<InGameManager>.I;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+}

@@ -1,0 +1,123 @@
+using System;
+using App.Network;
+using UnityEngine;
+using Xunit;
+
+public class OptionsTests
+{
+	static GameObject OpenOption(Action onClose)
+	{
+		GameObject go = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_Option")) as GameObject;
+		go.GetComponent<UI_Option>().Open(false, onClose);
+		return go;
+	}
+
+	[Fact]
+	public void OptionsAreSavedAndComeBackAfterARestart()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		GlobalDataManager g = Singleton<GlobalDataManager>.I;
+		bool closed = false;
+		GameObject option = OpenOption(() => closed = true);
+
+		// screen: left-handed puts the mini map, friend icon and skill buttons on the left
+		OutGameSetup.Press(option, "Button Screen");
+		OutGameSetup.Press(option, "SubOptionScreen/Group Handedness/Button Handedness L");
+		Assert.Equal(ConfigModel.Param.HandednessType.L, g.m_Config.handednessType);
+		Assert.True(g.m_Config.IsMiniMapLeft && g.m_Config.IsFriendIconLeft && g.m_Config.IsSkillButtonLeft);
+		Assert.Equal(-100f, option.transform.Find("SubOptionScreen/Group MiniMap/Cursor").localPosition.x);
+		// sound and camera
+		OutGameSetup.Press(option, "Button Sound");
+		option.transform.Find("SubOptionSound/Slider Voice").GetComponent<UISlider>().value = 0f;
+		OutGameSetup.Press(option, "Button Camera");
+		OutGameSetup.Press(option, "SubOptionCamera/Toggle CameraShake");
+		Assert.Equal(ConfigModel.Param.CameraShakeType.None, g.m_Config.CameraShake);
+		Assert.False(option.transform.Find("SubOptionCamera/Toggle CameraShake/On").gameObject.activeSelf);
+		option.transform.Find("SubOptionQuality/Slider Quality FPS").GetComponent<UISlider>().value = 1f;
+		Assert.Equal(60, Application.targetFrameRate);
+		OutGameSetup.Press(option, "Button Back");
+		Assert.True(closed);
+
+		// the game is suspended (saved), then started again: the options come back
+		g.gameObject.SendMessage("OnApplicationPause", true, SendMessageOptions.RequireReceiver);
+		EngineLoop.Reset();
+		Application.targetFrameRate = -1;
+		GameHarness.Create("Common", typeof(NetworkManager), typeof(GlobalDataManager), typeof(SoundManager));
+		ConfigModel.Param config = Singleton<GlobalDataManager>.I.m_Config;
+		Assert.Equal(ConfigModel.Param.HandednessType.L, config.handednessType);
+		Assert.Equal(ConfigModel.Param.CameraShakeType.None, config.CameraShake);
+		Assert.Equal(0f, config.volumeVoice);
+		Assert.Equal(60, Application.targetFrameRate);
+		// and the options screen shows them
+		option = OpenOption(null);
+		Assert.Equal(0f, option.transform.Find("SubOptionSound/Slider Voice").GetComponent<UISlider>().value);
+		Assert.False(option.transform.Find("SubOptionScreen/Group Handedness/Button SkillButton L").GetComponent<Collider>().enabled);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void SaveDataReachesStorageOnlyOnSave()
+	{
+		using var h = new GameHarness();
+		SaveData.DeleteAll();
+		SaveData.SetData(SaveData.Key.Account, new GlobalDataManager.Account { token = "t" });
+		Assert.False(CryptoPrefs.HasKey("Account"));
+		SaveData.Save();
+		Assert.Equal("t", SaveData.GetData<GlobalDataManager.Account>(SaveData.Key.Account).token);
+		SaveData.DeleteKey(SaveData.Key.Account);
+		Assert.False(CryptoPrefs.HasKey("Account"));
+		// a key never saved gives a fresh object, never null
+		Assert.Equal(string.Empty, SaveData.GetData<GlobalDataManager.Account>(SaveData.Key.Account).token);
+	}
+
+	[Fact]
+	public void ANewInstallStartsFromDefaults()
+	{
+		using var h = new GameHarness();
+		SaveData.DeleteAll();
+		GameHarness.Create("Common", typeof(NetworkManager), typeof(GlobalDataManager));
+		Assert.Equal(new ConfigModel.Param().handednessType, Singleton<GlobalDataManager>.I.m_Config.handednessType);
+		Assert.True(CryptoPrefs.HasKey("Account") && CryptoPrefs.HasKey("Config") && CryptoPrefs.HasKey("CommonSaveData"));
+	}
+
+	[Fact]
+	public void TheTownNotificationIsRegisteredOnSuspendAndCancelledOnResume()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		GlobalDataManager g = Singleton<GlobalDataManager>.I;
+		// a construction already done: nothing to tell
+		g.SetTownConstructLocalNotification(DateTime.Now.AddMinutes(-1));
+		g.gameObject.SendMessage("OnApplicationPause", true, SendMessageOptions.RequireReceiver);
+		Assert.Empty(Native.LocalNotifications);
+
+		g.SetTownConstructLocalNotification(DateTime.Now.AddHours(1));
+		g.gameObject.SendMessage("OnApplicationPause", true, SendMessageOptions.RequireReceiver);
+		var registered = Assert.Single(Native.LocalNotifications);
+		Assert.Equal((int)GlobalDataManager.LocalNotificationType.ALL_TOWN_CONSTRUCT, registered.Key);
+		Assert.InRange(int.Parse(registered.Value[2]), 3590, 3600);
+		g.gameObject.SendMessage("OnApplicationPause", false, SendMessageOptions.RequireReceiver);
+		Assert.Empty(Native.LocalNotifications);
+	}
+
+	[Fact]
+	public void TheNewsPageGoesWhereItsMessageSays()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		NotificationManager news = GameHarness.Create("NotificationManager", typeof(NotificationManager)).GetComponent<NotificationManager>();
+		GameObject view = new GameObject("NotificationUI");
+		typeof(NotificationManager).GetField("m_UIObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(news, view);
+		string closedWith = null;
+		news.Open(GlobalDataManager.NotificationUrl_News, msg => closedWith = msg);
+		WebViewObject page = news.GetComponent<WebViewObject>();
+		Assert.Equal(NetworkManager.APP_HOST + "news?purchasetype=0", page.Url);
+
+		page.SendPageMessage("goto:gacha");
+		Assert.Equal("goto:gacha", closedWith);
+		Assert.False(view.activeSelf);
+		Assert.Equal(OutGameManager.Scene.Gacha, OutGameManager.m_DefaultScene);
+		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;	// the screen a boot opens, for the tests after
+	}
+}

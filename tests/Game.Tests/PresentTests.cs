@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Network;
+using UnityEngine;
+using Xunit;
+
+public class PresentTests
+{
+	// Nine days: gold, crystal, a card (rarity 4), a weapon, an item, then gold again.
+	static LoginStampModel.Param Calendar(int stamped)
+	{
+		LoginStampModel.Param param = new LoginStampModel.Param { totalStampCount = stamped };
+		int[] types = { 2, 5, 1, 6, 8, 2, 2, 2, 2 };
+		for (int i = 0; i < types.Length; i++)
+		{
+			param.loginStampList.Add(new LoginStampModel.LoginStampInfo { number = i + 1, bonusType = types[i], num = 100 * (i + 1), cId = 10100000, cRarity = 4, wId = 1001, iId = 5 });
+		}
+		return param;
+	}
+
+	// The calendar screen as UI_Area makes it (hidden until the stamp is shown).
+	static UI_LoginStamp NewLoginStamp()
+	{
+		GameObject obj = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_LoginStamp")) as GameObject;
+		obj.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+		obj.SetActive(false);
+		return obj.GetComponent<UI_LoginStamp>();
+	}
+
+	static List<Transform> Days(UI_LoginStamp stamp)
+	{
+		return stamp.transform.Find("StampList").Cast<Transform>().ToList();
+	}
+
+	[Fact]
+	public void TheLoginStampMarksTodayOnTheCalendar()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		UI_LoginStamp stamp = NewLoginStamp();
+		bool closed = false;
+		stamp.gameObject.SetActive(true);
+		stamp.Open(Calendar(3), UI_LoginStamp.Type.Login, () => closed = true);
+		Assert.True(GameHarness.RunUntil(() => Days(stamp).Count == 9));
+		List<Transform> days = Days(stamp);
+
+		// two rows of seven; the last of a row is the big one
+		Assert.Equal(Vector3.one * 1.3f, days[6].localScale);
+		Assert.Equal(days[0].localPosition.y - 90f, days[7].localPosition.y);
+		// days before today are stamped, today's stamp lands (sound and particles), later days are open
+		Assert.True(days[1].Find("Stamp").gameObject.activeSelf);
+		Assert.True(GameHarness.RunUntil(() => days[2].Find("Particle").gameObject.activeSelf));
+		Assert.False(days[3].Find("Stamp").gameObject.activeSelf);
+		// the rewards: gold by its sprite, the card's picture with its rarity, the count in digits
+		Assert.Equal("icn_money", days[0].Find("Sprite Icon").GetComponent<UISprite>().spriteName);
+		Assert.True(days[2].Find("Texture Icon").gameObject.activeSelf);
+		Assert.True(days[2].Find("Rarity 3").gameObject.activeSelf && !days[2].Find("Rarity 4").gameObject.activeSelf);
+		Assert.Equal("login_nanber_3", days[2].Find("Count 2").GetComponent<UISprite>().spriteName);
+
+		OutGameSetup.Press(stamp.gameObject, "Button Close");
+		GameHarness.RunUntil(() => false, 2);
+		Assert.True(closed);
+		Assert.Empty(Days(stamp));
+		Assert.False(stamp.gameObject.activeSelf);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void FromTheMenuTheCalendarIsFetchedAndCannotCloseWhileLoading()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		UI_LoginStamp stamp = NewLoginStamp();
+		bool closed = false;
+		h.Reply("ajax/loginstamp/info", new { result = Calendar(3) });
+		stamp.Open(null, UI_LoginStamp.Type.Menu, () => closed = true);
+		OutGameSetup.Press(stamp.gameObject, "Button Close");
+		Assert.False(closed);
+		Assert.True(GameHarness.RunUntil(() => Days(stamp).Count == 9));
+		Assert.True(stamp.gameObject.activeSelf);
+		// today was stamped at login already
+		Assert.True(Days(stamp)[2].Find("Stamp").gameObject.activeSelf);
+		Assert.False(Days(stamp)[2].Find("Particle").gameObject.activeSelf);
+		OutGameSetup.Press(stamp.gameObject, "Button Close");
+		Assert.True(closed);
+	}
+
+	[Fact]
+	public void ACalendarTheServerRefusesCanBeLeft()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		UI_LoginStamp stamp = NewLoginStamp();
+		bool closed = false;
+		h.Reply("ajax/loginstamp/info", new { error = 1 });
+		stamp.Open(null, UI_LoginStamp.Type.Menu, () => closed = true);
+		OutGameSetup.Answer("OnButtonYes");		// retried: asked again
+		Assert.True(OutGameSetup.DialogOpen());
+		Assert.Equal(2, h.Server.Received.Count);
+		OutGameSetup.Answer("OnButtonNo");
+		Assert.True(closed);
+	}
+
+	[Fact]
+	public void PresentsAreListedWithWhatTheyHold()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		h.Reply("ajax/present/list", new { result = new { userPresentNum = 3, pageNumMax = 1, userPresents = new[] {
+			new { id = "11", type = 8, val = "5,3" },			// 3 of item 5
+			new { id = "12", type = 6, val = "1001,20,4" },		// weapon 1001, level 20, rarity 4
+			new { id = "13", type = 7, val = "1,house_01" } } } });
+		PresentListModel list = OutGameSetup.Send<PresentListSendParam, PresentListModel>(PresentListModel.URL, new PresentListSendParam { page = 1 });
+		Assert.Contains("\"page\":1", h.Server.Received.Last().Value);
+		PresentModel.Param item = list.result.presents[0], weapon = list.result.presents[1], building = list.result.presents[2];
+		Assert.Equal(11UL, item.Id);
+		Assert.Equal((5, 3), (item.iId, item.Num));
+		Assert.Equal((1001, 20, 4, 1), (weapon.wId, weapon.Level, weapon.Rarity, weapon.Num));
+		Assert.Equal(-1, weapon.iId);
+		Assert.Equal("house_01", building.buildingModelId);
+	}
+
+	[Theory]
+	[InlineData(2, "500", 500)]		// gold: the whole value
+	[InlineData(8, "5", 1)]			// an item without its count
+	[InlineData(1, "10100000,4", 1)]	// a card is one
+	public void APresentCountsAsItsTypeSays(int type, string val, int num)
+	{
+		Assert.Equal(num, new PresentModel.Param { type = type, val = val }.Num);
+	}
+
+	[Fact]
+	public void AchievementsAreListedFromTheMenu()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		UI_Menu menu = (UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_Menu")) as GameObject).GetComponent<UI_Menu>();
+		h.Reply("ajax/achievement/list", new { result = new { uploaded = new[] { new { id = 1, key = "first_quest" } }, notUploaded = new[] { new { id = 2, key = "gacha_10" } } } });
+		menu.createAchievement();
+		Assert.True(GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog()));
+		Assert.Equal("first_quest\ngacha_10", Singleton<UIManager>.I.transform.Find("ScrollDialog/Label Body").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void ASerialCodeIsEnteredForAListedSerial()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		h.Reply("ajax/serial/list", new { result = new { serials = new[] { new { id = 4, name = "Campaign", endDate = new { date = "2030-01-01 00:00:00", timezone_type = 3, timezone = "Asia/Tokyo" } } } } });
+		SerialListModel serials = null;
+		Singleton<NetworkManager>.I.Request<SerialListModel>(SerialListModel.URL, r => serials = r);
+		Assert.True(GameHarness.RunUntil(() => serials != null));
+		SerialListModel.Serial serial = Assert.Single(serials.result.serials);
+		Assert.Equal("2030-01-01 00:00:00", serial.endDate.date);
+
+		h.Reply("ajax/serial/input", new { result = new { message = "Received" } });
+		SerialInputModel input = OutGameSetup.Send<SerialInputModel.Request, SerialInputModel>(SerialInputModel.Request.URL, new SerialInputModel.Request { id = serial.id, code = "ABCD-1234" });
+		Assert.Equal("Received", input.result.message);
+		Assert.Contains("\"code\":\"ABCD-1234\"", h.Server.Received.Last().Value);
+	}
+}
