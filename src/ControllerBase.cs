@@ -21,11 +21,15 @@ public class ControllerBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 同じオブジェクトのキャラクターを動かす対象にする
+	/// 同じオブジェクトのキャラクターを動かす対象にする (the character's controller is then this one)
 	/// </summary>
 	public void AttachOwner()
 	{
 		owner = GetComponent<Character>();
+		if (owner != null)
+		{
+			owner.controller = this;
+		}
 	}
 
 	/// <summary>

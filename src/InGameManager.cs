@@ -396,6 +396,10 @@ public class InGameManager : Singleton<InGameManager>
 		{
 			yield return StartCoroutine(Singleton<GlobalDataManager>.I.LoadPlacementObjectData(null));
 		}
+		if (Singleton<GlobalDataManager>.I.projectileWeapons.Count == 0)
+		{
+			yield return StartCoroutine(Singleton<GlobalDataManager>.I.LoadProjectileWeaponData(null));
+		}
 		SetupStages();
 
 		Singleton<CharacterManager>.I.Init();

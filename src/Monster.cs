@@ -39,9 +39,6 @@ public class Monster : Character
 	/// <summary>Whether debuffs (attack/defence down) take hold.</summary>
 	public virtual bool IsDebuffEnabled { get { return true; } }
 
-	/// <summary>Current mode (MonsterStateModeChange).</summary>
-	public int ModeId { get; private set; }
-
 	private int pendingModeId = -1;
 
 	private Transform catchTransform;
@@ -326,11 +323,10 @@ public class Monster : Character
 		pendingModeId = id;
 	}
 
-	/// <summary>The mode change is done: keep the mode and tell the monster class.</summary>
+	/// <summary>The mode change is done: tell the monster class.</summary>
 	public void CompleteModeChange(int id)
 	{
 		pendingModeId = -1;
-		ModeId = id;
 		OnModeChange(id);
 	}
 

@@ -5,7 +5,8 @@ public static class MonsterData
 {
 	/// <summary>
 	/// Motion numbers of a monster: its clips are "anm_" + (modelId * 1000 + number), 8 digits, e.g.
-	/// model 10019 special = anm_10019005; start, loop and end parts add "_s", "_l", "_e".
+	/// model 10019 idle = anm_10019000; start, loop and end parts add "_s", "_l", "_e". Number 5 is
+	/// each monster's own (mimicry, warp, down), which its class names itself.
 	/// </summary>
 	public static class MotionType
 	{
@@ -14,7 +15,6 @@ public static class MonsterData
 		public const int Damage		= 2;
 		public const int Stun		= 3;	//!< 気絶・状態異常
 		public const int Run		= 4;
-		public const int Special	= 5;	//!< 固有（擬態・ワープ・ダウン）
 		public const int Die		= 6;
 		public const int DieLoop	= GS_ConstValue.MOTION_TYPE_DIE_LOOP1;
 		public const int Down		= 8;

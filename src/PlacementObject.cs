@@ -289,14 +289,14 @@ public class PlacementObject : StageObject
 		OnDamageReaction(damage);
 	}
 
-	public void SetCollidersEnabled(bool enabled)
+	private void SetCollidersEnabled(bool enabled)
 	{
 		foreach (Collider c in GetComponentsInChildren<Collider>()) {
 			c.enabled = enabled;
 		}
 	}
 
-	public void SetRenderersEnabled(bool enabled)
+	private void SetRenderersEnabled(bool enabled)
 	{
 		foreach (Renderer r in GetComponentsInChildren<Renderer>()) {
 			r.enabled = enabled;

@@ -1074,6 +1074,7 @@ public class TownManager : Singleton<TownManager>
 	{
 		UnitModel.Param unit = new UnitModel.Param();
 		unit.Card = walkCard.card;
+		unit.Weapon = null;		// カードの武器種の既定の武器
 		TownCharacter chara = Singleton<CharacterManager>.I.PopTownCharacter(unit, GetRandomWalkPosition(), Quaternion.Euler(0.0f, UnityEngine.Random.Range(0.0f, 360.0f), 0.0f));
 		if (chara == null)
 		{

@@ -34,7 +34,7 @@ namespace AISystem
 		/// <summary>
 		/// A test on a parameter, or on a value of the situation: "$HasTarget" (1/0), "$TargetDistance"
 		/// (ground distance to the target's edge, large without one), "$HpRate" (0-100), "$Random"
-		/// (0-100, drawn per test), "$HateCount", "$Mode" (Monster mode id).
+		/// (0-100, drawn per test), "$HateCount" (how many it hates).
 		/// </summary>
 		[Serializable]
 		public class Condition

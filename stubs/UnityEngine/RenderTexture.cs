@@ -3,6 +3,9 @@ namespace UnityEngine
 {
 	public class RenderTexture : Texture
 	{
+		// A render texture asset that a view references (the asset folder's blank placeholder).
+		RenderTexture() { }
+
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
 			this.width = width;

@@ -47,14 +47,16 @@ public class AccountTests
 		Assert.Contains("\"name\":\"Alice\"", Body(h, "ajax/user/updatename"));
 		Assert.True(g.IsNameRegistered());
 
-		// birthday, comment and password check
+		// birthday, comment, password check and change
 		h.Reply("ajax/user/birthday", new { result = new { id = 7, birthday = "2000-01-02" } });
 		Assert.Equal("2000-01-02", OutGameSetup.Send<UserRegisterBirthdaySendParam, UserBirthdayModel>(UserBirthdayModel.URL, new UserRegisterBirthdaySendParam { year = "2000", month = "1", day = "2" }).result.birthday);
 		h.Reply("ajax/user/updatecomment", new { result = new { id = 7, comment = "hi" } });
-		Assert.Equal("hi", OutGameSetup.Send<UserUpadateCommentSendParam, UserUpadateCommentModel>(UserUpadateCommentModel.URL, new UserUpadateCommentSendParam()).result.comment);
+		Assert.Equal("hi", OutGameSetup.Send<UserUpadateCommentSendParam, UserUpadateCommentModel>(UserUpadateCommentModel.URL, new UserUpadateCommentSendParam { comment = "hi" }).result.comment);
 		h.Reply("ajax/user/checkpassword", new { result = new { bCorrect = true } });
 		Assert.True(OutGameSetup.Send<UserCheckPasswordSendParam, UserCheckPasswordModel>(UserCheckPasswordModel.URL, new UserCheckPasswordSendParam { password = "pw" }).result.bCorrect);
 		Assert.Contains("\"password\":\"pw\"", Body(h, "ajax/user/checkpassword"));
+		h.Reply("ajax/user/setpassword", new { result = new { success = 1 } });
+		Assert.Equal(1, OutGameSetup.Send<UserSetPasswordSendParam, UserSetPasswordModel>(UserSetPasswordModel.URL, new UserSetPasswordSendParam { password = "pw", newPassword = "pw2", confirmPassword = "pw2" }).result.success);
 
 		// stopper: set from the options once the server has confirmed it
 		GameObject option = Open("UI_Option");
@@ -67,8 +69,10 @@ public class AccountTests
 
 		// language: saved, then the game restarts from the empty scene
 		h.Reply("ajax/user/setuserlanguage", new { result = new { success = true } });
+		GameObject scene = new GameObject("AreaScene");
 		g.UpdateUserLanguage(3);
-		Assert.True(GameHarness.RunUntil(() => Application.loadedLevelName == "EmptyScene"));
+		Assert.True(GameHarness.RunUntil(() => scene == null));
+		Assert.Equal("EmptyScene", Application.loadedLevelName);
 		Assert.Contains("\"languageId\":3", Body(h, "ajax/user/setuserlanguage"));
 		Assert.Equal(3, SaveData.GetInt(SaveData.Key.Language));
 		Assert.Empty(EngineLoop.exceptions);

@@ -11,7 +11,11 @@ public static class InGameSetup
 {
 	public const int StageId = 1;				// src/Resources/Stage/00000001.asset.json
 	public const int SwordCardId = 10100000;	// a sword user (CardModel.cIdToWeaponType)
-	public const int MonsterId = 10010;			// src/Resources/Data/MonsterTable: a small monster (LowMonster)
+	public const int MonsterId = 10010;			// src/Resources/Data/MonsterTable: a small monster (LowMonster) with a claw
+	public const int SwordSkillId = 10200;		// Data/ActionSkillTable: a near attack of 30 SP
+	public const int ShadowSkillId = 10300;		// a reinforcement of 50 SP that makes shadow clones
+	public const int VenomMonsterId = 10020;	// a small monster whose bite poisons (7 a tick for 3 s), once a 30 s
+	public const int ArcherMonsterId = 10030;	// a small monster that shoots arrows (Data/ProjectileWeapon bullet 1) from 8 m
 
 	/// <summary>
 	/// The Common scene's managers, and a plain UI root (UIManager with the common UI's object

@@ -57,6 +57,21 @@ public class OptionsTests
 	}
 
 	[Fact]
+	public void InBattleTheAccountControlsAreHidden()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		GameObject option = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_Option")) as GameObject;
+		option.GetComponent<UI_Option>().Open(true, null);
+		foreach (string path in new[] { "Button Account", "Button Cache", "Group Parent", "Group Stopper" })
+		{
+			Assert.False(option.transform.Find(path).gameObject.activeSelf);
+		}
+		// outside a quest the layout can still be changed
+		Assert.True(option.transform.Find("SubOptionScreen/Group Handedness").gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void SaveDataReachesStorageOnlyOnSave()
 	{
 		using var h = new GameHarness();

@@ -29,7 +29,7 @@ public static class OutGameSetup
 		Set(ui, "m_UIParent", Child(root, "UIParent"));
 		Set(ui, "m_SystemGUIParent", Child(root, "SystemGUIParent"));
 		Set(ui, "m_SystemGUICamera", Child(root, "SystemGUICamera").AddComponent<UICamera>());
-		common.m_ObjectLayer = new GameObject[6];
+		common.m_ObjectLayer = new GameObject[7];	// UI_Option puts the parental lock on [5], UI_Area.4 a dialog on [6]
 		for (int i = 0; i < common.m_ObjectLayer.Length; i++) common.m_ObjectLayer[i] = Child(root, "Layer" + i);
 		Set(common, "m_Dialog", NewDialog(root, "Dialog", out DialogBody));
 		Set(common, "m_ScrollDialog", NewDialog(root, "ScrollDialog", out _));

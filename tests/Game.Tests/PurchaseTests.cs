@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PurchaseTests
+{
+	static readonly object ShopList = new { result = new { shopList = new[] {
+		new { productId = "crystal_5", name = "5 Crystals", priceText = "120 yen", crystalNum = 5 },
+		new { productId = "crystal_60", name = "60 Crystals", priceText = "1200 yen", crystalNum = 60 } } } };
+
+	// The crystal shop as the game opens it (CarpenterAddMenu, UI_Gacha): under the system GUI camera.
+	static UI_Purchase OpenShop(List<bool> closes)
+	{
+		GameObject obj = Object.Instantiate(Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
+		obj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
+		UI_Purchase purchase = obj.GetComponent<UI_Purchase>();
+		purchase.m_OnClose = closes.Add;
+		return purchase;
+	}
+
+	static List<string> Rows(UI_Purchase purchase, string label)
+	{
+		return purchase.transform.Find("Grid").Cast<Transform>().Select(t => t.Find(label).GetComponent<UILabel>().text).ToList();
+	}
+
+	[Fact]
+	public void TheShopListsTheProductsAndNothingIsPaid()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		h.Reply("ajax/gold/purchaseitemlist", ShopList);
+		List<bool> closes = new List<bool>();
+		UI_Purchase purchase = OpenShop(closes);
+		Assert.True(GameHarness.RunUntil(() => Rows(purchase, "Label Name").Count == 2));
+		// the store knows no products here: the server's names and prices stay
+		Assert.Equal(new[] { "5 Crystals", "60 Crystals" }, Rows(purchase, "Label Name"));
+		Assert.Equal(new[] { "120 yen", "1200 yen" }, Rows(purchase, "Label Price"));
+		Assert.False(Singleton<UIManager>.I.CommonUI.FrontalCollider);
+
+		OutGameSetup.Press(purchase.gameObject, "Button Close");
+		Assert.Equal(new[] { false }, closes);
+		Assert.Equal(new[] { "ajax/gold/purchaseitemlist" }, h.Server.Received.Select(r => r.Key));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void TheStoresOwnDetailsReplaceTheServersForTheirProduct()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		h.Reply("ajax/gold/purchaseitemlist", ShopList);
+		UserPurchaseItemListModel.Param list = null;
+		Singleton<PurchaseListManager>.I.RequestUserPurchaseItemList(l => list = l);
+		// the store answers with its own price for one product
+		Assert.True(GameHarness.RunUntil(() => Native.Replies.Count > 0));
+		Native.Replies.Clear();
+		Native.Replies.Enqueue(new KeyValuePair<string, string>("OnReceivePurchaseDetail",
+			"{\"details\":[{\"productId\":\"crystal_60\",\"price\":9.99,\"description\":\"$9.99\",\"title\":\"60 Crystals (store)\",\"currencyCode\":\"USD\"}]}"));
+		Assert.True(GameHarness.RunUntil(() => list != null));
+		Assert.Equal(new[] { "120 yen", "$9.99" }, list.shopList.Select(i => i.priceText));
+		Assert.Equal("USD", list.shopList[1].currencyCode);
+		Assert.Equal(60, list.shopList[1].crystalNum);
+	}
+
+	[Fact]
+	public void WithoutTheListTheShopClosesUnpaid()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		List<bool> closes = new List<bool>();
+
+		// the server has no list
+		OpenShop(closes);
+		OutGameSetup.Answer("OnButtonOK");
+		Assert.Equal(new[] { false }, closes);
+
+		// the store never answers: given up after 20 seconds
+		h.Reply("ajax/gold/purchaseitemlist", ShopList);
+		OpenShop(closes);
+		Assert.True(GameHarness.RunUntil(() => Native.Replies.Count > 0));
+		Native.Replies.Clear();
+		Assert.False(GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog(), (int)(19f / EngineLoop.frameTime)));
+		OutGameSetup.Answer("OnButtonOK");
+		Assert.Equal(new[] { false, false }, closes);
+	}
+}
