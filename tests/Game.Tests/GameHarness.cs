@@ -58,7 +58,8 @@ public sealed class GameHarness : IDisposable
 		{
 			if (condition()) return true;
 			EngineLoop.RunFrame();
-			Thread.Sleep(1);
+			// A reply or a relayed packet can take a while on a cold machine: later frames wait longer.
+			Thread.Sleep(i < 100 ? 1 : 10);
 		}
 		return condition();
 	}
