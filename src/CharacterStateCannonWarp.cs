@@ -3,13 +3,20 @@
 /// </summary>
 public class CharacterStateCannonWarp : CharacterState
 {
-	public CharacterStateCannonWarp(Character owner) : base(owner)
+	private readonly Character.StateID id;
+
+	public CharacterStateCannonWarp(Character owner) : this(owner, Character.StateID.CannonWarp)
 	{
+	}
+
+	protected CharacterStateCannonWarp(Character owner, Character.StateID id) : base(owner)
+	{
+		this.id = id;
 	}
 
 	public override int GetID()
 	{
-		return (int)Character.StateID.CannonWarp;
+		return (int)id;
 	}
 
 	public override void Start()

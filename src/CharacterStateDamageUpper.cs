@@ -4,20 +4,10 @@ using UnityEngine;
 /// 打ち上げられた状態. The character is thrown up along Velocity (straight up by default), falls
 /// back, lies down and stands up.
 /// </summary>
-public class CharacterStateDamageUpper : CharacterState
+public class CharacterStateDamageUpper : CharacterStateDamageFly
 {
 	private const float DefaultUpSpeed = 6.0f;
-	private const float DownTime = 0.6f;
 
-	private enum Step
-	{
-		Fly,
-		Down,
-		StandUp,
-	}
-
-	private Step step;
-	private float timer;
 	private Vector3 velocity;
 	private float baseHeight;
 
@@ -36,51 +26,25 @@ public class CharacterStateDamageUpper : CharacterState
 	public override void Start()
 	{
 		base.Start();
-		step = Step.Fly;
-		timer = 0.0f;
 		velocity = (Velocity.sqrMagnitude > 0.0f) ? Velocity : Vector3.up * DefaultUpSpeed;
 		baseHeight = owner.myTransform.position.y;
-		owner.MoveState = Character.MoveStateType.Stop;
-		owner.MoveSpeed = 0.0f;
 		owner.IsGravity = false;
 		owner.PlayMotionDownStart();
 	}
 
-	public override IState Update()
+	protected override bool UpdateFly(float deltaTime)
 	{
-		float deltaTime = Singleton<TimeManager>.I.DeltaTime3D;
-		switch (step)
+		velocity += Physics.gravity * deltaTime;
+		owner.myTransform.position += velocity * deltaTime;
+		if (velocity.y < 0.0f && owner.myTransform.position.y <= baseHeight)
 		{
-		case Step.Fly:
-			velocity += Physics.gravity * deltaTime;
-			owner.myTransform.position += velocity * deltaTime;
-			if (velocity.y < 0.0f && owner.myTransform.position.y <= baseHeight)
-			{
-				Vector3 pos = owner.myTransform.position;
-				pos.y = baseHeight;
-				owner.myTransform.position = pos;
-				owner.IsGravity = true;
-				step = Step.Down;
-				timer = 0.0f;
-				owner.PlayMotionDown();
-			}
-			break;
-		case Step.Down:
-			timer += deltaTime;
-			if (timer >= DownTime)
-			{
-				step = Step.StandUp;
-				owner.PlayMotionStandUp();
-			}
-			break;
-		case Step.StandUp:
-			if (!IsPlayingMotion())
-			{
-				return CreateIdleState();
-			}
-			break;
+			Vector3 pos = owner.myTransform.position;
+			pos.y = baseHeight;
+			owner.myTransform.position = pos;
+			owner.IsGravity = true;
+			return true;
 		}
-		return this;
+		return false;
 	}
 
 	public override void OnExit(IState nextState)

@@ -1,28 +1,10 @@
 /// <summary>
-/// 大砲などに入って待機している状態. The character stays hidden in place until it is fired.
+/// 大砲などに入って待機している状態. The character stays hidden in place until it is fired: held
+/// as in the warp itself (CharacterStateCannonWarp), under its own state id.
 /// </summary>
-public class CharacterStateStandbyCannonWarp : CharacterState
+public class CharacterStateStandbyCannonWarp : CharacterStateCannonWarp
 {
-	public CharacterStateStandbyCannonWarp(Character owner) : base(owner)
+	public CharacterStateStandbyCannonWarp(Character owner) : base(owner, Character.StateID.StandbyCannonWarp)
 	{
-	}
-
-	public override int GetID()
-	{
-		return (int)Character.StateID.StandbyCannonWarp;
-	}
-
-	public override void Start()
-	{
-		base.Start();
-		owner.MoveState = Character.MoveStateType.Stop;
-		owner.MoveSpeed = 0.0f;
-		owner.IsGravity = false;
-	}
-
-	public override void OnExit(IState nextState)
-	{
-		base.OnExit(nextState);
-		owner.IsGravity = true;
 	}
 }

@@ -38,6 +38,12 @@ public class CharacterStatusAtkUpTimes : CharacterStatus
 		}
 	}
 
+	/// <summary>The hit's value is the percent added (as SkillAtkUpTimes); num0 is the uses.</summary>
+	public override float GetRate()
+	{
+		return hit.value * 0.01f;
+	}
+
 	public override bool IsBad()
 	{
 		return false;

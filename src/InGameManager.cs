@@ -1113,15 +1113,19 @@ public class InGameManager : Singleton<InGameManager>
 	}
 
 	/// <summary>
-	/// 復活の確認ダイアログ. onSelect gets true when the player chose to continue (and paid).
+	/// 復活の確認ダイアログ. onSelect gets true when the player chose to continue and paid its cost
+	/// (continueCostList.one crystals); short of crystals nobody is revived.
 	/// </summary>
 	public void ShowRevivePlayerDialog(int id, string message, Action<bool> onSelect)
 	{
 		Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.YesNo, message, (Dialog.Result r) =>
 		{
-			bool isContinue = r == Dialog.Result.Yes;
+			UserStatusModel.Param status = Singleton<GlobalDataManager>.I.m_Player.status;
+			int cost = (generate != null && generate.continueCostList != null) ? generate.continueCostList.one : 0;
+			bool isContinue = r == Dialog.Result.Yes && status.crystal >= cost;
 			if (isContinue)
 			{
+				status.crystal -= cost;
 				RevivePlayer(id);
 			}
 			onSelect(isContinue);

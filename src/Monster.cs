@@ -126,6 +126,8 @@ public class Monster : Character
 		if (null == controller) {
 			controller = GetComponent<ControllerBase>();
 		}
+		// The life gauge over the monster (shown for a while when it is hurt).
+		SetupHpBar();
 	}
 
 	protected override void Update()

@@ -349,6 +349,12 @@ public class StageManager : Singleton<StageManager>
 		{
 			FieldModel.ApplyMaterial();
 		}
+		MiniMap miniMap = (igm.InGameUI != null) ? igm.InGameUI.MiniMap : null;
+		if (miniMap != null && !string.IsNullOrEmpty(map.mapModelName))
+		{
+			miniMap.fieldSize = map.fieldSize;
+			miniMap.SetTexture(Singleton<ResourceManager>.I.Load(AssetModel.MapModel.GetMiniMapTextureAssetPath(map.mapModelName)) as Texture2D, Singleton<ResourceManager>.I.Load(AssetModel.MapModel.GetMiniMapLineTextureAssetPath(map.mapModelName)) as Texture2D);
+		}
 
 		foreach (StageData.StartPoint start in map.startPoints)
 		{
@@ -417,12 +423,17 @@ public class StageManager : Singleton<StageManager>
 		Transform start = GetStartTransform(out is3d);
 		Vector3 position = (start != null) ? start.position : Vector3.zero;
 		Quaternion rotation = (start != null) ? start.rotation : Quaternion.identity;
+		MiniMap miniMap = (Singleton<InGameManager>.I.InGameUI != null) ? Singleton<InGameManager>.I.InGameUI.MiniMap : null;
 		foreach (Player player in Singleton<InGameManager>.I.GetPlayersInIdOrder())
 		{
 			player.myTransform.position = position;
 			player.myTransform.rotation = rotation;
 			player.TargetRotate = rotation;
 			GetStageObjectId(player);
+			if (miniMap != null)
+			{
+				miniMap.AddChara(player, player == Singleton<CharacterManager>.I.myChara ? MiniMap.CursorType.User : MiniMap.CursorType.Friend);
+			}
 		}
 		Character helper = Singleton<CharacterManager>.I.helper;
 		if (helper != null)
@@ -431,6 +442,10 @@ public class StageManager : Singleton<StageManager>
 			helper.myTransform.rotation = rotation;
 			helper.TargetRotate = rotation;
 			GetStageObjectId(helper);
+			if (miniMap != null)
+			{
+				miniMap.AddChara(helper, MiniMap.CursorType.Friend);
+			}
 		}
 		startIndex = -1;
 	}
@@ -555,6 +570,10 @@ public class StageManager : Singleton<StageManager>
 			}
 		}
 		dropItems.Clear();
+		if (Singleton<InGameManager>.IsValid() && Singleton<InGameManager>.I.InGameUI != null && Singleton<InGameManager>.I.InGameUI.MiniMap != null)
+		{
+			Singleton<InGameManager>.I.InGameUI.MiniMap.Cleanup();
+		}
 		if (Singleton<CharacterManager>.IsValid())
 		{
 			Singleton<CharacterManager>.I.CleanupEnemy();

@@ -27,6 +27,7 @@ public class StageManagerStateStageIn : StageManagerStateBase
 		Character myChara = Singleton<CharacterManager>.I.myChara;
 		if (myChara != null)
 		{
+			myChara.characterController.enabled = true;	// a stage change left it unable to move
 			myChara.Idle();
 			myChara.PlayMotionStepIn();
 			if (owner.mainCamera != null)

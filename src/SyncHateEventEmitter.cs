@@ -4,33 +4,23 @@ using UnityEngine;
 /// 協力プレイ: the room owner's character sends its whole hate list to every client each
 /// EmissionInterval seconds (Coop_Model_Hate; the receivers replace their list with it).
 /// </summary>
-public class SyncHateEventEmitter : MonoBehaviour
+public class SyncHateEventEmitter : SyncEventEmitter
 {
-	/// <summary>送信間隔 (秒)</summary>
-	public float EmissionInterval = 10.0f;
-
-	private float timer;
 	private Character owner;
+
+	public SyncHateEventEmitter()
+	{
+		EmissionInterval = 10.0f;
+	}
 
 	private void Start()
 	{
 		owner = GetComponent<Character>();
 	}
 
-	private void Update()
+	protected override void Emit()
 	{
-		timer += Time.deltaTime;
-		if (timer < EmissionInterval)
-		{
-			return;
-		}
-		timer = 0.0f;
-		Emit();
-	}
-
-	private void Emit()
-	{
-		if (owner == null || !Singleton<CoopManager>.IsValid() || !Singleton<StageManager>.IsValid())
+		if (owner == null)
 		{
 			return;
 		}

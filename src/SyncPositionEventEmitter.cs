@@ -4,33 +4,23 @@ using UnityEngine;
 /// 協力プレイ: the room owner's character sends its position and direction to every client
 /// each EmissionInterval seconds (Coop_Model_Position; the receivers place the character there).
 /// </summary>
-public class SyncPositionEventEmitter : MonoBehaviour
+public class SyncPositionEventEmitter : SyncEventEmitter
 {
-	/// <summary>送信間隔 (秒)</summary>
-	public float EmissionInterval = 3.0f;
-
-	private float timer;
 	private StageObject owner;
+
+	public SyncPositionEventEmitter()
+	{
+		EmissionInterval = 3.0f;
+	}
 
 	private void Start()
 	{
 		owner = GetComponent<StageObject>();
 	}
 
-	private void Update()
+	protected override void Emit()
 	{
-		timer += Time.deltaTime;
-		if (timer < EmissionInterval)
-		{
-			return;
-		}
-		timer = 0.0f;
-		Emit();
-	}
-
-	private void Emit()
-	{
-		if (owner == null || !Singleton<CoopManager>.IsValid() || !Singleton<StageManager>.IsValid())
+		if (owner == null)
 		{
 			return;
 		}

@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// 時間管理.
-/// The 3D world runs on a time scale that can be stopped (pause, dialogs); the UI always runs on
-/// the frame time.
+/// The 3D world runs on a time scale that can be stopped (pause, dialogs): the engine's
+/// Time.timeScale, so everything moved by Time.deltaTime stops with it; the UI always runs on the
+/// frame time.
 /// </summary>
 public class TimeManager : Singleton<TimeManager>
 {
@@ -21,18 +22,19 @@ public class TimeManager : Singleton<TimeManager>
 	//!< 3D 用の経過時間 (時間スケール込み).
 	public float DeltaTime3D
 	{
-		get { return Time.deltaTime * m_TimeScale; }
+		get { return Time.deltaTime; }
 	}
 
 	//!< UI 用の経過時間 (時間スケールの影響を受けない).
 	public float DeltaTimeUI
 	{
-		get { return Time.deltaTime; }
+		get { return Time.unscaledDeltaTime; }
 	}
 
 	public void SetTimeScale(float scale)
 	{
 		m_TimeScale = scale;
+		Time.timeScale = scale;
 	}
 
 	/// <summary>
@@ -47,6 +49,7 @@ public class TimeManager : Singleton<TimeManager>
 			m_IsStopped = true;
 		}
 		m_TimeScale = 0f;
+		Time.timeScale = 0f;
 	}
 
 	/// <summary>
@@ -60,5 +63,6 @@ public class TimeManager : Singleton<TimeManager>
 		}
 		m_IsStopped = false;
 		m_TimeScale = m_TimeScaleBeforeStop;
+		Time.timeScale = m_TimeScale;
 	}
 }

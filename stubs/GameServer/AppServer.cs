@@ -8,11 +8,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 
 namespace GameServer
 {
-	public class AppServer : IDisposable
+	public class AppServer : LocalServer
 	{
 		/// <summary>
 		/// Port from the setting GAME_SERVER_PORT, 18080 when unset (the default of GAME_APP_HOST
@@ -20,15 +19,10 @@ namespace GameServer
 		/// </summary>
 		public static int DefaultPort
 		{
-			get
-			{
-				int port;
-				return int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out port) ? port : 18080;
-			}
+			get { return PortSetting("GAME_SERVER_PORT", 18080); }
 		}
 
 		public string Folder { get; private set; }
-		public int Port { get; private set; }
 		//!< The address the game's GAME_APP_HOST should name.
 		public string Host { get { return "http://127.0.0.1:" + Port + "/"; } }
 
@@ -37,60 +31,13 @@ namespace GameServer
 		/// </summary>
 		public readonly List<KeyValuePair<string, string>> Received = new List<KeyValuePair<string, string>>();
 
-		HttpListener m_Listener;
-		Thread m_Thread;
-
 		public AppServer(string folder, int port = 0)
+			: base((port > 0) ? port : DefaultPort)
 		{
 			Folder = folder;
-			Port = (port > 0) ? port : DefaultPort;
 		}
 
-		public void Start()
-		{
-			m_Listener = new HttpListener();
-			m_Listener.Prefixes.Add(Host);
-			m_Listener.Start();
-			m_Thread = new Thread(Serve);
-			m_Thread.IsBackground = true;
-			m_Thread.Start();
-		}
-
-		public void Stop()
-		{
-			if (m_Listener == null)
-			{
-				return;
-			}
-			m_Listener.Close();
-			m_Listener = null;
-			m_Thread.Join();
-		}
-
-		public void Dispose()
-		{
-			Stop();
-		}
-
-		void Serve()
-		{
-			HttpListener listener = m_Listener;
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = listener.GetContext();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-				Answer(context);
-			}
-		}
-
-		void Answer(HttpListenerContext context)
+		protected override void Answer(HttpListenerContext context)
 		{
 			string path = context.Request.Url.AbsolutePath.Trim('/');
 			string body;

@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace GameServer
 {
-	public class CoopRelay : IDisposable
+	public class CoopRelay : LocalServer
 	{
 		/// <summary>
 		/// Port from the setting COOP_RELAY_PORT, 18081 when unset (the port a room's wsPorts
@@ -20,14 +20,9 @@ namespace GameServer
 		/// </summary>
 		public static int DefaultPort
 		{
-			get
-			{
-				int port;
-				return int.TryParse(Environment.GetEnvironmentVariable("COOP_RELAY_PORT"), out port) ? port : 18081;
-			}
+			get { return PortSetting("COOP_RELAY_PORT", 18081); }
 		}
 
-		public int Port { get; private set; }
 		//!< The host a room's wsHost should name.
 		public string Host { get { return "127.0.0.1"; } }
 
@@ -38,63 +33,22 @@ namespace GameServer
 		}
 
 		readonly Dictionary<string, List<Client>> m_Rooms = new Dictionary<string, List<Client>>();
-		HttpListener m_Listener;
-		Thread m_Thread;
 
 		public CoopRelay(int port = 0)
+			: base((port > 0) ? port : DefaultPort)
 		{
-			Port = (port > 0) ? port : DefaultPort;
 		}
 
-		public void Start()
+		protected override void Answer(HttpListenerContext context)
 		{
-			m_Listener = new HttpListener();
-			m_Listener.Prefixes.Add("http://" + Host + ":" + Port + "/");
-			m_Listener.Start();
-			m_Thread = new Thread(Serve);
-			m_Thread.IsBackground = true;
-			m_Thread.Start();
-		}
-
-		public void Stop()
-		{
-			if (m_Listener == null)
+			if (!context.Request.IsWebSocketRequest)
 			{
+				context.Response.StatusCode = 400;
+				context.Response.Close();
 				return;
 			}
-			m_Listener.Close();
-			m_Listener = null;
-			m_Thread.Join();
-		}
-
-		public void Dispose()
-		{
-			Stop();
-		}
-
-		void Serve()
-		{
-			HttpListener listener = m_Listener;
-			while (listener.IsListening)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context = listener.GetContext();
-				}
-				catch (Exception)
-				{
-					return;
-				}
-				if (!context.Request.IsWebSocketRequest)
-				{
-					context.Response.StatusCode = 400;
-					context.Response.Close();
-					continue;
-				}
-				string room = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.Trim('/'));
-				Task.Run(() => Join(context, room));
-			}
+			string room = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.Trim('/'));
+			Task.Run(() => Join(context, room));
 		}
 
 		async Task Join(HttpListenerContext context, string room)

@@ -1,5 +1,6 @@
 // Stand-in for NGUI (UITweener): the base of the tweens; while enabled it runs from 0 to 1 over
-// duration on the engine's frames, once or back and forth, and applies the value.
+// duration on the engine's frames (unscaled time, as NGUI's tweens ignore the time scale), once or back
+// and forth, and applies the value.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -24,7 +25,7 @@ public abstract class UITweener : MonoBehaviour
 
 	void Update()
 	{
-		m_Factor += (duration > 0f ? Time.deltaTime / duration : 1f) * m_Direction;
+		m_Factor += (duration > 0f ? Time.unscaledDeltaTime / duration : 1f) * m_Direction;
 		if (style == Style.PingPong && (m_Factor > 1f || m_Factor < 0f)) {
 			m_Factor = m_Factor > 1f ? 2f - m_Factor : -m_Factor;
 			m_Direction = -m_Direction;

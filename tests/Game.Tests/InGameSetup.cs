@@ -1,11 +1,10 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// An in-game world for tests, joined as the game joins it: the common managers, the user's party
-/// and a generated one-stage quest in GlobalDataManager, then the InGame scene's InGameManager,
-/// whose Start builds the stage, the players and the HUD and starts StageManager's flow.
+/// An in-game world for tests, joined as the game joins it: the Common scene, the user's party and
+/// a generated one-stage quest in GlobalDataManager, then the InGame scene, whose InGameManager
+/// builds the stage, the players and the HUD and starts StageManager's flow.
 /// </summary>
 public static class InGameSetup
 {
@@ -18,43 +17,14 @@ public static class InGameSetup
 	public const int ArcherMonsterId = 10030;	// a small monster that shoots arrows (Data/ProjectileWeapon bullet 1) from 8 m
 
 	/// <summary>
-	/// The Common scene's managers, and a plain UI root (UIManager with the common UI's object
-	/// layer and message dialog) in place of the boot scene's.
+	/// The game's start: the Common scene (managers and UI root, example/Host.cs) is loaded, and it
+	/// goes on to the InGame scene on the first frame (BootSceneChecker's start scene).
 	/// </summary>
 	public static void Managers()
 	{
-		GameObject common = GameHarness.Create("Common", typeof(App.Network.NetworkManager), typeof(GlobalDataManager), typeof(ResourceManager), typeof(TimeManager),
-			typeof(SoundManager), typeof(EffectManager), typeof(CoopManager), typeof(CameraManager), typeof(CachedObjectManager), typeof(MessageManager), typeof(GraphicsManager), typeof(TransitionManager), typeof(CharacterManager));
-		GameObject ui = new GameObject("UIRoot");
-		ui.transform.parent = common.transform;
-		UIManager uiManager = ui.AddComponent<UIManager>();
-		Set(uiManager, "m_UIParent", Child(ui, "UIParent"));
-		Set(uiManager, "m_SystemGUIParent", Child(ui, "SystemGUIParent"));
-		Set(uiManager, "m_UIHpBars", Child(ui, "HpBars").AddComponent<UIPanel>());
-		Set(uiManager, "m_BossHpBar", Child(ui, "BossHpBar"));
-		UI_Common commonUI = Child(ui, "CommonUI").AddComponent<UI_Common>();
-		commonUI.m_ObjectLayer = new GameObject[] { Child(commonUI.gameObject, "GameGUI") };
-		GameObject dialogObj = Child(commonUI.gameObject, "Dialog");
-		Dialog dialog = dialogObj.AddComponent<Dialog>();
-		Set(dialog, "m_LabelBody", Child(dialogObj, "Body").AddComponent<UILabel>());
-		foreach (string button in new[] { "OK", "Yes", "No" })
-		{
-			Set(dialog, "m_Button" + button, Child(dialogObj, button));
-		}
-		dialogObj.SetActive(false);
-		Set(commonUI, "m_Dialog", dialog);
-		GameObject line = Child(commonUI.gameObject, "LineDialog");
-		line.SetActive(false);
-		Set(commonUI, "m_LineDialog", line.AddComponent<UI_LineDialog>());
-		Set(uiManager, "m_CommonUI", commonUI);
-	}
-
-	/// <summary>The InGame scene's cameras: the field camera (3D) and the UI camera (2D).</summary>
-	static void Cameras()
-	{
-		CameraManager cameras = Singleton<CameraManager>.I;
-		cameras.root3D = GameHarness.Create("FieldCamera", typeof(Camera), typeof(FieldCamera)).GetComponent<Camera>();
-		cameras.root2D = GameHarness.Create("UICamera", typeof(Camera)).GetComponent<Camera>();
+		BootSceneChecker.m_StartScene = SceneManager.Scene.InGame;
+		Application.sceneLoader = Host.BuildScene;
+		Application.LoadLevel(SceneManager.Scene.Common.ToString());
 	}
 
 	/// <summary>
@@ -95,23 +65,13 @@ public static class InGameSetup
 		GlobalDataManager data = Singleton<GlobalDataManager>.I;
 		data.m_Player.decks = new List<DeckModel.Param> { new DeckModel.Param { units = new List<UnitModel.Param>(party) } };
 		data.m_CurrentGeneratedQuest = quest;
-		data.m_CurrentQuest = new QuestModel.Param { name = "Quest" };
+		data.m_CurrentQuest = new QuestModel.Param { name = "Quest", sm1Name = "Sub 1", sm2Name = "Sub 2", sm3Name = "Sub 3" };
 		data.m_CurrentLocation = new LocationModel.Param { name = "Location" };
-		Cameras();
-		GameHarness.Create("InGameManager", typeof(InGameManager));
+		if (Singleton<CameraManager>.I.root3D.GetComponent<FieldCamera>() == null)
+		{
+			Singleton<CameraManager>.I.root3D.gameObject.AddComponent<FieldCamera>();
+		}
 		GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 300);
 		return Singleton<InGameManager>.I;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.parent = parent.transform;
-		return child;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 }

@@ -163,7 +163,7 @@ public class TownTests
 		Building first = town.Buildings.First(b => b.Info.ubId == 11);
 		Building upgrade = town.Buildings.First(b => b.Info.ubId == 12);
 
-		// cancelled: a new building goes, an upgrade goes back a level
+		// cancelled: a new building goes and its gold comes back
 		town.SelectBuilding(first);
 		Press("TownPanel/BuildingMenu/Button Cancel");
 		OutGameSetup.Answer("OnButtonYes");
@@ -192,7 +192,6 @@ public class TownTests
 		Assert.True(GameHarness.RunUntil(() => Sent(h, "ajax/city/complete")));
 		Assert.True(GameHarness.RunUntil(() => h.Server.Received.Count(r => r.Key == "ajax/city/info") == 2 && Carpenters().Length == 1, 3000));
 		Assert.True(town.IsPlaceable(5, 2, null));
-		Assert.Single(Carpenters());
 		Assert.Empty(EngineLoop.exceptions);
 	}
 

@@ -23,7 +23,12 @@ public class WorldAreaTests
 		data.m_CommonSaveData.read.lastNewsId = 0;
 		data.m_Player.info.id = 5;
 		data.m_Player.decks = new List<DeckModel.Param> { Deck(10100000, 10300000), Deck(10100000) };
-		h.Reply("ajax/assetbundle/version", new { tutorial = 21 });
+		Replies(h, quests, locations, areaStatus);
+	}
+
+	static void Replies(GameHarness h, object quests = null, object locations = null, int areaStatus = 2)
+	{
+		h.Reply("ajax/assetbundle/version", new { tutorial = 21, st = 1500000000 });
 		h.Reply("ajax/world/list", new { result = new { worlds = new[] { new { worldId = 1 } } } });
 		h.Reply("ajax/area/list", new { result = new { worldId = 1, areas = new object[] {
 			new { areaId = 1, areaStatus = 3, normalPercent = 100, hardPercent = 50 },
@@ -90,6 +95,7 @@ public class WorldAreaTests
 		// Locked area 3 is left out, closed area 4 is an unknown island.
 		Assert.Equal(new[] { 1, 2 }, All<UI_WorldArea>().Select(a => a.m_Area.areaId).OrderBy(i => i));
 		Assert.Single(All<UI_WorldAreaUnknown>());
+		Assert.Equal("50%", All<UI_WorldArea>().Single(a => a.m_Area.areaId == 1).transform.Find("ClearStatus/HardClear").GetComponent<UILabel>().text);
 
 		Tap(All<UI_WorldArea>().First(a => a.m_Area.areaId == 2), "Area");
 		Assert.True(GameHarness.RunUntil(() => Idle(Area()) && All<UI_AreaLocation>().Length == 2));
@@ -111,5 +117,162 @@ public class WorldAreaTests
 		Assert.Matches("^\\{\"qt\":\"\\w+\",\"qid\":12,\"did\":0,\"fid\":77,\"fcid\":10200000,\"fwid\":20001,\"hard\":0\\}$", Sent(h, "ajax/quest/generate").Single());
 		Assert.Equal(1, Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest.stages[0].stageId);
 		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void NewAreaAppearsOnceOnTheWorldMap()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/area/list", new { result = new { worldId = 1, areas = new[] { new { areaId = 1, areaStatus = 3 }, new { areaId = 5, areaStatus = 1 } } } });
+		// The new area is revealed behind a blocker, then remembered as revealed.
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.World);
+		Func<GameObject> blocker = () => All<UI_World>().Single().transform.Find("FrontalCollider").gameObject;
+		Assert.True(GameHarness.RunUntil(() => All<UI_World>().Length == 1 && blocker().activeSelf));
+		Assert.False(Singleton<GlobalDataManager>.I.m_CommonSaveData.read.IsAreaSpawn(5));
+		Assert.True(GameHarness.RunUntil(() => !blocker().activeSelf));
+		Assert.True(Singleton<GlobalDataManager>.I.m_CommonSaveData.read.IsAreaSpawn(5));
+
+		UI_World first = All<UI_World>().Single();
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.World);
+		Assert.True(GameHarness.RunUntil(() => All<UI_World>().Length == 1 && All<UI_World>()[0] != first && All<UI_WorldArea>().Length == 2));
+		GameHarness.RunUntil(() => blocker().activeSelf, 60);
+		Assert.False(blocker().activeSelf);
+	}
+
+	[Theory]
+	[InlineData(10, "ButtonOK")]
+	[InlineData(11, "ButtonYes")]
+	public void ClosedOrOutdatedAreaAnswersWithItsDialog(int areaStatus, string button)
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/area/list", new { result = new { worldId = 1, areas = new[] { new { areaId = 1, areaStatus = 3 }, new { areaId = 4, areaStatus = areaStatus } } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.World);
+		Assert.True(GameHarness.RunUntil(() => All<UI_WorldAreaUnknown>().Length == 1));
+		Tap(All<UI_WorldAreaUnknown>().Single());
+		Assert.True(GameHarness.RunUntil(() => OpenDialog() != null));
+		Assert.True(OpenDialog().transform.Find(button).gameObject.activeSelf);
+	}
+
+	[Theory]
+	[InlineData(3, true, 1)]
+	[InlineData(3, false, 0)]
+	[InlineData(2, true, 0)]
+	public void HardQuestsAreAskedForOnlyInAClearedAreaPlayedOnHard(int areaStatus, bool lastHard, int hard)
+	{
+		using var h = new GameHarness();
+		Start(h, areaStatus: areaStatus);
+		Singleton<GlobalDataManager>.I.m_CommonSaveData.isLastDifficultHard = lastHard;
+		Singleton<GlobalDataManager>.I.m_CommonSaveData.lastAreaId = 2;
+		OpenArea();
+		Assert.Equal("{\"wid\":1,\"aid\":2,\"hard\":" + hard + "}", Sent(h, "ajax/quest/list").Single());
+	}
+
+	[Theory]
+	[InlineData("lockBpName", "Ruins")]
+	[InlineData("nextChallengeTime", 1500003600)]
+	public void LockedOrRestingLocationIsNotEntered(string field, object value)
+	{
+		using var h = new GameHarness();
+		Dictionary<string, object> locked = new Dictionary<string, object> { { "locationId", 1 }, { field, value } };
+		Start(h, locations: new object[] { locked });
+		UI_Area ui = OpenArea();
+		TapLocation(1);
+		Assert.True(GameHarness.RunUntil(() => OpenDialog() != null));
+		GameHarness.RunUntil(() => false, 30);
+		Assert.False(ui.transform.Find("Location").gameObject.activeSelf);
+		Assert.Empty(All<UI_QuestListItem>());
+	}
+
+	[Fact]
+	public void EventIconListsTheEventQuests()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/area/list", new { result = new { worldId = 1, areas = new[] { new { areaId = 2, areaStatus = 2, eventFlag = 1 } } } });
+		h.Reply("ajax/quest/eventlist", new { result = new {
+			events = new[] { new { locationId = 1, name = "Festival" } },
+			quests = new[] { new { questId = 31, locationId = 1, questStatus = 1 } } } });
+		UI_Area ui = OpenArea();
+		Tap(All<UI_AreaLocation>().Single(l => l.IsEventLocation));
+		Assert.True(GameHarness.RunUntil(() => Idle(ui) && All<UI_EventLocationListItem>().Length == 1));
+		Tap(All<UI_EventLocationListItem>().Single());
+		Assert.True(GameHarness.RunUntil(() => Idle(ui) && All<UI_QuestListItem>().Length > 0));
+		Assert.Equal(31, All<UI_QuestListItem>().Single().m_Quest.questId);
+		Assert.True(Singleton<GlobalDataManager>.I.m_CommonSaveData.isEventMode);
+	}
+
+	[Fact]
+	public void RestrictedDeckCannotSetOutAndAnotherDeckIsSent()
+	{
+		using var h = new GameHarness();
+		Start(h, quests: new[] { new { questId = 12, locationId = 1, questStatus = 1, restrict = new { text = "1 unit", maxUnitNum = 1 } } });
+		UI_Area ui = ToDeck();
+		UIButton ok = ui.transform.Find("Deck/Button (btn_challenge) Deck").GetComponent<UIButton>();
+		Assert.False(ok.isEnabled);
+
+		// A swipe to the second deck (one unit).
+		Transform list = ui.transform.Find("Deck/DeckParts/DeckList");
+		list.GetComponent<UIScrollView>().MoveRelative(new Vector3(-720f, 0f, 0f));
+		list.GetComponent<UICenterOnChild>().Recenter();
+		Assert.True(ok.isEnabled);
+		Tap(ok);
+		Assert.True(GameHarness.RunUntil(() => Singleton<GlobalDataManager>.I.m_CurrentGeneratedQuest != null && Sent(h, "ajax/quest/generate").Length == 1));
+		Assert.Contains("\"did\":1,", Sent(h, "ajax/quest/generate").Single());
+		Assert.Equal(1, Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo);
+	}
+
+	[Fact]
+	public void RestrictViolationRefusedStaysOnDeckAndOtherErrorsResendTheSameForm()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/quest/generate", new { error = (int)Error.ERR_QUEST_RESTRICT_VIOLATE });
+		UI_Area ui = ToDeck();
+		Tap(ui, "Deck/Button (btn_challenge) Deck");
+		Assert.True(GameHarness.RunUntil(() => OpenDialog() != null));
+		Tap(OpenDialog(), "ButtonNo");
+		Assert.False(Singleton<UIManager>.I.CommonUI.FrontalCollider);
+		Assert.True(ui.transform.Find("Deck").gameObject.activeSelf);
+
+		h.Reply("ajax/quest/generate", new { error = (int)Error.Unknown });
+		Tap(ui, "Deck/Button (btn_challenge) Deck");
+		Assert.True(GameHarness.RunUntil(() => OpenDialog() != null));
+		h.Reply("ajax/quest/generate", new { result = new { stages = new[] { new { stageId = 1 } } } });
+		Tap(OpenDialog(), "ButtonYes");
+		Assert.True(GameHarness.RunUntil(() => Singleton<SceneManager>.I.IsTargetScene(SceneManager.Scene.InGame)));
+		string[] sent = Sent(h, "ajax/quest/generate");
+		Assert.Equal(3, sent.Length);
+		Assert.Equal(sent[1], sent[2]);
+	}
+
+	[Fact]
+	public void QuestListErrorRetriedOnYes()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/quest/list", new { error = (int)Error.Unknown });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => OpenDialog() != null));
+		Replies(h);
+		Tap(OpenDialog(), "ButtonYes");
+		Assert.True(GameHarness.RunUntil(() => Idle(Area()) && All<UI_AreaLocation>().Length == 2));
+		Assert.Equal(2, Sent(h, "ajax/quest/list").Length);
+	}
+
+	[Fact]
+	public void BackFromQuestReturnsToItsLocation()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		UI_Area ui = ToDeck();
+		Tap(ui, "Deck/Button (btn_challenge) Deck");
+		Assert.True(GameHarness.RunUntil(() => Singleton<SceneManager>.I.IsTargetScene(SceneManager.Scene.InGame)));
+		SceneManager.ChangeOutGame(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => Idle(Area()) && All<UI_QuestListItem>().Length > 0));
+		Assert.True(Area().transform.Find("Location").gameObject.activeSelf);
+		Assert.Equal(1, Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId);
+		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;
 	}
 }
