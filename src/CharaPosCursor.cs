@@ -9,7 +9,7 @@ public class CharaPosCursor : MiniMapCursorBase
 
 	void Update()
 	{
-		if (ParentCharacter == null || !CheckCanUpdate())
+		if (ParentCharacter == null)
 		{
 			return;
 		}

@@ -9,7 +9,7 @@ public class GoalPosCursor : MiniMapCursorBase
 
 	void Update()
 	{
-		if (ParentWarp == null || !CheckCanUpdate())
+		if (ParentWarp == null)
 		{
 			return;
 		}

@@ -422,6 +422,7 @@ public class InGameManager : Singleton<InGameManager>
 
 	private void Update()
 	{
+		UpdateMiniMap();
 		if (!Singleton<StageManager>.IsValid() || !(Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying))
 		{
 			return;
@@ -761,6 +762,23 @@ public class InGameManager : Singleton<InGameManager>
 
 	#region Update
 	/// <summary>
+	/// ミニマップは操作キャラクターを中心に、カメラの向きを上にして映す.
+	/// </summary>
+	private void UpdateMiniMap()
+	{
+		Character myChara = Singleton<CharacterManager>.IsValid() ? Singleton<CharacterManager>.I.myChara : null;
+		if (InGameUI == null || InGameUI.MiniMap == null || myChara == null)
+		{
+			return;
+		}
+		InGameUI.MiniMap.targetPosition = myChara.myTransform.position;
+		if (Singleton<CameraManager>.IsValid() && Singleton<CameraManager>.I.root3D != null)
+		{
+			InGameUI.MiniMap.samplingRotation = Singleton<CameraManager>.I.root3D.transform.eulerAngles.y;
+		}
+	}
+
+	/// <summary>
 	/// タイムアタックの時間. When it runs out the stage is failed.
 	/// </summary>
 	private void UpdateTimeAttack(float deltaTime)
@@ -985,14 +1003,25 @@ public class InGameManager : Singleton<InGameManager>
 		}
 	}
 
-	/// <summary>感情表現をイベントログに出す</summary>
+	/// <summary>
+	/// 感情表現をイベントログに出す: the EMOTION_LOG_ text of the emotion (by EmotionType, as
+	/// UI_EmotionButton names them) with the player's name.
+	/// </summary>
 	public void AddEmotionLog(string name, Refer.EmotionType emotionType)
 	{
-		if (InGameUI == null)
+		Message.Common_msg[] logs = {
+			Message.Common_msg.EMOTION_LOG_HANDWAVE,
+			Message.Common_msg.EMOTION_LOG_BOWING,
+			Message.Common_msg.EMOTION_LOG_BANZAI,
+			Message.Common_msg.EMOTION_LOG_HIGHFIVE,
+			Message.Common_msg.EMOTION_LOG_DOGEZA,
+			Message.Common_msg.EMOTION_LOG_DISTRESS,
+		};
+		if (InGameUI == null || emotionType < 0 || (int)emotionType >= logs.Length)
 		{
 			return;
 		}
-		InGameUI.AddEventLog(name + " : " + emotionType.ToString());
+		InGameUI.AddEventLog(string.Format(Singleton<MessageManager>.I.GetMessage(logs[(int)emotionType]), name));
 	}
 	#endregion
 

@@ -2565,7 +2565,6 @@ public class UI_Gacha : UIController
             }
 
             // レアリティ設定
-            Debug.Log("DBG elem " + elem_count + " modelId " + unit.Card.modelId + " anim " + (playerCut03.GetComponent<Animation>() != null) + " go " + playerCut03.gameObject.name);
             GachaCharacterEvent event03 = playerCut03.gameObject.AddComponent<GachaCharacterEvent>();
             event03.ObjLogo = m_ObjGachaEffectRarity;
             event03.CId = unit.Card.cId;

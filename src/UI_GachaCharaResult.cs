@@ -34,6 +34,9 @@ public class UI_GachaCharaResult : MonoBehaviour
 			}
 		}
 		RefreshCrystalNum();
+		// The draw's effect ended on a faded-out screen with input blocked; the result shows itself.
+		Singleton<TransitionManager>.I.FadeIn(0f, 0.3f);
+		Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
 	}
 
 	public void RefreshCrystalNum()

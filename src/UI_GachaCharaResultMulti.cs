@@ -30,6 +30,9 @@ public class UI_GachaCharaResultMulti : MonoBehaviour
 		}
 		m_Grid.Reposition();
 		RefreshCrystalNum();
+		// The draw's effect ended on a faded-out screen with input blocked; the result shows itself.
+		Singleton<TransitionManager>.I.FadeIn(0f, 0.3f);
+		Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
 	}
 
 	public void RefreshCrystalNum()

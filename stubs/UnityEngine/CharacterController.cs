@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.CharacterController): an upright capsule that moves its object as told,
-// without colliding or sliding; moving down, it stands on the top of a solid (not trigger) collider beneath it.
+// without colliding or sliding (nothing while disabled); moving down, it stands on the top of a solid (not trigger)
+// collider beneath it.
 namespace UnityEngine
 {
 	public class CharacterController : Collider
@@ -12,6 +13,7 @@ namespace UnityEngine
 
 		public void Move(Vector3 motion)
 		{
+			if (!enabled) return;
 			Vector3 next = transform.position + motion;
 			if (motion.y < 0f)
 			{

@@ -77,6 +77,7 @@ namespace UnityEngine
 			s_LevelWake = null;
 			exceptions.Clear();
 			Time.Reset();
+			Input.Reset();
 			Resources.ClearCache();
 			PlayerPrefs.Clear();
 			Application.loadedLevelName = "";

@@ -21,6 +21,14 @@ namespace UnityEngine
 			else upFrame[button] = Time.frameCount + 1;
 		}
 
+		// EngineLoop.Reset: nothing held or pressed (frames count from zero again).
+		internal static void Reset()
+		{
+			for (int i = 0; i < held.Length; i++) { held[i] = false; downFrame[i] = -1; upFrame[i] = -1; }
+			touchCount = 0;
+			mousePosition = Vector3.zero;
+		}
+
 		public static bool GetMouseButtonDown(int button) { return downFrame[button] == Time.frameCount; }
 		public static bool GetMouseButtonUp(int button) { return upFrame[button] == Time.frameCount; }
 	}

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -17,16 +19,6 @@ public class InGameHudTests
 		return Hud.GetComponentsInChildren<UI_SkillButton>(true).First(b => b.name == "UI_SkillButton0" + slot).gameObject;
 	}
 
-	// A tap (press and release) on the field: the user's normal attack.
-	static void Tap()
-	{
-		Input.mousePosition = new Vector3(300f, 300f, 0f);
-		Input.SetMouseButton(0, true);
-		EngineLoop.RunFrame();
-		Input.SetMouseButton(0, false);
-		EngineLoop.RunFrame();
-	}
-
 	[Fact]
 	public void LifeGaugesShowThePartysAndTheHurtMonstersHp()
 	{
@@ -36,7 +28,7 @@ public class InGameHudTests
 		Player player = (Player)Singleton<CharacterManager>.I.myChara;
 		Character monster = Singleton<CharacterManager>.I.GetEnemies().Single();
 		Assert.True(GameHarness.RunUntil(() => Vector3.Distance(monster.myTransform.position, player.myTransform.position) < 2f, 150));
-		Tap();
+		InGameSetup.Tap();
 		Assert.True(GameHarness.RunUntil(() => monster.Hp < monster.MaxHp && player.Hp < player.MaxHp, 150));
 		EngineLoop.RunFrame();
 
@@ -52,6 +44,28 @@ public class InGameHudTests
 		UI_Life gauge = Object.FindObjectsOfType<UI_Life>().Single(l => l.parent == monster);
 		Assert.Equal((float)monster.Hp / monster.MaxHp, gauge.fillAmount, 3);
 		Assert.True(gauge.transform.Find("Gauge").gameObject.activeSelf);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void TappingAWaitingMembersPortraitChangesTheControlledCharacter()
+	{
+		using var h = new GameHarness();
+		InGameSetup.Managers();
+		InGameManager igm = InGameSetup.Start(InGameSetup.Quest(InGameSetup.MonsterId), InGameSetup.Unit(InGameSetup.SwordCardId, 0), InGameSetup.Unit(InGameSetup.SwordCardId, 1, hp: 800));
+		Player leader = igm.players[0], member = igm.players[1];
+		leader.myTransform.position = new Vector3(2f, 0f, -1f);
+
+		Click(Hud.playerInfos[1].icon.chara.gameObject);
+		EngineLoop.RunFrames(30);
+
+		Assert.Same(member, Singleton<CharacterManager>.I.myChara);
+		Assert.Equal(1, igm.CurrentCharacterSlotNo);
+		Assert.True(member.gameObject.activeSelf);
+		Assert.False(leader.gameObject.activeSelf);
+		Assert.Equal(new Vector3(2f, 0f, -1f), member.myTransform.position);
+		Assert.Equal("/800", Hud.myCharaMaxHpLabel.text);
+		Assert.True(Hud.playerInfos[0].gameObject.activeSelf);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
@@ -93,7 +107,7 @@ public class InGameHudTests
 		InGameManager igm = InGameSetup.Start(InGameSetup.Quest(InGameSetup.MonsterId), InGameSetup.Unit(InGameSetup.SwordCardId, 0));
 		Character monster = Singleton<CharacterManager>.I.GetEnemies().Single();
 
-		Click(Hud.pauseButton);
+		Click(Hud.pauseButton.transform.Find("Button (btn_pause)").gameObject);
 		UI_InGamePauseMenu menu = Singleton<UIManager>.I.SystemGUIParent.GetComponentInChildren<UI_InGamePauseMenu>();
 		Assert.NotNull(menu);
 		Assert.True(igm.IsDuringPause);
@@ -129,5 +143,78 @@ public class InGameHudTests
 		Assert.True(GameHarness.RunUntil(() => Singleton<StageManager>.I.IsFailed, 90));
 		Assert.Equal(0f, igm.TimeAttackRestTime);
 		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void MiniMapCentresOnThePlayerAndShowsTheMonsterUntilItDies()
+	{
+		using var h = new GameHarness();
+		InGameSetup.Managers();
+		InGameSetup.Start(InGameSetup.Quest(InGameSetup.MonsterId), InGameSetup.Unit(InGameSetup.SwordCardId, 0));
+		Player player = (Player)Singleton<CharacterManager>.I.myChara;
+		Character monster = Singleton<CharacterManager>.I.GetEnemies().Single();
+		player.myTransform.position = new Vector3(1f, 0f, -2f);
+		EngineLoop.RunFrame();
+
+		MiniMap map = Hud.MiniMap;
+		CharaPosCursor[] cursors = map.GetComponentsInChildren<CharaPosCursor>();
+		Assert.Equal(2, cursors.Length);
+		Assert.Equal(player.myTransform.position, map.targetPosition);
+		Assert.Equal(new Vector3(0f, 0f, -0.1f), cursors.Single(c => c.ParentCharacter == player).transform.localPosition);
+		// The map shows the field at its texture's scale (100 px for the 50 m field), the camera's way up.
+		Vector3 offset = monster.myTransform.position - player.myTransform.position;
+		Vector3 expected = Quaternion.Euler(0f, 0f, map.samplingRotation) * new Vector3(offset.x, offset.z, 0f) * 2f;
+		Vector3 enemy = cursors.Single(c => c.ParentCharacter == monster).transform.localPosition;
+		Assert.Equal(expected.x, enemy.x, 3);
+		Assert.Equal(expected.y, enemy.y, 3);
+
+		monster.Death();
+		EngineLoop.RunFrames(2);
+		Assert.DoesNotContain(map.GetComponentsInChildren<CharaPosCursor>(), c => c.ParentCharacter == monster);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void EmotionMenuOfACoopQuestPlaysTheChosenEmotionAndLogsIt()
+	{
+		using var h = new GameHarness();
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		GameServer.CoopRelay relay = new GameServer.CoopRelay(((IPEndPoint)free.LocalEndpoint).Port);
+		free.Stop();
+		relay.Start();
+		try
+		{
+			// The room is made before the in-game scene, as the out-game does.
+			bool inRoom = false;
+			InGameSetup.Managers();
+			Application.sceneLoader = name => { if (name != "InGame" || inRoom) Host.BuildScene(name); };
+			UnitModel.Param unit = InGameSetup.Unit(InGameSetup.SwordCardId, 0);
+			InGameSetup.Data(InGameSetup.Quest(InGameSetup.MonsterId), unit);
+			Singleton<GlobalDataManager>.I.m_Player.info.id = 1;
+			h.Reply("ajax/coop/create", new { result = new { userLobby = new { id = "lobby-1", hostUserId = 1, questId = 1, wsHost = relay.Host, wsPorts = new[] { relay.Port },
+				slotInfos = new[] { new { status = 20, userInfo = new { userId = 1, name = "user1", card = unit.Card } } } } } });
+			App.Network.Error? error = null;
+			Singleton<CoopManager>.I.CreateRoom(1, "", 0, false, false, 0, e => error = e);
+			Assert.True(GameHarness.RunUntil(() => error == App.Network.Error.None && Singleton<CoopManager>.I.GetComponent<KtbWebSocket>().IsConnected()));
+			Singleton<CoopManager>.I.IsCoop = true;
+			inRoom = true;
+			SceneManager.ChangeScene(SceneManager.Scene.InGame);
+			Assert.True(GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying));
+			Player player = (Player)Singleton<CharacterManager>.I.myChara;
+
+			Assert.True(Hud.emotionMenu.gameObject.activeSelf);
+			Hud.emotionMenu.transform.Find("Emotion2").gameObject.SendMessage("OnClick");	// Banzai
+
+			Assert.Equal(Character.ActingActionMode.IsCancelable, player.ActingAction);
+			string log = string.Format(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.EMOTION_LOG_BANZAI), "user1");
+			Assert.Equal(log, Object.FindObjectsOfType<UI_EventLog>().Single().label.text);
+			Assert.Empty(EngineLoop.exceptions);
+		}
+		finally
+		{
+			Singleton<CoopManager>.I.Clear();
+			relay.Stop();
+		}
 	}
 }

@@ -23,6 +23,7 @@ public static class InGameSetup
 	public static void Managers()
 	{
 		BootSceneChecker.m_StartScene = SceneManager.Scene.InGame;
+		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;
 		Application.sceneLoader = Host.BuildScene;
 		Application.LoadLevel(SceneManager.Scene.Common.ToString());
 	}
@@ -62,6 +63,14 @@ public static class InGameSetup
 	/// </summary>
 	public static InGameManager Start(QuestGenerateModel.Param quest, params UnitModel.Param[] party)
 	{
+		Data(quest, party);
+		GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 300);
+		return Singleton<InGameManager>.I;
+	}
+
+	/// <summary>The quest and the party in GlobalDataManager, as the out-game leaves them.</summary>
+	public static void Data(QuestGenerateModel.Param quest, params UnitModel.Param[] party)
+	{
 		GlobalDataManager data = Singleton<GlobalDataManager>.I;
 		data.m_Player.decks = new List<DeckModel.Param> { new DeckModel.Param { units = new List<UnitModel.Param>(party) } };
 		data.m_CurrentGeneratedQuest = quest;
@@ -71,7 +80,15 @@ public static class InGameSetup
 		{
 			Singleton<CameraManager>.I.root3D.gameObject.AddComponent<FieldCamera>();
 		}
-		GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 300);
-		return Singleton<InGameManager>.I;
+	}
+
+	/// <summary>A tap (press and release) on the field: the user's normal attack.</summary>
+	public static void Tap()
+	{
+		Input.mousePosition = new Vector3(300f, 300f, 0f);
+		Input.SetMouseButton(0, true);
+		EngineLoop.RunFrame();
+		Input.SetMouseButton(0, false);
+		EngineLoop.RunFrame();
 	}
 }

@@ -2,22 +2,9 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class QuestBattleTests
 {
-	readonly ITestOutputHelper output;
-	public QuestBattleTests(ITestOutputHelper output) { this.output = output; }
-
-	static void Tap()
-	{
-		Input.mousePosition = new Vector3(300f, 300f, 0f);
-		Input.SetMouseButton(0, true);
-		EngineLoop.RunFrame();
-		Input.SetMouseButton(0, false);
-		EngineLoop.RunFrame();
-	}
-
 	// The Rate damage of one hit: (attack - defence reduction) / 2 by the value, with the ±5% roll; a critical halves the reduction.
 	static (int, int) RateDamageRange(int attack, int defence, int value)
 	{
@@ -36,7 +23,7 @@ public class QuestBattleTests
 		Character monster = Singleton<CharacterManager>.I.GetEnemies().Single();
 		Assert.True(GameHarness.RunUntil(() => Vector3.Distance(monster.myTransform.position, player.myTransform.position) < 2f, 150));
 
-		Tap();
+		InGameSetup.Tap();
 		Assert.True(GameHarness.RunUntil(() => monster.Hp < monster.MaxHp, 60));
 
 		(int low, int high) = RateDamageRange(player.AttackValue, 20, 100);
@@ -135,7 +122,7 @@ public class QuestBattleTests
 		Character monster = Singleton<CharacterManager>.I.GetEnemies().Single();
 		Assert.True(GameHarness.RunUntil(() => Vector3.Distance(monster.myTransform.position, player.myTransform.position) < 2f, 150));
 
-		Tap();
+		InGameSetup.Tap();
 		Assert.True(GameHarness.RunUntil(() => monster.IsDead(), 60));
 
 		Assert.Equal(0, monster.Hp);

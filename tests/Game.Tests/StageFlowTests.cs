@@ -2,83 +2,166 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class StageFlowTests
 {
-	readonly ITestOutputHelper output;
-	public StageFlowTests(ITestOutputHelper output) { this.output = output; }
-
-	static string GetLabel(object o, string f) { return ((UILabel)o.GetType().GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o)).text; }
-
-	[Fact]
-	public void Scratch()
+	static QuestGenerateModel.Param Quest(int stages)
 	{
-		using var h = new GameHarness();
-		BootSceneChecker.m_StartScene = SceneManager.Scene.InGame;
-		Application.sceneLoader = Host.BuildScene;
-		Application.LoadLevel("Common");
-		GlobalDataManager data = Singleton<GlobalDataManager>.I;
-		data.m_CurrentQuest = new QuestModel.Param { questId = 1, name = "Quest", sm1Name = "a", sm2Name = "b", sm3Name = "c" };
-		data.m_CurrentLocation = new LocationModel.Param { name = "Location" };
 		QuestGenerateModel.Param quest = InGameSetup.Quest(InGameSetup.MonsterId);
+		for (int i = 1; i < stages; i++) quest.stages.Add(InGameSetup.Quest(InGameSetup.MonsterId).stages[0]);
 		quest.qt = "token";
-		data.m_Player.decks = new List<DeckModel.Param> { new DeckModel.Param { units = new List<UnitModel.Param> { InGameSetup.Unit(InGameSetup.SwordCardId, 0) } } };
-		data.m_CurrentGeneratedQuest = quest;
-		GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 300);
-		output.WriteLine("state: " + Singleton<StageManager>.I?.StateContext.CurrentState);
-		h.Reply("ajax/quest/complete", new { result = new { userStatus = new { before = new { gold = 100, level = 1 }, after = new { gold = 400, level = 1 } }, retRewards = new { questRewards = new { getMoney = 300 } } } });
-		foreach (Character enemy in Singleton<CharacterManager>.I.GetEnemies().ToList()) enemy.Death();
-		GameHarness.RunUntil(() => Object.FindObjectsOfType<UI_Result>().FirstOrDefault() != null && Object.FindObjectsOfType<UI_Result>().FirstOrDefault().ButtonPlayerNext.gameObject.activeInHierarchy, 600);
-		UI_Result ui = Object.FindObjectsOfType<UI_Result>().FirstOrDefault();
-		output.WriteLine("state " + ui.m_State + " gold " + GetLabel(ui, "m_LabelGoldAdd"));
-		ui.ButtonPlayerNext.gameObject.SendMessage("OnClick");
-		EngineLoop.RunFrames(60);
-		foreach (UI_ResultRewardListItem item in Object.FindObjectsOfType<UI_ResultRewardListItem>()) output.WriteLine("reward " + GetLabel(item, "m_LabelMessage"));
-		ui.ResultRewardDialog.ButtonOK.gameObject.SendMessage("OnClick");
-		EngineLoop.RunFrames(5);
-		output.WriteLine("level " + Application.loadedLevelName + " " + OutGameManager.m_DefaultScene);
-		foreach (var e in EngineLoop.exceptions) output.WriteLine(e.ToString());
-		output.WriteLine("state: " + Singleton<StageManager>.I?.StateContext.CurrentState);
+		return quest;
+	}
+
+	static StageData Map()
+	{
+		return ScriptableObject.CreateInstance<StageData>();
+	}
+
+	static void BeatTheStage()
+	{
+		foreach (Character enemy in Singleton<CharacterManager>.I.GetEnemies()) enemy.Hp = 0;
+	}
+
+	static object State()
+	{
+		return Singleton<StageManager>.I.StateContext.CurrentState;
+	}
+
+	static void Click(GameObject button)
+	{
+		button.SendMessage("OnClick");
+		EngineLoop.RunFrame();
+	}
+
+	static bool Requested(GameHarness h, string path)
+	{
+		return h.Server.Received.Any(r => r.Key == path);
 	}
 
 	[Fact]
-	public void ScratchFail()
+	public void ClearingTheQuestSendsTheCompleteAndTheResultShowsTheRewards()
 	{
 		using var h = new GameHarness();
-		BootSceneChecker.m_StartScene = SceneManager.Scene.InGame;
-		Application.sceneLoader = Host.BuildScene;
-		Application.LoadLevel("Common");
-		GlobalDataManager data = Singleton<GlobalDataManager>.I;
-		data.m_CurrentQuest = new QuestModel.Param { questId = 1, name = "Quest", sm1Name = "a", sm2Name = "b", sm3Name = "c" };
-		data.m_CurrentLocation = new LocationModel.Param { name = "Location" };
-		QuestGenerateModel.Param quest = InGameSetup.Quest(InGameSetup.MonsterId);
-		quest.qt = "token";
-		quest.continueCostList.one = 5;
-		data.m_Tutorial.step = (int)Tutorial.Step.GuildQuestEnd;
-		Singleton<CameraManager>.I.root3D.gameObject.AddComponent<FieldCamera>();
-		data.m_Player.status.crystal = 20;
-		data.m_Player.decks = new List<DeckModel.Param> { new DeckModel.Param { units = new List<UnitModel.Param> { InGameSetup.Unit(InGameSetup.SwordCardId, 0) } } };
-		data.m_CurrentGeneratedQuest = quest;
-		GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 300);
-		Player me = (Player)Singleton<CharacterManager>.I.myChara;
-		me.Hp = 0; me.Death();
-		GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog(), 100);
-		output.WriteLine("state: " + Singleton<StageManager>.I?.StateContext.CurrentState);
-		Dialog dialog = Object.FindObjectsOfType<Dialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy);
-		output.WriteLine("dialog " + dialog);
-		dialog.transform.Find("ButtonYes").gameObject.SendMessage("OnClick");
-		EngineLoop.RunFrames(5);
-		output.WriteLine("state: " + Singleton<StageManager>.I?.StateContext.CurrentState + " dead " + me.IsDead() + " hp " + me.Hp + " crystal " + data.m_Player.status.crystal);
-		foreach (var e in EngineLoop.exceptions) output.WriteLine(e.ToString());
-		me.Hp = 0; me.Death();
-		GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog(), 100);
-		h.Reply("ajax/quest/retire", new { result = new { userStatus = new { crystal = 11 } } });
-		dialog = Object.FindObjectsOfType<Dialog>().FirstOrDefault(d => d.gameObject.activeInHierarchy);
-		dialog.transform.Find("ButtonNo").gameObject.SendMessage("OnClick");
-		GameHarness.RunUntil(() => Application.loadedLevelName == "OutGame", 300);
-		output.WriteLine("level " + Application.loadedLevelName + " " + OutGameManager.m_DefaultScene + " crystal " + data.m_Player.status.crystal);
-		foreach (var r in h.Server.Received) output.WriteLine(r.Key + " " + r.Value);
-		foreach (var e in EngineLoop.exceptions) output.WriteLine(e.ToString());
+		h.Reply("ajax/quest/complete", new { result = new { userStatus = new { before = new { gold = 100, level = 3 }, after = new { gold = 400, level = 3 } }, retRewards = new { questRewards = new { getMoney = 300 } } } });
+		StageGimmickTests.Begin(Quest(1), Map());
+
+		BeatTheStage();
+		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateResult, 150));
+		Assert.True(GameHarness.RunUntil(() => Object.FindObjectsOfType<UI_Result>().Any(r => r.ButtonPlayerNext.gameObject.activeInHierarchy), 600));
+		string body = h.Server.Received.Single(r => r.Key == "ajax/quest/complete").Value;
+		Assert.Contains("\"qt\":\"token\"", body);
+		Assert.Contains("\"destroyEnemyIds\":[1]", body);
+		UI_Result result = Object.FindObjectsOfType<UI_Result>().Single();
+		Assert.Equal("300", result.transform.Find("LabelGoldAdd").GetComponent<UILabel>().text);
+		Assert.Equal(400, Singleton<GlobalDataManager>.I.m_Player.status.gold);
+
+		Click(result.ButtonPlayerNext.gameObject);
+		Assert.True(GameHarness.RunUntil(() => result.ResultRewardDialog.ButtonOK.isEnabled, 120));
+		UI_ResultRewardListItem row = Object.FindObjectsOfType<UI_ResultRewardListItem>().Single();
+		Assert.Equal("x300", row.GetComponentsInChildren<UILabel>(true).Last().text);
+		Assert.Empty(EngineLoop.exceptions);
+		Click(result.ResultRewardDialog.ButtonOK.gameObject);
+		Assert.Equal("OutGame", Application.loadedLevelName);
+		Assert.Equal(OutGameManager.Scene.Area, OutGameManager.m_DefaultScene);
+	}
+
+	[Fact]
+	public void BeatingAStageWithoutGoalsGoesOnToTheNextAndOnlyTheLastOneClears()
+	{
+		using var h = new GameHarness();
+		StageGimmickTests.Begin(Quest(2), Map(), Map());
+		Assert.Equal(StageGimmickTests.StageId, Singleton<InGameManager>.I.currentStageId);
+
+		BeatTheStage();
+		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageChange, 30));
+		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStatePlaying, 120));
+		Assert.Equal(StageGimmickTests.StageId + 1, Singleton<InGameManager>.I.currentStageId);
+		Assert.Single(Singleton<CharacterManager>.I.GetEnemies(), e => !e.IsDead());
+		Assert.False(Requested(h, "ajax/quest/complete"));
+
+		BeatTheStage();
+		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageClear, 30));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	// When the party is down a continue is offered if the quest has a cost; paying it revives the
+	// leader, while no cost, a refusal or too few crystals fail the quest (retire).
+	[Theory]
+	[InlineData(0, 20, true, false)]
+	[InlineData(5, 20, true, true)]
+	[InlineData(5, 20, false, false)]
+	[InlineData(5, 3, true, false)]
+	public void PartyDownOffersAContinueForItsCost(int cost, int crystal, bool yes, bool revived)
+	{
+		using var h = new GameHarness();
+		h.Reply("ajax/quest/retire", new { result = new { userStatus = new { crystal = crystal } } });
+		QuestGenerateModel.Param quest = Quest(1);
+		quest.continueCostList.one = cost;
+		Player player = StageGimmickTests.Begin(quest, Map());
+		Singleton<GlobalDataManager>.I.m_Player.status.crystal = crystal;
+
+		player.Hp = 0;
+		if (cost > 0)
+		{
+			Assert.True(GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog(), 30));
+			Assert.IsType<StageManagerStateContinue>(State());
+			Dialog dialog = Object.FindObjectsOfType<Dialog>().Single(d => d.gameObject.activeInHierarchy);
+			Click(dialog.transform.Find(yes ? "ButtonYes" : "ButtonNo").gameObject);
+		}
+		if (revived)
+		{
+			Assert.True(GameHarness.RunUntil(() => State() is StageManagerStatePlaying, 30));
+			Assert.False(player.IsDead());
+			Assert.Equal(player.MaxHp, player.Hp);
+			Assert.Equal(crystal - cost, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
+			Assert.False(Requested(h, "ajax/quest/retire"));
+			Assert.Empty(EngineLoop.exceptions);
+		}
+		else
+		{
+			Assert.True(GameHarness.RunUntil(() => Application.loadedLevelName == "OutGame", 150));
+			Assert.True(Requested(h, "ajax/quest/retire"));
+			Assert.Empty(EngineLoop.exceptions);
+			Assert.Equal(OutGameManager.Scene.Area, OutGameManager.m_DefaultScene);
+		}
+	}
+
+	[Fact]
+	public void TimeAttackRunningOutFailsTheQuest()
+	{
+		using var h = new GameHarness();
+		h.Reply("ajax/quest/retire", new { result = new { } });
+		QuestGenerateModel.Param quest = Quest(1);
+		quest.timeAttackTime = 1f;
+		StageGimmickTests.Begin(quest, Map());
+		Assert.True(Singleton<InGameManager>.I.TimeAttackRestTime > 0f);
+
+		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageFail, 60));
+		Assert.True(Singleton<StageManager>.I.IsFailed);
+		Assert.True(GameHarness.RunUntil(() => Requested(h, "ajax/quest/retire"), 60));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void ABreakTargetLeftStandingKeepsTheStageFromClearing()
+	{
+		using var h = new GameHarness();
+		QuestGenerateModel.Param quest = Quest(1);
+		quest.stages[0].placementObjects = new List<QuestGenerateModel.Stage.PlacementObject> { new QuestGenerateModel.Stage.PlacementObject { id = 40001, hp = 1 } };
+		StageData map = Map();
+		map.placementObjects.Add(new StageData.PlacementObject { id = 40001, position = new Vector3(0f, 0f, 2f), isBreakTarget = true });
+		Player player = StageGimmickTests.Begin(quest, map);
+		PlacementObject target = (PlacementObject)Singleton<StageManager>.I.stageObjects.Single();
+		Assert.True(target.IsBreakTarget);
+
+		BeatTheStage();
+		EngineLoop.RunFrames(30);
+		Assert.IsType<StageManagerStatePlaying>(State());
+
+		InGameSetup.Tap();
+		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageClear, 60));
+		Assert.True(target == null || target.IsDead());
+		Assert.Empty(EngineLoop.exceptions);
 	}
 }

@@ -2,56 +2,207 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class StageGimmickTests
 {
-	readonly ITestOutputHelper output;
-	public StageGimmickTests(ITestOutputHelper output) { this.output = output; }
-
-	const int StageId = 2;
+	// Placement object ids of src/Resources/Data/PlacementObject.bytes (category * 10000 + number).
+	const int PushSwitchId = 1, PushSwitchOnceId = 2, PushSwitchOnOffId = 3, PressSwitchId = 5, ResetSwitchId = 6;
+	const int MoveObjectId = 10001, StalactiteId = 20001, QuickSandId = 20002, CameraId = 30001;
+	internal const int StageId = 2;
 
 	static StageData.PlacementObject Obj(int id, float x, float z)
 	{
 		return new StageData.PlacementObject { id = id, position = new Vector3(x, 0f, z) };
 	}
 
-	// The quest's one stage: the user's party at the origin, the given objects, a monster far off.
-	static InGameManager Start(params StageData.PlacementObject[] objects)
+	// The party's leader (past the tutorial) on the quest whose stages are the maps (stage ids from
+	// StageId); their monsters stand idle (no AI), far off. StageFlowTests starts its quests so too.
+	internal static Player Begin(QuestGenerateModel.Param quest, params StageData[] maps)
 	{
-		BootSceneChecker.m_StartScene = SceneManager.Scene.InGame;
-		Application.sceneLoader = Host.BuildScene;
-		Application.LoadLevel("Common");
-		GlobalDataManager data = Singleton<GlobalDataManager>.I;
-		data.m_CurrentQuest = new QuestModel.Param { questId = 1, name = "Quest" };
-		data.m_CurrentLocation = new LocationModel.Param { name = "Location" };
+		InGameSetup.Managers();
+		Singleton<GlobalDataManager>.I.m_Tutorial.step = (int)Tutorial.Step.GuildQuestEnd;
+		for (int i = 0; i < maps.Length; i++)
+		{
+			maps[i].mapModelName = "field_plain";
+			if (maps[i].startPoints.Count == 0) maps[i].startPoints.Add(new StageData.StartPoint());
+			maps[i].spawnPoints.Add(new StageData.SpawnPoint { spawnId = 1, position = new Vector3(0f, 0f, 40f) });
+			Singleton<GlobalDataManager>.I.m_StageDatas[AssetModel.StageData.GetAssetPath(StageId + i)] = maps[i];
+			quest.stages[i].stageId = StageId + i;
+			quest.stages[i].enemyParams.ForEach(p => p.ai = -1);
+		}
+		InGameSetup.Start(quest, InGameSetup.Unit(InGameSetup.SwordCardId, 0));
+		return (Player)Singleton<CharacterManager>.I.myChara;
+	}
+
+	static Player Begin(params StageData.PlacementObject[] objects)
+	{
 		StageData map = ScriptableObject.CreateInstance<StageData>();
-		map.startPoints.Add(new StageData.StartPoint());
-		map.spawnPoints.Add(new StageData.SpawnPoint { spawnId = 1, position = new Vector3(0f, 0f, 40f) });
 		map.placementObjects.AddRange(objects);
-		data.m_StageDatas[AssetModel.StageData.GetAssetPath(StageId)] = map;
-		QuestGenerateModel.Param quest = InGameSetup.Quest(InGameSetup.MonsterId);
-		quest.stages[0].stageId = StageId;
-		data.m_Player.decks = new List<DeckModel.Param> { new DeckModel.Param { units = new List<UnitModel.Param> { InGameSetup.Unit(InGameSetup.SwordCardId, 0) } } };
-		data.m_CurrentGeneratedQuest = quest;
-		GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 300);
-		return Singleton<InGameManager>.I;
+		return Begin(InGameSetup.Quest(InGameSetup.MonsterId), map);
+	}
+
+	static void StandOn(Character chara, Component obj)
+	{
+		chara.myTransform.position = obj.transform.position;
+		EngineLoop.RunFrames(3);
+	}
+
+	static void StepOff(Character chara)
+	{
+		chara.myTransform.position = new Vector3(-10f, 0f, 0f);
+		EngineLoop.RunFrames(3);
 	}
 
 	[Fact]
-	public void Scratch()
+	public void PushSwitchFromThePlacementDataIsOnWhileThePlayerStandsOnIt()
 	{
 		using var h = new GameHarness();
-		Start(Obj(1, 0f, 4f));
-		PushSwitch sw = (PushSwitch)Singleton<StageManager>.I.switchs.Single();
-		Character me = Singleton<CharacterManager>.I.myChara;
-		output.WriteLine("switch " + sw.IsValid + " at " + sw.transform.position);
-		me.myTransform.position = sw.transform.position;
+		Player player = Begin(Obj(PushSwitchId, 0f, 4f));
+		SwitchBase sw = Singleton<StageManager>.I.switchs.Single();
+		Assert.IsType<PushSwitch>(sw);
+		Assert.Equal(new Vector3(0f, 0f, 4f), sw.transform.position);
+		Assert.False(sw.IsValid);
+
+		StandOn(player, sw);
+		Assert.True(sw.IsValid);
+		StepOff(player);
+		Assert.False(sw.IsValid);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	// The once-switch stays on; the on/off switch flips at each step onto it.
+	[Theory]
+	[InlineData(PushSwitchOnceId, true, true, true)]
+	[InlineData(PushSwitchOnOffId, true, true, false)]
+	public void PushSwitchKindsAnswerSteppingOnOffAndOnAgain(int id, bool onFirstStep, bool afterLeaving, bool onSecondStep)
+	{
+		using var h = new GameHarness();
+		Player player = Begin(Obj(id, 0f, 4f));
+		SwitchBase sw = Singleton<StageManager>.I.switchs.Single();
+		StandOn(player, sw);
+		Assert.Equal(onFirstStep, sw.IsValid);
+		StepOff(player);
+		Assert.Equal(afterLeaving, sw.IsValid);
+		StandOn(player, sw);
+		Assert.Equal(onSecondStep, sw.IsValid);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void MonsterOrFallenPlayerDoesNotPressAPushSwitch()
+	{
+		using var h = new GameHarness();
+		Player player = Begin(Obj(PushSwitchId, 0f, 4f));
+		SwitchBase sw = Singleton<StageManager>.I.switchs.Single();
+		StandOn(Singleton<CharacterManager>.I.GetEnemies().Single(), sw);
+		Assert.False(sw.IsValid);
+		player.Hp = 0;
+		StandOn(player, sw);
+		Assert.False(sw.IsValid);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void BlockPushedOntoAPressSwitchTurnsItOnAndTheResetSwitchPutsItBack()
+	{
+		using var h = new GameHarness();
+		Player player = Begin(Obj(MoveObjectId, 0f, 3f), Obj(PressSwitchId, 0f, 5.5f), Obj(ResetSwitchId, 6f, 0f));
+		MoveObject block = Singleton<StageManager>.I.moveObjects.Single();
+		SwitchBase press = Singleton<StageManager>.I.switchs.First(s => !(s is ResetSwitch));
+		// Against the block, facing it (+z): an attack pushes it one step away.
+		player.myTransform.position = new Vector3(0f, 0f, 1.7f);
 		EngineLoop.RunFrames(3);
-		output.WriteLine("switch " + sw.IsValid);
-		me.myTransform.position = Vector3.zero;
-		EngineLoop.RunFrames(3);
-		output.WriteLine("switch " + sw.IsValid);
-		foreach (var e in EngineLoop.exceptions) output.WriteLine(e.ToString());
+		InGameSetup.Tap();
+		Assert.True(GameHarness.RunUntil(() => block.transform.position.z == 4f, 90));
+		Assert.True(press.IsValid);
+
+		StandOn(player, Singleton<StageManager>.I.switchs.OfType<ResetSwitch>().Single());
+		Assert.True(GameHarness.RunUntil(() => Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStateStageChange, 60));
+		Assert.True(GameHarness.RunUntil(() => Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 120));
+		Assert.Equal(new Vector3(0f, 0f, 3f), Singleton<StageManager>.I.moveObjects.Single().transform.position);
+		Assert.False(Singleton<StageManager>.I.switchs.First(s => !(s is ResetSwitch)).IsValid);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	// The leader takes only the least damage (1) from gimmicks in single play (Player.CreateDamageData).
+	[Fact]
+	public void StalactiteRisesFallsOnThePlayerBelowAndRisesAgain()
+	{
+		using var h = new GameHarness();
+		Player player = Begin(Obj(StalactiteId, 0f, 0f));
+		Transform stone = Singleton<StageManager>.I.stageObjects.Single().transform;
+		Assert.True(GameHarness.RunUntil(() => stone.position.y == 8f, 120));
+		int hp = player.Hp;
+		Assert.True(GameHarness.RunUntil(() => player.Hp < hp, 240));
+		Assert.Equal(hp - 1, player.Hp);
+		Assert.True(stone.position.y < 3f);
+		Assert.True(GameHarness.RunUntil(() => stone.position.y == 8f, 120));
+		Assert.Equal(hp - 1, player.Hp);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void QuickSandPullsThePlayerToItsMiddle()
+	{
+		using var h = new GameHarness();
+		Player player = Begin(Obj(QuickSandId, 0f, 4f));
+		player.myTransform.position = new Vector3(2f, 0f, 4f);
+		EngineLoop.RunFrames(10);
+		Assert.InRange(player.myTransform.position.x, 0f, 1.5f);
+		Assert.Equal(4f, player.myTransform.position.z, 2);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void MonitoringCameraSpotsThePlayerAndCallsItsEnemies()
+	{
+		using var h = new GameHarness();
+		QuestGenerateModel.Param quest = InGameSetup.Quest(InGameSetup.MonsterId, InGameSetup.MonsterId);
+		QuestGenerateModel.Stage stage = quest.stages[0];
+		stage.enemies[1].appear = (int)InGameManager.Enemy.Appear.MONITORING_CAMERA;
+		stage.enemies[1].spawnId = 2;
+		stage.placementObjects = new List<QuestGenerateModel.Stage.PlacementObject> { new QuestGenerateModel.Stage.PlacementObject { id = CameraId, atk = 2, def = 2 } };
+		StageData map = ScriptableObject.CreateInstance<StageData>();
+		map.placementObjects.Add(Obj(CameraId, 0f, 10f));
+		map.spawnPoints.Add(new StageData.SpawnPoint { spawnId = 2, position = new Vector3(5f, 0f, 10f) });
+		Player player = Begin(quest, map);
+		MonitoringCameraObjectBase cam = (MonitoringCameraObjectBase)Singleton<StageManager>.I.stageObjects.Single();
+		// Out of its fan (5 m ahead) nothing happens.
+		EngineLoop.RunFrames(30);
+		Assert.Single(Singleton<CharacterManager>.I.GetEnemies());
+
+		player.myTransform.position = new Vector3(0f, 0f, 13f);
+		Assert.True(GameHarness.RunUntil(() => cam.StateContext.CurrentState is MonitoringCameraObjectBase.McoStateStop, 30));
+		EngineLoop.RunFrame();
+		Character called = Singleton<CharacterManager>.I.GetEnemies().Single(e => e.stageEnemyData == Singleton<StageManager>.I.CurrentStage.enemies[1]);
+		Assert.True(Vector3.Distance(called.myTransform.position, new Vector3(5f, 0f, 10f)) < 1.5f);
+		Assert.Equal(1, Singleton<InGameManager>.I.result.TotalDamageNumFromPlacementObject);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void GoalAppearsWhenTheStageIsBeatenAndTouchingItWarpsToTheNextStage()
+	{
+		using var h = new GameHarness();
+		QuestGenerateModel.Param quest = InGameSetup.Quest(InGameSetup.MonsterId);
+		quest.stages.Add(InGameSetup.Quest(InGameSetup.MonsterId).stages[0]);
+		StageData map = ScriptableObject.CreateInstance<StageData>();
+		map.goals.Add(new StageData.Goal { position = new Vector3(0f, 0f, 8f), stageId = StageId + 1 });
+		StageData nextMap = ScriptableObject.CreateInstance<StageData>();
+		nextMap.startPoints.Add(new StageData.StartPoint { position = new Vector3(3f, 0f, 3f) });
+		Player player = Begin(quest, map, nextMap);
+
+		Singleton<CharacterManager>.I.GetEnemies().Single().Hp = 0;
+		Assert.True(GameHarness.RunUntil(() => Object.FindObjectsOfType<TouchWarpBox>().Length == 1, 30));
+		TouchWarpBox goal = Object.FindObjectsOfType<TouchWarpBox>().Single();
+		Assert.Equal(new Vector3(0f, 0f, 8f), goal.transform.position);
+		Assert.IsType<StageManagerStatePlaying>(Singleton<StageManager>.I.StateContext.CurrentState);
+
+		StandOn(player, goal);
+		Assert.True(GameHarness.RunUntil(() => Singleton<InGameManager>.I.currentStageId == StageId + 1 && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 120));
+		Assert.Equal(new Vector3(3f, 0f, 3f), player.myTransform.position);
+		Assert.True(player.characterController.enabled);
+		Assert.Single(Singleton<CharacterManager>.I.GetEnemies(), e => !e.IsDead());
+		Assert.Empty(EngineLoop.exceptions);
 	}
 }
