@@ -4,7 +4,7 @@ using UnityEngine;
 /// The icon of a reward (present): a card, weapon, item or building picture, or the gold, crystal,
 /// soul and elite point sprites, with the count.
 /// </summary>
-public class UI_PresentIcon : MonoBehaviour
+public class UI_PresentIcon : UI_RewardIcon
 {
 	/// <summary>
 	/// What the icon shows: the kind, the id (card, weapon or item id) and, for a building, its
@@ -16,10 +16,6 @@ public class UI_PresentIcon : MonoBehaviour
 		public int id;
 		public string idString = string.Empty;
 	}
-
-	[SerializeField] private UITexture m_TextureIcon;
-	[SerializeField] private UISprite m_SpriteIcon;
-	[SerializeField] private UILabel m_LabelNum;
 
 	public static IconInfo ToIconInfo(QuestCompleteModel.SubMissionReward.ClearIds.Info info)
 	{
@@ -112,25 +108,6 @@ public class UI_PresentIcon : MonoBehaviour
 				spriteName = "icn_elite";
 				break;
 		}
-		m_SpriteIcon.gameObject.SetActive(spriteName != null);
-		if (spriteName != null)
-		{
-			m_SpriteIcon.spriteName = spriteName;
-		}
-		m_TextureIcon.gameObject.SetActive(false);
-		if (texturePath != null)
-		{
-			// The load finishes later; the icon may be gone by then.
-			Singleton<ResourceManager>.I.LoadAsyncRequest(texturePath, this, (asset) =>
-			{
-				if (m_TextureIcon != null)
-				{
-					m_TextureIcon.gameObject.SetActive(true);
-					m_TextureIcon.mainTexture = asset.asset as Texture2D;
-				}
-			}, true, false, true);
-		}
-		m_LabelNum.gameObject.SetActive(num > 0);
-		m_LabelNum.text = "x" + num.ToString("#,0");
+		SetIcon(texturePath, spriteName, num > 0, num);
 	}
 }

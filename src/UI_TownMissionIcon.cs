@@ -7,12 +7,8 @@ using System.Collections.Generic;
 /// a box of the given rarity standing for several items. When dialog info is set, a tap shows the
 /// items in a dialog.
 /// </summary>
-public class UI_TownMissionIcon : MonoBehaviour
+public class UI_TownMissionIcon : UI_RewardIcon
 {
-	[SerializeField] private UITexture m_TextureIcon;
-	[SerializeField] private UISprite m_SpriteIcon;
-	[SerializeField] private UILabel m_LabelNum;
-
 	private string m_DialogTitle;
 	private string m_DialogMessage;
 	private List<GlobalDataManager.Item> m_DialogItems;
@@ -49,21 +45,7 @@ public class UI_TownMissionIcon : MonoBehaviour
 				spriteName = "icn_ornament";
 				break;
 		}
-		SetSprite(spriteName);
-		m_TextureIcon.gameObject.SetActive(false);
-		if (texturePath != null)
-		{
-			Singleton<ResourceManager>.I.LoadAsyncRequest(texturePath, this, (asset) =>
-			{
-				if (m_TextureIcon != null)
-				{
-					m_TextureIcon.gameObject.SetActive(true);
-					m_TextureIcon.mainTexture = asset.asset as Texture2D;
-				}
-			}, true, false, true);
-		}
-		m_LabelNum.gameObject.SetActive(isShowNum);
-		m_LabelNum.text = "x" + item.num.ToString("#,0");
+		SetIcon(texturePath, spriteName, isShowNum, item.num);
 	}
 
 	/// <summary>
@@ -90,15 +72,6 @@ public class UI_TownMissionIcon : MonoBehaviour
 	public void SetLabelColor(Color color)
 	{
 		m_LabelNum.color = color;
-	}
-
-	private void SetSprite(string spriteName)
-	{
-		m_SpriteIcon.gameObject.SetActive(spriteName != null);
-		if (spriteName != null)
-		{
-			m_SpriteIcon.spriteName = spriteName;
-		}
 	}
 
 	void OnClick()
