@@ -54,8 +54,6 @@ public class MonsterStateAngryExpression : CharacterState
 			return this;
 		}
 
-		CharacterStateIdle idle = new CharacterStateIdle(owner);
-		idle.Setup(false);
-		return idle;
+		return CreateIdleState();
 	}
 }

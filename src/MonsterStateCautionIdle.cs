@@ -51,9 +51,7 @@ public class MonsterStateCautionIdle : CharacterState
 			return this;
 		}
 
-		CharacterStateIdle idle = new CharacterStateIdle(owner);
-		idle.Setup(false);
-		return idle;
+		return CreateIdleState();
 	}
 
 	public override void OnExit(IState next)

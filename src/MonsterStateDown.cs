@@ -45,7 +45,7 @@ public class MonsterStateDown : CharacterState
 		switch (step)
 		{
 		case Step.Fall:
-			if (!Motion.IsPlaying(owner.animation, owner.currentAnimationName)) {
+			if (!IsPlayingMotion()) {
 				step = Step.Lie;
 				owner.PlayMotionDown();
 			}
@@ -58,11 +58,9 @@ public class MonsterStateDown : CharacterState
 			}
 			break;
 		case Step.GetUp:
-			if (!Motion.IsPlaying(owner.animation, owner.currentAnimationName)) {
+			if (!IsPlayingMotion()) {
 				OnDownEnd();
-				CharacterStateIdle idle = new CharacterStateIdle(owner);
-				idle.Setup(false);
-				return idle;
+				return CreateIdleState();
 			}
 			break;
 		}

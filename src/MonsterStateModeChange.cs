@@ -93,8 +93,6 @@ public class MonsterStateModeChange : CharacterState
 		if (null != monster) {
 			monster.CompleteModeChange(modeId);
 		}
-		CharacterStateIdle idle = new CharacterStateIdle(owner);
-		idle.Setup(false);
-		return idle;
+		return CreateIdleState();
 	}
 }

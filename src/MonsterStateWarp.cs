@@ -51,7 +51,7 @@ public class MonsterStateWarp : CharacterState
 		switch (step)
 		{
 		case Step.Start:
-			if (IsPlaying()) break;
+			if (IsPlayingMotion()) break;
 
 			step = Step.Move;
 			if (null != monster) monster.SetShowRender(false);
@@ -80,11 +80,9 @@ public class MonsterStateWarp : CharacterState
 			}
 			break;
 		case Step.End:
-			if (IsPlaying()) break;
+			if (IsPlayingMotion()) break;
 
-			CharacterStateIdle idle = new CharacterStateIdle(owner);
-			idle.Setup(false);
-			return idle;
+			return CreateIdleState();
 		}
 		return this;
 	}
@@ -115,10 +113,5 @@ public class MonsterStateWarp : CharacterState
 		}
 		owner.currentAnimationName = name;
 		Motion.CrossFade(owner.animation, name);
-	}
-
-	private bool IsPlaying()
-	{
-		return Motion.IsPlaying(owner.animation, owner.currentAnimationName);
 	}
 }

@@ -612,13 +612,8 @@ public class TownManager : Singleton<TownManager>
 			build.posX = building.GridX;
 			build.posZ = building.GridZ;
 			build.rotation = building.Info.rotation;
-			Singleton<NetworkManager>.I.Request<TownBuildModel.RequestBuild, TownBuildModel>(TownBuildModel.RequestBuild.path, build, (ret) =>
+			RequestTown<TownBuildModel.RequestBuild, TownBuildModel>(TownBuildModel.RequestBuild.path, build, (ret) =>
 			{
-				if (ret.Error != Error.None)
-				{
-					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
-					return;
-				}
 				ApplyUserStatus(ret.result.userStatus, null, null);
 				building.Info.Copy(ret.result.building);
 				building.EndMoving(true);
@@ -634,13 +629,8 @@ public class TownManager : Singleton<TownManager>
 			move.ubId = building.Info.ubId;
 			move.posX = building.GridX;
 			move.posZ = building.GridZ;
-			Singleton<NetworkManager>.I.Request<TownMoveModel.RequestMoveBuilding, TownMoveModel>(TownMoveModel.RequestMoveBuilding.path, move, (ret) =>
+			RequestTown<TownMoveModel.RequestMoveBuilding, TownMoveModel>(TownMoveModel.RequestMoveBuilding.path, move, (ret) =>
 			{
-				if (ret.Error != Error.None)
-				{
-					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
-					return;
-				}
 				ApplyUserStatus(ret.result.userStatus, ret.result.addParameter, ret.result.cards);
 				if (building.MovingMode == Building.MoveMode.StorageMove)
 				{
@@ -739,13 +729,8 @@ public class TownManager : Singleton<TownManager>
 			}
 			TownBuildModel.RequestLevelUp send = new TownBuildModel.RequestLevelUp();
 			send.ubId = building.Info.ubId;
-			Singleton<NetworkManager>.I.Request<TownBuildModel.RequestLevelUp, TownBuildModel>(TownBuildModel.RequestLevelUp.path, send, (ret) =>
+			RequestTown<TownBuildModel.RequestLevelUp, TownBuildModel>(TownBuildModel.RequestLevelUp.path, send, (ret) =>
 			{
-				if (ret.Error != Error.None)
-				{
-					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
-					return;
-				}
 				ApplyUserStatus(ret.result.userStatus, null, null);
 				building.Info.Copy(ret.result.building);
 				building.ResetTimes();
@@ -773,13 +758,8 @@ public class TownManager : Singleton<TownManager>
 			}
 			TownStorageModel.RequestStorageBuilding send = new TownStorageModel.RequestStorageBuilding();
 			send.ubId = building.Info.ubId;
-			Singleton<NetworkManager>.I.Request<TownStorageModel.RequestStorageBuilding, TownStorageModel>(TownStorageModel.RequestStorageBuilding.path, send, (ret) =>
+			RequestTown<TownStorageModel.RequestStorageBuilding, TownStorageModel>(TownStorageModel.RequestStorageBuilding.path, send, (ret) =>
 			{
-				if (ret.Error != Error.None)
-				{
-					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
-					return;
-				}
 				ApplyUserStatus(ret.result.userStatus, ret.result.addParameter, ret.result.cards);
 				building.Info.status = (int)BuildingModel.Status.Storage;
 				RemoveBuilding(building);
@@ -806,13 +786,8 @@ public class TownManager : Singleton<TownManager>
 			}
 			TownCancelModel.RequestCancel send = new TownCancelModel.RequestCancel();
 			send.ubId = building.Info.ubId;
-			Singleton<NetworkManager>.I.Request<TownCancelModel.RequestCancel, TownCancelModel>(TownCancelModel.RequestCancel.path, send, (ret) =>
+			RequestTown<TownCancelModel.RequestCancel, TownCancelModel>(TownCancelModel.RequestCancel.path, send, (ret) =>
 			{
-				if (ret.Error != Error.None)
-				{
-					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
-					return;
-				}
 				ApplyUserStatus(ret.result.userStatus, null, null);
 				ShowAddValue(building.ModelObject, ret.result.addMoney, Color.yellow);
 				if (building.Info.bLevel <= 1)
@@ -960,6 +935,22 @@ public class TownManager : Singleton<TownManager>
 			}
 			Player.RefreshDecks();
 		}
+	}
+
+	/// <summary>
+	/// Sends a town request; an error reply is shown in a dialog, a good one goes to onSuccess.
+	/// </summary>
+	void RequestTown<TParam, T>(string path, TParam send, Action<T> onSuccess) where T : BaseModel, new()
+	{
+		Singleton<NetworkManager>.I.Request<TParam, T>(path, send, (ret) =>
+		{
+			if (ret.Error != Error.None)
+			{
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+				return;
+			}
+			onSuccess(ret);
+		});
 	}
 
 	void UpdateMissionBalloon()
@@ -1205,13 +1196,8 @@ public class TownManager : Singleton<TownManager>
 			send.ubId.Add(building.Info.ubId);
 			send.rotation.Add(building.Info.rotation);
 		}
-		Singleton<NetworkManager>.I.Request<TownRotateModel.Request, TownRotateModel>(TownRotateModel.Request.path, send, (ret) =>
+		RequestTown<TownRotateModel.Request, TownRotateModel>(TownRotateModel.Request.path, send, (ret) =>
 		{
-			if (ret.Error != Error.None)
-			{
-				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
-				return;
-			}
 			changed.ForEach(b => b.MarkRotationSaved());
 		});
 	}

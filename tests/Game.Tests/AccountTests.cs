@@ -6,13 +6,6 @@ using Xunit;
 
 public class AccountTests
 {
-	static GameObject Open(string prefab)
-	{
-		GameObject go = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/" + prefab)) as GameObject;
-		go.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
-		return go;
-	}
-
 	static string Body(GameHarness h, string path)
 	{
 		return h.Server.Received.Last(r => r.Key == path).Value;
@@ -36,7 +29,7 @@ public class AccountTests
 		Assert.False(g.IsNameRegistered());
 
 		// user name: typed, confirmed, sent; the reply's user info becomes the player's
-		GameObject nameInput = Open("UI_InputUserName");
+		GameObject nameInput = OutGameSetup.Open("UI_InputUserName");
 		bool nameClosed = false;
 		nameInput.GetComponent<UI_InputUserName>().m_OnClose = () => nameClosed = true;
 		nameInput.transform.Find("Input Name").GetComponent<UIInput>().value = "Alice";
@@ -59,7 +52,7 @@ public class AccountTests
 		Assert.Equal(1, OutGameSetup.Send<UserSetPasswordSendParam, UserSetPasswordModel>(UserSetPasswordModel.URL, new UserSetPasswordSendParam { password = "pw", newPassword = "pw2", confirmPassword = "pw2" }).result.success);
 
 		// stopper: set from the options once the server has confirmed it
-		GameObject option = Open("UI_Option");
+		GameObject option = OutGameSetup.Open("UI_Option");
 		option.GetComponent<UI_Option>().Open(false, null);
 		h.Reply("ajax/user/setstopper", new { result = new { success = 1 } });
 		OutGameSetup.Press(option, "Group Stopper/Button Stopper ON");
@@ -101,7 +94,7 @@ public class AccountTests
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
-		GameObject option = Open("UI_Option");
+		GameObject option = OutGameSetup.Open("UI_Option");
 		option.GetComponent<UI_Option>().Open(false, null);
 
 		// the server's own refusal: told, nothing changes
@@ -142,7 +135,7 @@ public class AccountTests
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
-		GameObject nameInput = Open("UI_InputUserName");
+		GameObject nameInput = OutGameSetup.Open("UI_InputUserName");
 		nameInput.transform.Find("Input Name").GetComponent<UIInput>().value = UserInfoModel.SYS_DEFAULT_NAME;
 		OutGameSetup.Press(nameInput, "Button OK");
 		OutGameSetup.Answer("OnButtonOK");
@@ -155,7 +148,7 @@ public class AccountTests
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
-		GameObject option = Open("UI_Option");
+		GameObject option = OutGameSetup.Open("UI_Option");
 		option.GetComponent<UI_Option>().Open(false, null);
 		OutGameSetup.Press(option, "Group Parent/Button Parent ON");
 		GameObject lockDialog = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[5].transform.GetChild(0).gameObject;

@@ -73,7 +73,7 @@ public class CoopTests
 
 		public Room(GameHarness h, params int[] userIds)
 		{
-			relay = new GameServer.CoopRelay(FreePort());
+			relay = new GameServer.CoopRelay(GameHarness.FreePort());
 			relay.Start();
 			var slots = userIds.Select(id => new { status = 20, userInfo = new { userId = id, name = "user" + id } });
 			var room = new { result = new { userLobby = new { id = "lobby-7", hostUserId = userIds[0], slotInfos = slots, questId = 1, wsHost = relay.Host, wsPorts = new[] { relay.Port } } } };
@@ -124,15 +124,6 @@ public class CoopTests
 				c.Coop.Clear();
 			}
 			relay.Stop();
-		}
-
-		static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
 		}
 	}
 

@@ -48,14 +48,7 @@ static class ItemsPlayer
 
 	public static void Press(Component screen, string path)
 	{
-		screen.transform.Find(path).gameObject.SendMessage("OnClick");
-	}
-
-	/// <summary>Answers the common dialog once it is open ("OnButtonYes", "OnButtonNo", "OnButtonOK").</summary>
-	public static void Answer(string button)
-	{
-		Assert.True(GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog(), 300));
-		Singleton<UIManager>.I.CommonUI.CurrentDialog.gameObject.SendMessage(button);
+		OutGameSetup.Press(screen.gameObject, path);
 	}
 
 	public static T Find<T>() where T : Component
@@ -84,11 +77,6 @@ public class GachaTests
 		return ItemsPlayer.Find<UI_Gacha>();
 	}
 
-	static bool Sent(GameHarness h, string path)
-	{
-		return h.Server.Received.Any(r => r.Key == path);
-	}
-
 	// Draw, confirm, watch the reveal, tap through: the new card is shown and is the player's.
 	[Fact]
 	public void ACharacterDrawIsSentShownAndStored()
@@ -101,7 +89,7 @@ public class GachaTests
 			order = new[] { new { cId = 10100000, card = Ann } } } });
 
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_GachaCharaCrystal>(), "Button Root/Button Exec");
-		ItemsPlayer.Answer("OnButtonYes");
+		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => player.status.crystal == 95));
 		Assert.Equal("{\"id\":2,\"nowCrystal\":100}", h.Server.Received.Last(r => r.Key == "ajax/gacha/exe").Value);
 		GameObject acting = gacha.transform.Find("Page Acting").gameObject;
@@ -139,7 +127,7 @@ public class GachaTests
 			weapons = new[] { new { uwId = "77", wId = 30001, name = "Spear", rar = 4 } } } });
 
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_GachaWeaponCrystal>(), "Button Exec");
-		ItemsPlayer.Answer("OnButtonYes");
+		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => player.status.crystal == 95));
 		Assert.Equal("{\"gId\":7,\"nowCrystal\":100}", h.Server.Received.Last(r => r.Key == "ajax/gacha/weaponexe").Value);
 		GameObject acting = gacha.transform.Find("Page Acting").gameObject;
@@ -165,19 +153,19 @@ public class GachaTests
 		OpenGacha(h, 150);
 		h.Reply("ajax/gold/purchaseitemlist", new { result = new { } });
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_GachaCharaCrystal>(), "Button Root/Button Exec");
-		ItemsPlayer.Answer("OnButtonYes");
+		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Purchase>() != null));
 		GameHarness.RunUntil(() => false, 10);
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_Purchase>(), "Button Close");
 		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Purchase>() == null));
-		Assert.False(Sent(h, "ajax/gacha/exe"));
+		Assert.False(h.Sent("ajax/gacha/exe"));
 
 		player.status.crystal = 200;
 		h.Reply("ajax/gacha/exe", new { error = (int)App.Network.Error.ERR_CRYSTAL_NOT_ENOUGH, result = new { crystal = 0 } });
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_GachaCharaCrystal>(), "Button Root/Button Exec");
-		ItemsPlayer.Answer("OnButtonYes");
-		Assert.True(GameHarness.RunUntil(() => Sent(h, "ajax/gacha/exe")));
-		ItemsPlayer.Answer("OnButtonNo");
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(GameHarness.RunUntil(() => h.Sent("ajax/gacha/exe")));
+		OutGameSetup.Answer("OnButtonNo");
 		GameHarness.RunUntil(() => false, 30);
 		Assert.Equal(200, player.status.crystal);
 		Assert.Single(player.stockCards);
@@ -198,7 +186,7 @@ public class GachaTests
 			order = cards.Select(c => (object)new { cId = c.cardId, card = c }).Append(new { cId = 10200000, iId = 5, card = new { cardId = 10200000, modelId = 10100000, name = "Bea" } }),
 			presentItems = new[] { new { iId = 5, rar = 2 } } } });
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_GachaCharaCrystal>(), "Button Root/Button Exec");
-		ItemsPlayer.Answer("OnButtonYes");
+		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaCharaResultMulti>() != null, 3000));
 		Assert.Equal(11, ItemsPlayer.Find<UI_GachaCharaResultMulti>().GetComponentsInChildren<UI_UnitListItem>().Length);
 		Assert.Equal(11, player.stockCards.Count);
@@ -209,7 +197,7 @@ public class GachaTests
 		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaWeaponCrystal>() != null));
 		h.Reply("ajax/gacha/weaponexe", new { result = new { crystal = 90, weapons = Enumerable.Range(0, 11).Select(i => new { uwId = (300 + i).ToString(), wId = 30001 + i, rar = 1 + i % 5 }) } });
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_GachaWeaponCrystal>(), "Button Exec");
-		ItemsPlayer.Answer("OnButtonYes");
+		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaWeaponResultMulti>() != null, 3000));
 		UI_WeaponEditListItem[] icons = ItemsPlayer.Find<UI_GachaWeaponResultMulti>().GetComponentsInChildren<UI_WeaponEditListItem>();
 		Assert.Equal(Enumerable.Range(300, 11).Select(i => i.ToString()), icons.Select(i => i.m_Weapon.uwId));

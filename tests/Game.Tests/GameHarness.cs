@@ -43,6 +43,12 @@ public sealed class GameHarness : IDisposable
 		File.WriteAllText(file, reply as string ?? JsonConvert.SerializeObject(reply));
 	}
 
+	/// <summary>Whether the server has been sent a request for the API path.</summary>
+	public bool Sent(string path)
+	{
+		return s_Server.Received.Exists(r => r.Key == path);
+	}
+
 	/// <summary>A live object with the given components, as a scene would hold it.</summary>
 	public static GameObject Create(string name, params Type[] components)
 	{
@@ -64,7 +70,7 @@ public sealed class GameHarness : IDisposable
 		return condition();
 	}
 
-	static int FreePort()
+	public static int FreePort()
 	{
 		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();

@@ -8,12 +8,6 @@ public class InGameHudTests
 {
 	static UI_InGame Hud { get { return Singleton<InGameManager>.I.InGameUI; } }
 
-	static void Click(GameObject button)
-	{
-		button.SendMessage("OnClick");
-		EngineLoop.RunFrame();
-	}
-
 	static GameObject SkillButton(int slot)
 	{
 		return Hud.GetComponentsInChildren<UI_SkillButton>(true).First(b => b.name == "UI_SkillButton0" + slot).gameObject;
@@ -56,7 +50,7 @@ public class InGameHudTests
 		Player leader = igm.players[0], member = igm.players[1];
 		leader.myTransform.position = new Vector3(2f, 0f, -1f);
 
-		Click(Hud.playerInfos[1].icon.chara.gameObject);
+		InGameSetup.Click(Hud.playerInfos[1].icon.chara.gameObject);
 		EngineLoop.RunFrames(30);
 
 		Assert.Same(member, Singleton<CharacterManager>.I.myChara);
@@ -84,7 +78,7 @@ public class InGameHudTests
 		Assert.False(button.NotEnoughSpIcon.activeSelf);
 		Assert.Equal("btn_skill_nearattack", button.GetComponent<UISprite>().spriteName);
 
-		Click(button.gameObject);
+		InGameSetup.Click(button.gameObject);
 		Assert.Equal(InGameSetup.SwordSkillId, ((CharacterStateAction)player.StateContext.CurrentState).SkillId);
 		Assert.Equal(70, (int)player.Sp);
 
@@ -93,7 +87,7 @@ public class InGameHudTests
 		player.Sp = 20;
 		EngineLoop.RunFrame();
 		Assert.True(button.NotEnoughSpIcon.activeSelf);
-		Click(button.gameObject);
+		InGameSetup.Click(button.gameObject);
 		Assert.IsType<CharacterStateIdle>(player.StateContext.CurrentState);
 		Assert.Equal(20, (int)player.Sp);
 		Assert.Empty(EngineLoop.exceptions);
@@ -107,7 +101,7 @@ public class InGameHudTests
 		InGameManager igm = InGameSetup.Start(InGameSetup.Quest(InGameSetup.MonsterId), InGameSetup.Unit(InGameSetup.SwordCardId, 0));
 		Character monster = Singleton<CharacterManager>.I.GetEnemies().Single();
 
-		Click(Hud.pauseButton.transform.Find("Button (btn_pause)").gameObject);
+		InGameSetup.Click(Hud.pauseButton.transform.Find("Button (btn_pause)").gameObject);
 		UI_InGamePauseMenu menu = Singleton<UIManager>.I.SystemGUIParent.GetComponentInChildren<UI_InGamePauseMenu>();
 		Assert.NotNull(menu);
 		Assert.True(igm.IsDuringPause);
@@ -117,7 +111,7 @@ public class InGameHudTests
 		Assert.Equal(position, monster.myTransform.position);
 		Assert.Equal("Location", menu.transform.Find("LocationName").GetComponent<UILabel>().text);
 
-		Click(menu.transform.Find("CloseButton").gameObject);
+		InGameSetup.Click(menu.transform.Find("CloseButton").gameObject);
 		Assert.True(menu == null);
 		Assert.False(igm.IsDuringPause);
 		Assert.Equal(1f, Singleton<TimeManager>.I.TimeScale);
@@ -178,10 +172,7 @@ public class InGameHudTests
 	public void EmotionMenuOfACoopQuestPlaysTheChosenEmotionAndLogsIt()
 	{
 		using var h = new GameHarness();
-		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		GameServer.CoopRelay relay = new GameServer.CoopRelay(((IPEndPoint)free.LocalEndpoint).Port);
-		free.Stop();
+		GameServer.CoopRelay relay = new GameServer.CoopRelay(GameHarness.FreePort());
 		relay.Start();
 		try
 		{

@@ -91,4 +91,11 @@ public static class InGameSetup
 		Input.SetMouseButton(0, false);
 		EngineLoop.RunFrame();
 	}
+
+	/// <summary>A click on a button of the HUD or a screen, and a frame for it to take effect.</summary>
+	public static void Click(GameObject button)
+	{
+		button.SendMessage("OnClick");
+		EngineLoop.RunFrame();
+	}
 }

@@ -66,6 +66,14 @@ public static class OutGameSetup
 		screen.transform.Find(path).gameObject.SendMessage("OnClick");
 	}
 
+	/// <summary>A screen (UI/Prefabs/prefab) made under the system GUI parent.</summary>
+	public static GameObject Open(string prefab)
+	{
+		GameObject go = Object.Instantiate(Resources.Load("UI/Prefabs/" + prefab)) as GameObject;
+		go.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+		return go;
+	}
+
 	static Dialog NewDialog(GameObject root, string name, out UILabel body)
 	{
 		GameObject go = Child(root, name);

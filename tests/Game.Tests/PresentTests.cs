@@ -22,8 +22,7 @@ public class PresentTests
 	// The calendar screen as UI_Area makes it (hidden until the stamp is shown).
 	static UI_LoginStamp NewLoginStamp()
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_LoginStamp")) as GameObject;
-		obj.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+		GameObject obj = OutGameSetup.Open("UI_LoginStamp");
 		obj.SetActive(false);
 		return obj.GetComponent<UI_LoginStamp>();
 	}

@@ -28,17 +28,6 @@ public class StageFlowTests
 		return Singleton<StageManager>.I.StateContext.CurrentState;
 	}
 
-	static void Click(GameObject button)
-	{
-		button.SendMessage("OnClick");
-		EngineLoop.RunFrame();
-	}
-
-	static bool Requested(GameHarness h, string path)
-	{
-		return h.Server.Received.Any(r => r.Key == path);
-	}
-
 	[Fact]
 	public void ClearingTheQuestSendsTheCompleteAndTheResultShowsTheRewards()
 	{
@@ -56,12 +45,12 @@ public class StageFlowTests
 		Assert.Equal("300", result.transform.Find("LabelGoldAdd").GetComponent<UILabel>().text);
 		Assert.Equal(400, Singleton<GlobalDataManager>.I.m_Player.status.gold);
 
-		Click(result.ButtonPlayerNext.gameObject);
+		InGameSetup.Click(result.ButtonPlayerNext.gameObject);
 		Assert.True(GameHarness.RunUntil(() => result.ResultRewardDialog.ButtonOK.isEnabled, 120));
 		UI_ResultRewardListItem row = Object.FindObjectsOfType<UI_ResultRewardListItem>().Single();
 		Assert.Equal("x300", row.GetComponentsInChildren<UILabel>(true).Last().text);
 		Assert.Empty(EngineLoop.exceptions);
-		Click(result.ResultRewardDialog.ButtonOK.gameObject);
+		InGameSetup.Click(result.ResultRewardDialog.ButtonOK.gameObject);
 		Assert.Equal("OutGame", Application.loadedLevelName);
 		Assert.Equal(OutGameManager.Scene.Area, OutGameManager.m_DefaultScene);
 	}
@@ -78,7 +67,7 @@ public class StageFlowTests
 		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStatePlaying, 120));
 		Assert.Equal(StageGimmickTests.StageId + 1, Singleton<InGameManager>.I.currentStageId);
 		Assert.Single(Singleton<CharacterManager>.I.GetEnemies(), e => !e.IsDead());
-		Assert.False(Requested(h, "ajax/quest/complete"));
+		Assert.False(h.Sent("ajax/quest/complete"));
 
 		BeatTheStage();
 		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageClear, 30));
@@ -107,7 +96,7 @@ public class StageFlowTests
 			Assert.True(GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog(), 30));
 			Assert.IsType<StageManagerStateContinue>(State());
 			Dialog dialog = Object.FindObjectsOfType<Dialog>().Single(d => d.gameObject.activeInHierarchy);
-			Click(dialog.transform.Find(yes ? "ButtonYes" : "ButtonNo").gameObject);
+			InGameSetup.Click(dialog.transform.Find(yes ? "ButtonYes" : "ButtonNo").gameObject);
 		}
 		if (revived)
 		{
@@ -115,13 +104,13 @@ public class StageFlowTests
 			Assert.False(player.IsDead());
 			Assert.Equal(player.MaxHp, player.Hp);
 			Assert.Equal(crystal - cost, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
-			Assert.False(Requested(h, "ajax/quest/retire"));
+			Assert.False(h.Sent("ajax/quest/retire"));
 			Assert.Empty(EngineLoop.exceptions);
 		}
 		else
 		{
 			Assert.True(GameHarness.RunUntil(() => Application.loadedLevelName == "OutGame", 150));
-			Assert.True(Requested(h, "ajax/quest/retire"));
+			Assert.True(h.Sent("ajax/quest/retire"));
 			Assert.Empty(EngineLoop.exceptions);
 			Assert.Equal(OutGameManager.Scene.Area, OutGameManager.m_DefaultScene);
 		}
@@ -139,7 +128,7 @@ public class StageFlowTests
 
 		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageFail, 60));
 		Assert.True(Singleton<StageManager>.I.IsFailed);
-		Assert.True(GameHarness.RunUntil(() => Requested(h, "ajax/quest/retire"), 60));
+		Assert.True(GameHarness.RunUntil(() => h.Sent("ajax/quest/retire"), 60));
 		Assert.Empty(EngineLoop.exceptions);
 	}
 

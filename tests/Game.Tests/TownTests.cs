@@ -68,11 +68,6 @@ public class TownTests
 		return Singleton<TownManager>.I.transform.Find("TownPanel/CarpenterMenu/Carpenter/Value").GetComponent<UILabel>().text;
 	}
 
-	static bool Sent(GameHarness h, string path)
-	{
-		return h.Server.Received.Any(r => r.Key == path);
-	}
-
 	[Fact]
 	public void AShopBuildingIsBuiltByACarpenterAndCompletes()
 	{
@@ -146,7 +141,7 @@ public class TownTests
 			OutGameSetup.Answer("OnButtonOK");
 			Assert.Equal(Building.MOVE_STATE.MOVING, building.MoveStateMode);
 		}
-		Assert.False(Sent(h, "ajax/city/build"));
+		Assert.False(h.Sent("ajax/city/build"));
 		Press("TownPanel/BuildingMoveMenu/Button Cancel");
 		EngineLoop.RunFrames(2);
 		Assert.Equal(2, town.Buildings.Count);
@@ -189,7 +184,7 @@ public class TownTests
 		Assert.False(town.IsPlaceable(5, 2, null));
 		h.Reply("ajax/city/complete", new { result = new { regionId = 2, userStatus = new { level = 5 } } });
 		h.Reply("ajax/city/info", new { result = new { regionId = 2, carpenterNum = 1, userCityBuildingArr = new[] { House(11, 2) } } });
-		Assert.True(GameHarness.RunUntil(() => Sent(h, "ajax/city/complete")));
+		Assert.True(GameHarness.RunUntil(() => h.Sent("ajax/city/complete")));
 		Assert.True(GameHarness.RunUntil(() => h.Server.Received.Count(r => r.Key == "ajax/city/info") == 2 && Carpenters().Length == 1, 3000));
 		Assert.True(town.IsPlaceable(5, 2, null));
 		Assert.Empty(EngineLoop.exceptions);
@@ -235,7 +230,7 @@ public class TownTests
 		// 10 crystals, 100 needed: the purchase is offered instead
 		Press("TownPanel/CarpenterMenu/AddMenu/Dialog/Button Action");
 		OutGameSetup.Answer("OnButtonNo");
-		Assert.False(Sent(h, "ajax/city/carpenter"));
+		Assert.False(h.Sent("ajax/city/carpenter"));
 
 		Singleton<GlobalDataManager>.I.m_Player.status.crystal = 150;
 		Press("TownPanel/CarpenterMenu/AddMenu/Dialog/Button Action");

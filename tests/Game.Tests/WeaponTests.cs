@@ -62,7 +62,7 @@ public class WeaponTests
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_WeaponSkillDetail>(), "Button Close");
 		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_WeaponSkillDetail>() == null));
 		ItemsPlayer.Press(list, "Anchor WeaponName/Button Favorite");
-		ItemsPlayer.Answer("OnButtonOK");	// the first favourite explains itself
+		OutGameSetup.Answer("OnButtonOK");	// the first favourite explains itself
 		Assert.True(Page(list).First(i => i.m_Weapon.uwId == "103").transform.Find("Favorite").gameObject.activeSelf);
 		Assert.True(list.transform.Find("Anchor WeaponName/Button UnFavorite").gameObject.activeSelf);
 
@@ -180,19 +180,19 @@ public class WeaponTests
 		UI_WeaponEditList list = OpenList(player, UI_WeaponEditList.MODE.SELL, w => { closed = w; isClosed = true; });
 		GameObject ok = list.transform.Find("Anchor Bottom/Button Decide").gameObject;
 		Tap(list, "11");
-		ItemsPlayer.Answer("OnButtonOK");
+		OutGameSetup.Answer("OnButtonOK");
 		Tap(list, "101");
-		ItemsPlayer.Answer("OnButtonOK");
+		OutGameSetup.Answer("OnButtonOK");
 		Assert.Empty(list.m_SelectWeapons);
 		Assert.False(ok.GetComponent<Collider>().enabled);
 		Tap(list, "102");
-		ItemsPlayer.Answer("OnButtonOK");	// a rare one is warned of
+		OutGameSetup.Answer("OnButtonOK");	// a rare one is warned of
 		Tap(list, "103");
 		Tap(list, "103");
 		Assert.Equal(new[] { "102" }, list.m_SelectWeapons.Select(w => w.uwId));
 		Assert.True(ok.GetComponent<Collider>().enabled);
 		ok.SendMessage("OnClick");
-		ItemsPlayer.Answer("OnButtonNo");	// W102 has rarity 4
+		OutGameSetup.Answer("OnButtonNo");	// W102 has rarity 4
 		GameHarness.RunUntil(() => false, 30);
 		Assert.False(isClosed);
 
@@ -201,7 +201,7 @@ public class WeaponTests
 		list = OpenList(player, UI_WeaponEditList.MODE.TRADE_MATERIAL);
 		ok = list.transform.Find("Anchor Bottom/Button Decide").gameObject;
 		Tap(list, "103");
-		ItemsPlayer.Answer("OnButtonOK");
+		OutGameSetup.Answer("OnButtonOK");
 		Tap(list, "104");
 		Assert.False(ok.GetComponent<Collider>().enabled);
 		Tap(list, "105");
@@ -228,12 +228,12 @@ public class WeaponTests
 		Assert.Equal("Bea", ItemsPlayer.Text(list, "Anchor UnitName/Label Name"));
 		Tap(list, "102");
 		ItemsPlayer.Press(list, "Anchor Bottom/Button Decide");
-		ItemsPlayer.Answer("OnButtonOK");
+		OutGameSetup.Answer("OnButtonOK");
 		Tap(list, "103");
 		Assert.Equal("+10", ItemsPlayer.Text(list, "Anchor Param/Label Atk"));
 		Assert.True(GameHarness.RunUntil(() => list.Player.EquipWeapon.weaponId == 10003));
 		ItemsPlayer.Press(list, "Anchor Bottom/Button Cancel");
-		ItemsPlayer.Answer("OnButtonYes");
+		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => chosen != null));
 		Assert.Equal("103", chosen.uwId);
 		Assert.Empty(EngineLoop.exceptions);
