@@ -17,7 +17,6 @@ public class AttackTable
 		/// <summary>Values of target (Refer.AttackTarget numbering).</summary>
 		public static class Target
 		{
-			public const int Myself = (int)Refer.AttackTarget.Myself;
 			public const int Others = (int)Refer.AttackTarget.FriendWithoutMyself;
 			public const int Another = (int)Refer.AttackTarget.AllWithoutMyself;
 		}

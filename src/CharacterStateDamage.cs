@@ -12,9 +12,6 @@ public class CharacterStateDamage : CharacterState
 
 	private float timer;
 
-	/// <summary>この状態の間ダメージを受けないか</summary>
-	public bool IsNoDamage { get; set; }
-
 	public CharacterStateDamage(Character owner) : base(owner)
 	{
 	}

@@ -126,7 +126,6 @@ public class CoopManager : Singleton<CoopManager>
 	}
 
 	public const int StageManagerObjectId = 1001;	//!< StageManager のステートパケットの宛先
-	public const int QuestObjectId = 1000;			//!< クエスト全体のパケットの宛先
 	private const int MaxSlotNum = 4;
 	private const int BuddySlotTop = 4;				//!< 2人協力: 相方のパーティの players の先頭
 	private const float RefreshInterval = 3.0f;	//!< ルーム情報の更新間隔 (秒)

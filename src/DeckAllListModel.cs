@@ -13,8 +13,4 @@ public class DeckAllListModel : BaseModel
 		public List<WeaponModel.Param> weapons = new List<WeaponModel.Param>();
 		public List<DeckModel.Param> decks = new List<DeckModel.Param>();
 	}
-
-	public Param result = new Param();
-
-	public static string URL = "ajax/deck/alllist";
 }

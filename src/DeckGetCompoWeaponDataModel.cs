@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 /// <summary>
 /// Weapon enhance preview: the weapon's stats and enhance cost at each following level.
 /// </summary>
@@ -16,14 +14,4 @@ public class DeckGetCompoWeaponDataModel : BaseModel
 		/// <summary>このレベルへの強化費用</summary>
 		public int cMoney;
 	}
-
-	[System.Serializable]
-	public class Param
-	{
-		public List<NextLevelParam> nextLevels = new List<NextLevelParam>();
-	}
-
-	public Param result = new Param();
-
-	public static string URL = "ajax/deck/getcompoweapondata";
 }

@@ -29,6 +29,4 @@ public class DeckModel : BaseModel
 			get { return HandUnits.FirstOrDefault(); }
 		}
 	}
-
-	public Param result = new Param();
 }

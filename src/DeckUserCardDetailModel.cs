@@ -36,8 +36,4 @@ public class DeckUserCardDetailModel : BaseModel
 		public int asRecast2;
 		public int asHitFlg2;
 	}
-
-	public CardDetail result = new CardDetail();
-
-	public static string URL = "ajax/deck/usercarddetail";
 }

@@ -10,8 +10,4 @@ public class DefaultWeaponModel : BaseModel
 	{
 		public List<WeaponModel.Param> weapons = new List<WeaponModel.Param>();
 	}
-
-	public Param result = new Param();
-
-	public static string URL = "ajax/weapon/default";
 }

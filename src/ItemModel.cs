@@ -24,6 +24,4 @@ public class ItemModel : BaseModel
 		/// <summary>所持数</summary>
 		public int num;
 	}
-
-	public Param result;
 }

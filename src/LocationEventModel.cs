@@ -17,6 +17,4 @@ public class LocationEventModel : BaseModel
 			return AreaModel.GetEventImageAssetPath( "advertise_notfound" );
 		}
 	}
-
-	public Param result = new Param();
 }

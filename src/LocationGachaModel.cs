@@ -40,6 +40,4 @@ public class LocationGachaModel : BaseModel
 			return string.Format( "Area/MapGacha/Prefabs/{0}.prefab", effectName );
 		}
 	}
-
-	public Param result = new Param();
 }

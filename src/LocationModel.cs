@@ -87,6 +87,4 @@ public class LocationModel : BaseModel
 			return string.Format( PrefabPath, locationId );
 		}
 	}
-
-	public Param result = new Param();
 }

@@ -160,6 +160,4 @@ public class QuestModel : BaseModel
 
 		public bool IsEnableToVoteFourStarProject() { return fourStarProjectFlag != 0; }
 	}
-
-	public Param result = new Param();
 }

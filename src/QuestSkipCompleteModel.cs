@@ -4,6 +4,4 @@
 public class QuestSkipCompleteModel : BaseModel
 {
 	public QuestCompleteModel.Param result = new QuestCompleteModel.Param();
-
-	public static string URL = "ajax/quest/skipcomplete";
 }

@@ -26,6 +26,4 @@ public class RaceKillerMasterModel : BaseModel
 	{
 		public List<TargetGroup> groups = new List<TargetGroup>();
 	}
-
-	public Param result = new Param();
 }

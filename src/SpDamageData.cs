@@ -10,12 +10,6 @@ public class SpDamageData
 	public Refer.AttackTarget TargetType { get; set; }
 	public Vector3 AttackerPosition { get; set; }
 
-	public SpDamageData(bool isDrawFont)
-	{
-		IsDrawFont = isDrawFont;
-		TargetType = Refer.AttackTarget.Myself;
-	}
-
 	public SpDamageData(int damageValue, bool isDrawFont, Refer.AttackTarget targetType, Vector3 attackerPosition)
 	{
 		DamageValue = damageValue;

@@ -8,12 +8,6 @@ public class SpHealData
 	public Refer.AttackTarget TargetType { get; set; }
 	public StageObject Attacker { get; set; }
 
-	public SpHealData(bool isDrawFont)
-	{
-		IsDrawFont = isDrawFont;
-		TargetType = Refer.AttackTarget.Myself;
-	}
-
 	public SpHealData(int healValue, bool isDrawFont, Refer.AttackTarget targetType, StageObject attacker)
 	{
 		HealValue = healValue;

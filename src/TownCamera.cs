@@ -32,7 +32,6 @@ public class TownCamera : MonoBehaviour
 	private float lerpTimer;
 	private Vector2 dragPosition;
 
-	public Mode CurrentMode { get { return mode; } }
 	public Vector3 LookPoint { get { return lookPoint; } }
 
 	/// <summary>

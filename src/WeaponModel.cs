@@ -8,8 +8,6 @@ using Message;
 /// </summary>
 public class WeaponModel : BaseModel
 {
-	public Param	result;
-
 	const string ModelPath		= "Weapon/Prefabs/wep_{0:D8}.prefab";
 	const string ModelSubPath	= "Weapon/Prefabs/wep_{0:D8}_sub.prefab";
 	const string ImagePath		= "Weapon/Textures/icn_wep_{0:D8}.png";

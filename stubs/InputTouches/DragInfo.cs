@@ -4,9 +4,4 @@ using UnityEngine;
 public class DragInfo
 {
 	public Vector2 pos;
-
-	public DragInfo(Vector2 pos)
-	{
-		this.pos = pos;
-	}
 }

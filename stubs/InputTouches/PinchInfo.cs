@@ -2,9 +2,4 @@
 public class PinchInfo
 {
 	public float magnitude;
-
-	public PinchInfo(float magnitude)
-	{
-		this.magnitude = magnitude;
-	}
 }

@@ -7,8 +7,5 @@ namespace UnityEngine
 		Vector3 s;
 
 		public Bounds(Vector3 center, Vector3 size) { c = center; s = size; }
-
-		internal Vector3 min { get { return c - s * 0.5f; } }
-		internal Vector3 max { get { return c + s * 0.5f; } }
 	}
 }
