@@ -1082,8 +1082,10 @@ public class InGameManager : Singleton<InGameManager>
 		controller.DoActionSkill(skillId, player.GetSkillType(slotNo));
 	}
 
+	private const float CharaChangeTime = 0.5f;			//!< 交代の演出の長さ (HUD のアイコンの移動と同じ)
+
 	/// <summary>
-	/// 操作キャラクターを下げる (交代の前)
+	/// 操作キャラクターを下げる (交代の前). It leaves the field when the change has played out.
 	/// </summary>
 	public void ReturnPlayer(Player player)
 	{
@@ -1092,11 +1094,12 @@ public class InGameManager : Singleton<InGameManager>
 			return;
 		}
 		player.IsReturning = true;
-		player.OnCompleteCharaChangeReturn();
+		iTween.ValueTo(InGameUI.gameObject, iTween.Hash("from", 0f, "to", 1f, "time", CharaChangeTime, "onupdate", "OnUpdateCharaChange", "oncomplete", (Action)player.OnCompleteCharaChangeReturn));
 	}
 
 	/// <summary>
-	/// 指定のプレイヤーに操作を交代する. The new one appears where the old one was.
+	/// 指定のプレイヤーに操作を交代する. The new one appears where the old one was and takes the
+	/// control when the change has played out.
 	/// </summary>
 	public void AppearPlayer(int slotNo, AppearPlayerInfo info)
 	{
@@ -1120,7 +1123,7 @@ public class InGameManager : Singleton<InGameManager>
 		next.IsAppearing = true;
 		InGameUI.PlayAppearMyChara(next);
 		PlayAppearAnimation(next);
-		next.OnCompleteCharaChangeApper(old);
+		iTween.ValueTo(InGameUI.gameObject, iTween.Hash("from", 0f, "to", 1f, "time", CharaChangeTime, "onupdate", "OnUpdateCharaChange", "oncomplete", (Action)(() => next.OnCompleteCharaChangeApper(old))));
 		if (info != null)
 		{
 			next.SetNoDamage(info.noDamageTimer);

@@ -451,8 +451,8 @@ public class StageManager : Singleton<StageManager>
 	}
 
 	/// <summary>
-	/// ステージの敵を全て倒したか: every enemy that appears by itself has been beaten and no
-	/// break target is left.
+	/// ステージの敵を全て倒したか: every enemy that appears by itself has been beaten (break
+	/// targets still standing break when the clear starts).
 	/// </summary>
 	public bool IsAllEnemyDefeated()
 	{
@@ -474,7 +474,7 @@ public class StageManager : Singleton<StageManager>
 				return false;
 			}
 		}
-		return !GetAliveBreakTargetObject().Any();
+		return true;
 	}
 
 	/// <summary>

@@ -42,7 +42,7 @@ public class InGameHudTests
 	}
 
 	[Fact]
-	public void TappingAWaitingMembersPortraitChangesTheControlledCharacter()
+	public void TappingAWaitingMembersPortraitChangesTheControlledCharacterAndLocksThePortraitsUntilDone()
 	{
 		using var h = new GameHarness();
 		InGameSetup.Managers();
@@ -51,6 +51,9 @@ public class InGameHudTests
 		leader.myTransform.position = new Vector3(2f, 0f, -1f);
 
 		InGameSetup.Click(Hud.playerInfos[1].icon.chara.gameObject);
+		InGameSetup.Click(Hud.playerInfos[0].icon.chara.gameObject);
+		Assert.Same(member, Singleton<CharacterManager>.I.myChara);
+		Assert.True(leader.IsReturning && member.IsAppearing);
 		EngineLoop.RunFrames(30);
 
 		Assert.Same(member, Singleton<CharacterManager>.I.myChara);
@@ -60,6 +63,10 @@ public class InGameHudTests
 		Assert.Equal(new Vector3(2f, 0f, -1f), member.myTransform.position);
 		Assert.Equal("/800", Hud.myCharaMaxHpLabel.text);
 		Assert.True(Hud.playerInfos[0].gameObject.activeSelf);
+		Assert.NotNull(member.GetComponent<UserController>());
+
+		InGameSetup.Click(Hud.playerInfos[0].icon.chara.gameObject);
+		Assert.Same(leader, Singleton<CharacterManager>.I.myChara);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 

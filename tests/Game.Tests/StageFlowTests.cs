@@ -133,24 +133,22 @@ public class StageFlowTests
 	}
 
 	[Fact]
-	public void ABreakTargetLeftStandingKeepsTheStageFromClearing()
+	public void TheLastMonsterBeatenWhileABreakTargetStandsClearsTheStageAndBreaksTheTarget()
 	{
 		using var h = new GameHarness();
 		QuestGenerateModel.Param quest = Quest(1);
 		quest.stages[0].placementObjects = new List<QuestGenerateModel.Stage.PlacementObject> { new QuestGenerateModel.Stage.PlacementObject { id = 40001, hp = 1 } };
 		StageData map = Map();
 		map.placementObjects.Add(new StageData.PlacementObject { id = 40001, position = new Vector3(0f, 0f, 2f), isBreakTarget = true });
-		Player player = StageGimmickTests.Begin(quest, map);
+		StageGimmickTests.Begin(quest, map);
 		PlacementObject target = (PlacementObject)Singleton<StageManager>.I.stageObjects.Single();
 		Assert.True(target.IsBreakTarget);
 
 		BeatTheStage();
-		EngineLoop.RunFrames(30);
-		Assert.IsType<StageManagerStatePlaying>(State());
-
-		InGameSetup.Tap();
-		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageClear, 60));
-		Assert.True(target == null || target.IsDead());
+		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageClear, 30));
+		EngineLoop.RunFrame();
+		Assert.True(target == null);
+		Assert.Empty(Singleton<StageManager>.I.stageObjects);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 }
