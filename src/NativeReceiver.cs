@@ -10,6 +10,8 @@ public class NativeReceiver : Singleton<NativeReceiver>
 {
 	//!< 課金アイテム詳細(JSON)の受信.
 	public event System.Action<string> OnReceivePurchaseDetail;
+	//!< 購入結果の受信: the store's receipt, empty when nothing was bought.
+	public event System.Action<string> OnReceivePurchaseResult;
 
 	void Update()
 	{
@@ -22,6 +24,12 @@ public class NativeReceiver : Singleton<NativeReceiver>
 					if (OnReceivePurchaseDetail != null)
 					{
 						OnReceivePurchaseDetail(reply.Value);
+					}
+					break;
+				case "OnReceivePurchaseResult":
+					if (OnReceivePurchaseResult != null)
+					{
+						OnReceivePurchaseResult(reply.Value);
 					}
 					break;
 			}

@@ -914,6 +914,7 @@ public class UI_Gacha : UIController
         obj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
         obj.transform.localScale = Vector3.one;
         obj.transform.localPosition = Vector3.zero;
+        obj.GetComponent<UI_Purchase>().m_OnClose = (bool bPurchased) => Destroy(obj);
     }
 
     public void OnButton(GameObject buttonObj)

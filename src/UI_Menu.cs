@@ -29,6 +29,7 @@ public class UI_Menu : UIController
 
 	[SerializeField] private GameObject m_GuildWindow;
 	[SerializeField] private GameObject m_OpinionWindow;
+	[SerializeField] private GameObject m_MenuWindow;		//!< メニュー: the options and the login stamp
 	[SerializeField] private UIInput m_InputOpinion;
 	[SerializeField] private GameObject m_BoardNotify;
 	[SerializeField] private UILabel m_LabelBoardNotify;
@@ -377,6 +378,33 @@ public class UI_Menu : UIController
 	void OnButtonInn() { Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Inn); }
 	void OnButtonGacha() { Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Gacha); }
 	void OnButtonTown() { Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Town); }
+
+	#endregion
+
+	#region Menu window
+
+	void OnButtonMenu() { m_MenuWindow.SetActive(!m_MenuWindow.activeSelf); }
+
+	//!< The options out of battle: with the account, cache, stopper and parental lock controls.
+	void OnButtonOption()
+	{
+		m_MenuWindow.SetActive(false);
+		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_Option")) as GameObject;
+		obj.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+		obj.transform.localScale = Vector3.one;
+		obj.GetComponent<UI_Option>().Open(false, () => Destroy(obj));
+	}
+
+	//!< The login stamp calendar, fetched from the server; shown once it is in.
+	void OnButtonLoginStamp()
+	{
+		m_MenuWindow.SetActive(false);
+		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_LoginStamp")) as GameObject;
+		obj.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
+		obj.transform.localScale = Vector3.one;
+		obj.SetActive(false);
+		obj.GetComponent<UI_LoginStamp>().Open(null, UI_LoginStamp.Type.Menu, () => Destroy(obj));
+	}
 
 	#endregion
 }

@@ -2,8 +2,9 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Parental lock password: Register sets a password (typed twice), Unregister clears it after
-/// the password is typed (ajax/user/resetparentpass, which sets the password sent, empty for none).
+/// Parental lock password: Register sets a password (typed twice), Unregister clears it once the
+/// password typed is found correct (ajax/user/checkpassword), through ajax/user/resetparentpass,
+/// which sets the password sent, empty for none.
 /// m_OnClose gets whether it succeeded and the password typed; the dialog then goes away.
 /// </summary>
 public class UI_ParentalLock : MonoBehaviour
@@ -43,8 +44,33 @@ public class UI_ParentalLock : MonoBehaviour
 			m_LabelError.text = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.ERR_ADVANCED_PARAMETER_PASSWORD_NOT_CONFIRM);
 			return;
 		}
+		if (m_Type == Type.Register)
+		{
+			ResetParentPass(password);
+			return;
+		}
+		var check = new UserCheckPasswordSendParam();
+		check.password = password;
+		Singleton<NetworkManager>.I.Request<UserCheckPasswordSendParam, UserCheckPasswordModel>(UserCheckPasswordModel.URL, check, (ret) =>
+		{
+			if (ret.Error != App.Network.Error.None)
+			{
+				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+				return;
+			}
+			if (!ret.result.bCorrect)
+			{
+				m_LabelError.text = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.ERR_PASSWORD_MISMATCH);
+				return;
+			}
+			ResetParentPass(string.Empty);
+		});
+	}
+
+	private void ResetParentPass(string newPassword)
+	{
 		var param = new UserResetParentPassSendParam();
-		param.password = m_Type == Type.Register ? password : string.Empty;
+		param.password = newPassword;
 		Singleton<NetworkManager>.I.Request<UserResetParentPassSendParam, UserResetParentPassModel>(UserResetParentPassModel.URL, param, (ret) =>
 		{
 			if (ret.Error != App.Network.Error.None)
@@ -52,7 +78,7 @@ public class UI_ParentalLock : MonoBehaviour
 				Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
 				return;
 			}
-			Close(ret.result.success != 0, password);
+			Close(ret.result.success != 0, m_InputPassword.value);
 		});
 	}
 

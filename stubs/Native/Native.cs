@@ -1,6 +1,6 @@
 // Stand-in for the game's native plugin bridge (Native: store, local notifications, tracking,
 // market links on the device): keeps the state the game sets and reads. The store answers
-// unpaid: it knows no products and restores nothing.
+// unpaid: it knows no products, sells nothing and restores nothing.
 using System.Collections.Generic;
 
 public static class Native
@@ -50,5 +50,13 @@ public static class Native
 	public static void GetPurchaseData()
 	{
 		Replies.Enqueue(new KeyValuePair<string, string>("OnReceivePurchaseDetail", "{\"details\":[]}"));
+	}
+
+	/// <summary>
+	/// 課金アイテムの購入. The store answers with an empty receipt: nothing was bought.
+	/// </summary>
+	public static void Purchase(string productId)
+	{
+		Replies.Enqueue(new KeyValuePair<string, string>("OnReceivePurchaseResult", string.Empty));
 	}
 }

@@ -84,4 +84,33 @@ public class PurchaseTests
 		OutGameSetup.Answer("OnButtonOK");
 		Assert.Equal(new[] { false, false }, closes);
 	}
+
+	// From the gacha's Purchase button: a product tap asks the server, the store sells nothing, the
+	// user is told, the crystals stay; Close shuts the shop.
+	[Fact]
+	public void TheGachasShopAsksTheServerEndsUnpaidAndCloses()
+	{
+		using var h = new GameHarness();
+		PlayerModel.Param player = ItemsPlayer.Boot();
+		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new object[0] } });
+		h.Reply("ajax/gacha/weaponinfo", new { result = new { gachaMasterList = new object[0] } });
+		OutGameSetup.Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonGacha");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Gacha>() != null));
+		h.Reply("ajax/gold/purchaseitemlist", ShopList);
+		ItemsPlayer.Press(ItemsPlayer.Find<UI_Gacha>(), "Page Top/Button Purchase");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Purchase>() != null && Rows(ItemsPlayer.Find<UI_Purchase>(), "Label Name").Count == 2));
+		UI_Purchase purchase = ItemsPlayer.Find<UI_Purchase>();
+
+		h.Reply("ajax/gold/canpurchase", new { result = new { } });
+		Assert.False(Singleton<UIManager>.I.CommonUI.IsOpenDialog());
+		ItemsPlayer.Press(purchase, "Grid/crystal_60");
+		OutGameSetup.Answer("OnButtonOK");
+		Assert.Contains("\"productId\":\"crystal_60\"", h.Server.Received.Single(r => r.Key == "ajax/gold/canpurchase").Value);
+		Assert.Equal(100, player.status.crystal);
+		Assert.False(Singleton<UIManager>.I.CommonUI.FrontalCollider);
+
+		ItemsPlayer.Press(purchase, "Button Close");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Purchase>() == null));
+		Assert.Empty(EngineLoop.exceptions);
+	}
 }
