@@ -164,4 +164,69 @@ public class AccountTests
 		Assert.True(GameHarness.RunUntil(() => Singleton<GlobalDataManager>.I.m_Player.info.IsParentPassSet));
 		Assert.Contains("\"password\":\"1234\"", Body(h, "ajax/user/resetparentpass"));
 	}
+
+	// The menu's side buttons, once the tutorial is over: Menu opens the options out of battle (with
+	// the account controls) and the login stamp calendar; Achievement lists the achievements.
+	[Fact]
+	public void TheMenuButtonsOpenTheOptionsTheLoginStampAndTheAchievements()
+	{
+		using var h = new GameHarness();
+		ItemsPlayer.Boot();
+		GameObject menu = Singleton<OutGameManager>.I.Menu.gameObject;
+		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new object[0] } });
+		h.Reply("ajax/gacha/weaponinfo", new { result = new { gachaMasterList = new object[0] } });
+		OutGameSetup.Press(menu, "BottomMenu/ButtonGacha");
+		Assert.True(GameHarness.RunUntil(() => menu.transform.Find("ButtonMenu").gameObject.activeSelf));
+
+		OutGameSetup.Press(menu, "ButtonMenu");
+		OutGameSetup.Press(menu, "MenuWindow/Button Option");
+		UI_Option option = ItemsPlayer.Find<UI_Option>();
+		foreach (string path in new[] { "Button Account", "Button Cache", "Group Parent", "Group Stopper" })
+		{
+			Assert.True(option.transform.Find(path).gameObject.activeSelf);
+		}
+		ItemsPlayer.Press(option, "Button Back");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Option>() == null));
+
+		h.Reply("ajax/loginstamp/info", new { result = new { totalStampCount = 1, loginStampList = new[] { new { number = 1, bonusType = 2, num = 100 } } } });
+		OutGameSetup.Press(menu, "ButtonMenu");
+		OutGameSetup.Press(menu, "MenuWindow/Button LoginStamp");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_LoginStamp>() != null && ItemsPlayer.Find<UI_LoginStamp>().transform.Find("StampList").childCount == 1));
+		ItemsPlayer.Press(ItemsPlayer.Find<UI_LoginStamp>(), "Button Close");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_LoginStamp>() == null));
+
+		h.Reply("ajax/achievement/list", new { result = new { uploaded = new[] { new { id = 1, key = "first_quest" } }, notUploaded = new[] { new { id = 2, key = "gacha_10" } } } });
+		OutGameSetup.Press(menu, "ButtonAchievement");
+		Assert.True(OutGameSetup.DialogOpen());
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.text == "first_quest\ngacha_10");
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void TheParentalLockGoesOffOnlyWithTheRightPassword()
+	{
+		using var h = new GameHarness();
+		OutGameSetup.Managers();
+		Singleton<GlobalDataManager>.I.m_Player.info.IsParentPassSet = true;
+		GameObject option = OutGameSetup.Open("UI_Option");
+		option.GetComponent<UI_Option>().Open(false, null);
+		OutGameSetup.Press(option, "Group Parent/Button Parent OFF");
+		UI_ParentalLock lockDialog = ItemsPlayer.Find<UI_ParentalLock>();
+
+		h.Reply("ajax/user/checkpassword", new { result = new { bCorrect = false } });
+		lockDialog.transform.Find("Input Password").GetComponent<UIInput>().value = "0000";
+		ItemsPlayer.Press(lockDialog, "Button OK");
+		Assert.True(GameHarness.RunUntil(() => h.Server.Received.Any(r => r.Key == "ajax/user/checkpassword")));
+		GameHarness.RunUntil(() => false, 10);
+		Assert.DoesNotContain(h.Server.Received, r => r.Key == "ajax/user/resetparentpass");
+		Assert.True(Singleton<GlobalDataManager>.I.m_Player.info.IsParentPassSet);
+
+		h.Reply("ajax/user/checkpassword", new { result = new { bCorrect = true } });
+		h.Reply("ajax/user/resetparentpass", new { result = new { success = 1 } });
+		lockDialog.transform.Find("Input Password").GetComponent<UIInput>().value = "1234";
+		ItemsPlayer.Press(lockDialog, "Button OK");
+		Assert.True(GameHarness.RunUntil(() => !Singleton<GlobalDataManager>.I.m_Player.info.IsParentPassSet));
+		Assert.Contains("\"password\":\"1234\"", Body(h, "ajax/user/checkpassword"));
+		Assert.Contains("\"password\":\"\"", Body(h, "ajax/user/resetparentpass"));
+	}
 }
