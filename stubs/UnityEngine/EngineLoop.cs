@@ -26,6 +26,8 @@ namespace UnityEngine
 
 		// Set by the physics stand-in: run once a frame before Update (where Unity sends trigger messages).
 		internal static Action s_PhysicsStep;
+		// Set by the gesture stand-in (InputTouches): run once a frame before Update, where the plugin reads the touches.
+		internal static Action s_GestureStep;
 		static bool s_InFrame;
 
 		public static void RunFrames(int n)
@@ -41,6 +43,7 @@ namespace UnityEngine
 				Time.Advance(frameTime);
 				RunStarts();
 				if (s_PhysicsStep != null) s_PhysicsStep();
+				if (s_GestureStep != null) s_GestureStep();
 				foreach (MonoBehaviour mb in RunningBehaviours()) if (IsRunning(mb)) Call(mb, "Update");
 				StepCoroutines(false);
 				foreach (MonoBehaviour mb in RunningBehaviours()) if (IsRunning(mb)) Call(mb, "LateUpdate");

@@ -26,6 +26,10 @@ public sealed class GameHarness : IDisposable
 		if (s_Server == null)
 		{
 			string folder = Path.Combine(Path.GetTempPath(), "game-replies-" + Environment.ProcessId);
+			// The saved prefs go to a file of this run's own, empty at first.
+			string prefs = Path.Combine(Path.GetTempPath(), "game-prefs-" + Environment.ProcessId + ".json");
+			File.Delete(prefs);
+			Environment.SetEnvironmentVariable("CRYPTO_PREFS_FILE", prefs);
 			s_Server = new GameServer.AppServer(folder, FreePort());
 			s_Server.Start();
 		}

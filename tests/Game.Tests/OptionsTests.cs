@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using App.Network;
 using UnityEngine;
 using Xunit;
@@ -43,6 +45,13 @@ public class OptionsTests
 		g.gameObject.SendMessage("OnApplicationPause", true, SendMessageOptions.RequireReceiver);
 		EngineLoop.Reset();
 		Application.targetFrameRate = -1;
+		// a new process: the save data holds nothing in memory, the prefs hold what they read from their file
+		foreach (string cache in new[] { "m_SaveDataInt", "m_SaveDataFloat", "m_SaveDataString" })
+		{
+			((IDictionary)typeof(SaveData).GetField(cache, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+		}
+		typeof(CryptoPrefs).GetField("m_Values", BindingFlags.Static | BindingFlags.NonPublic)
+			.SetValue(null, typeof(CryptoPrefs).GetMethod("Load", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null));
 		GameHarness.Create("Common", typeof(NetworkManager), typeof(GlobalDataManager), typeof(SoundManager));
 		ConfigModel.Param config = Singleton<GlobalDataManager>.I.m_Config;
 		Assert.Equal(ConfigModel.Param.HandednessType.L, config.handednessType);

@@ -68,6 +68,45 @@ public class TownTests
 		return Singleton<TownManager>.I.transform.Find("TownPanel/CarpenterMenu/Carpenter/Value").GetComponent<UILabel>().text;
 	}
 
+	// A finger (the engine's mouse) put down at one point, moved over frames to another and lifted.
+	static void Touch(Vector3 from, Vector3 to)
+	{
+		Input.mousePosition = from;
+		Input.SetMouseButton(0, true);
+		EngineLoop.RunFrame();
+		for (int i = 1; i <= 4; i++)
+		{
+			Input.mousePosition = Vector3.Lerp(from, to, i / 4f);
+			EngineLoop.RunFrame();
+		}
+		Input.SetMouseButton(0, false);
+		EngineLoop.RunFrames(30);
+	}
+
+	[Fact]
+	public void ATapSelectsABuildingAndADragMovesIt()
+	{
+		using var h = new GameHarness();
+		TownManager town = Enter(h, Town(House(5, 3)));
+		h.Reply("ajax/city/move", new { result = new { userStatus = new { level = 5, money = 1000 } } });
+		Building house = town.Buildings.Single();
+		Camera camera = Singleton<CameraManager>.I.root3D;
+		Vector3 at = camera.WorldToScreenPoint(house.transform.position);
+		Touch(at, at);
+		Assert.Same(house, town.GetTargetBuilding());
+		Assert.True(town.transform.Find("TownPanel/BuildingMenu").gameObject.activeSelf);
+
+		Press("TownPanel/BuildingMenu/Button Move");
+		EngineLoop.RunFrames(30);
+		Assert.Equal(Building.MOVE_STATE.MOVING, house.MoveStateMode);
+		Touch(camera.WorldToScreenPoint(house.transform.position), camera.WorldToScreenPoint(town.GetGridPosition(2, 2)));
+		Assert.Equal(2, house.GridX);
+		Press("TownPanel/BuildingMoveMenu/Button Decide");
+		Assert.True(GameHarness.RunUntil(() => house.MoveStateMode == Building.MOVE_STATE.STANDBY));
+		Assert.Equal("{\"ubId\":5,\"posX\":2,\"posZ\":2}", h.Server.Received.Single(r => r.Key == "ajax/city/move").Value);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
 	[Fact]
 	public void AShopBuildingIsBuiltByACarpenterAndCompletes()
 	{
