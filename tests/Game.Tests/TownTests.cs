@@ -84,7 +84,7 @@ public class TownTests
 	}
 
 	[Fact]
-	public void ATapSelectsABuildingAndADragMovesIt()
+	public void ATapSelectsABuildingADragMovesItAPinchZooms()
 	{
 		using var h = new GameHarness();
 		TownManager town = Enter(h, Town(House(5, 3)));
@@ -104,6 +104,15 @@ public class TownTests
 		Press("TownPanel/BuildingMoveMenu/Button Decide");
 		Assert.True(GameHarness.RunUntil(() => house.MoveStateMode == Building.MOVE_STATE.STANDBY));
 		Assert.Equal("{\"ubId\":5,\"posX\":2,\"posZ\":2}", h.Server.Received.Single(r => r.Key == "ajax/city/move").Value);
+
+		// two fingers moving apart bring the camera closer
+		Polar polar = camera.GetComponent<TownCamera>().normalPolar;
+		float distance = polar.d;
+		Input.SetTouches(new Vector2(400f, 300f), new Vector2(500f, 300f));
+		EngineLoop.RunFrame();
+		Input.SetTouches(new Vector2(300f, 300f), new Vector2(600f, 300f));
+		EngineLoop.RunFrame();
+		Assert.Equal(distance - 200f * 0.05f, polar.d, 3);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
