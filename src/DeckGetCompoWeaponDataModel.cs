@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// Weapon enhance preview: the weapon's stats and enhance cost at each following level.
 /// </summary>
@@ -14,4 +16,13 @@ public class DeckGetCompoWeaponDataModel : BaseModel
 		/// <summary>このレベルへの強化費用</summary>
 		public int cMoney;
 	}
+
+	public class Param
+	{
+		public List<NextLevelParam> levels = new List<NextLevelParam>();
+	}
+
+	public Param result = new Param();
+
+	public static string URL = "ajax/deck/getcompoweapondata";
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// The out-game menu, made once and kept across scenes: the top menu (the player's rank, money,
@@ -209,7 +210,12 @@ public class UI_Menu : UIController
 		DestroyFinger(true);
 	}
 
-	public void OpenUnitDetail(UnitModel.Param unit, Action onClose = null)
+	/// <summary>
+	/// The unit menu. A unit of the player's decks may change its weapon (the equipment list for
+	/// it), and with onEditParty join or leave the party (onEditParty opens the party edit); others'
+	/// units only show. The skill tree is not here: its button stays off.
+	/// </summary>
+	public void OpenUnitDetail(UnitModel.Param unit, Action onClose = null, Action onEditParty = null)
 	{
 		CloseUnitDetail();
 		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_UnitMenu")) as GameObject;
@@ -217,7 +223,21 @@ public class UI_Menu : UIController
 		obj.transform.localPosition = Vector3.zero;
 		obj.transform.localScale = Vector3.one;
 		m_UnitDetail = obj.GetComponent<UI_UnitMenu>();
-		m_UnitDetail.Open(unit, false, false, true);
+		bool own = Singleton<GlobalDataManager>.I.m_Player.decks.Exists(d => d.units.Contains(unit));
+		bool party = own && onEditParty != null;
+		m_UnitDetail.Open(unit, party && unit.order < 0, party && unit.order >= 0, true, own);
+		if (own)
+		{
+			m_UnitDetail.m_OnClickWeaponChange = (menu) =>
+			{
+				CloseUnitDetail();
+				OpenWeaponEquip(unit, onClose);
+			};
+		}
+		if (party)
+		{
+			m_UnitDetail.m_OnClickButtonJoin = m_UnitDetail.m_OnClickButtonLeave = (menu) => onEditParty();
+		}
 		m_UnitDetail.m_OnClose = (menu) =>
 		{
 			CloseUnitDetail();
@@ -235,6 +255,57 @@ public class UI_Menu : UIController
 			Destroy(m_UnitDetail.gameObject);
 			m_UnitDetail = null;
 		}
+	}
+
+	/// <summary>
+	/// The equipment list for unit: the stock weapons of its weapon type, the default one first. A
+	/// weapon changed is sent (ajax/weapon/equip) and the server's cards and decks become the
+	/// player's; onClose runs at the end.
+	/// </summary>
+	private void OpenWeaponEquip(UnitModel.Param unit, Action onClose)
+	{
+		PlayerModel.Param player = Singleton<GlobalDataManager>.I.m_Player;
+		GameObject obj = Instantiate(Resources.Load("UI/Prefabs/UI_WeaponEditListEq_v2")) as GameObject;
+		obj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
+		obj.transform.localScale = Vector3.one;
+		obj.transform.localPosition = Vector3.zero;
+		UI_WeaponEditList list = obj.GetComponent<UI_WeaponEditList>();
+		list.mMode = UI_WeaponEditList.MODE.EQUIPMENT;
+		List<WeaponModel.Param> weapons = player.stockWeapons.Where(w => w.WeaponType == unit.Card.WeaponType).ToList();
+		WeaponModel.Param defaultWeapon = Singleton<GlobalDataManager>.I.m_Environment.defaultWeapons.weapons.FirstOrDefault(w => w.WeaponType == unit.Card.WeaponType);
+		if (defaultWeapon != null)
+		{
+			weapons.Insert(0, defaultWeapon);
+		}
+		list.m_OnClose = (weapon) =>
+		{
+			Destroy(obj);
+			if (weapon == null || weapon.uwId == unit.Weapon.uwId)
+			{
+				if (onClose != null) onClose();
+				return;
+			}
+			var param = new WeaponEquipSendParam();
+			param.ueId = unit.ueId;
+			param.uwId = weapon.uwId;
+			Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
+			Singleton<NetworkManager>.I.Request<WeaponEquipSendParam, WeaponEquipModel>(WeaponEquipModel.URL, param, (ret) =>
+			{
+				Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
+				if (ret.Error != App.Network.Error.None)
+				{
+					Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, ret.Error, null);
+				}
+				else
+				{
+					player.stockCards = ret.result.cards;
+					player.decks = ret.result.decks;
+					player.RefreshDecks();
+				}
+				if (onClose != null) onClose();
+			});
+		};
+		list.Open(weapons, Vector3.zero, player.CurrentDeck.units, unit);
 	}
 
 	public void OpenWeaponSkillDetail(WeaponModel.Param weapon, UnitModel.Param unit)

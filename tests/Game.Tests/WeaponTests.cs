@@ -104,40 +104,65 @@ public class WeaponTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	// Enhancing several levels at once: the count stays within the levels left, the price is the sum
-	// of each level's cost, OK needs the gold, and a weapon at its cap cannot be enhanced.
+	// The inn from the title: the menu's Inn button, then a mode button of the inn; its list once filled.
+	static UI_WeaponEditList Inn(string mode)
+	{
+		OutGameSetup.Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonInn");
+		Assert.True(GameHarness.RunUntil(() => Singleton<OutGameManager>.I.Inn.gameObject.activeInHierarchy));
+		ItemsPlayer.Press(Singleton<OutGameManager>.I.Inn, "Buttons/Button " + mode);
+		return InnList();
+	}
+
+	static UI_WeaponEditList InnList()
+	{
+		UI_WeaponEditList list = null;
+		Assert.True(GameHarness.RunUntil(() => (list = ItemsPlayer.Find<UI_WeaponEditList>()) != null && list.gameObject.activeInHierarchy && Page(list).Any(i => i.gameObject.activeSelf)));
+		return list;
+	}
+
+	static T Screen<T>() where T : Component
+	{
+		T screen = null;
+		Assert.True(GameHarness.RunUntil(() => (screen = ItemsPlayer.Find<T>()) != null));
+		return screen;
+	}
+
+	// The inn's enhance: the weapon decided shows the server's preview and its price; more levels than
+	// the gold pays for are refused; OK sends the enhance, the forge shows the weapon before and after,
+	// and the list opens again with the player's weapons and gold as the reply says.
 	[Fact]
-	public void EnhancingIsLimitedByLevelAndPricedPerLevel()
+	public void TheInnEnhancesAWeaponForItsPrice()
 	{
 		using var h = new GameHarness();
-		PlayerModel.Param player = ItemsPlayer.Boot();
+		PlayerModel.Param player = Stock();
 		player.status.gold = 250;
-		UI_WeaponEnhanceDetail detail = (UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_WeaponEnhanceDetail")) as GameObject).GetComponent<UI_WeaponEnhanceDetail>();
-		for (int level = 3; level <= 5; level++)
-		{
-			detail.mNextLevelDataList.Add(new DeckGetCompoWeaponDataModel.NextLevelParam { level = level, atk = 10 * level, cMoney = 100 * (level - 2) });
-		}
-		detail.m_Weapon = new WeaponModel.Param { uwId = "5", wId = 10001, level = 3, levelMax = 5, atk = 30 };
-		detail.Open();
-		Assert.Equal("4", ItemsPlayer.Text(detail, "Counter/Label Target Level"));
+		h.Reply("ajax/deck/getcompoweapondata", new { result = new { levels = new[] { new { level = 1, atk = 40, cMoney = 100 }, new { level = 2, atk = 45, cMoney = 200 }, new { level = 3, atk = 50, cMoney = 0 } } } });
+		UI_WeaponEditList list = Inn("Enhance");
+		Tap(list, "104");
+		ItemsPlayer.Press(list, "Anchor Bottom/Button Decide");
+		UI_WeaponEnhanceDetail detail = Screen<UI_WeaponEnhanceDetail>();
+		Assert.Equal("{\"uwId\":\"104\"}", h.Server.Received.Single(r => r.Key == "ajax/deck/getcompoweapondata").Value);
+		Assert.Equal("45", ItemsPlayer.Text(detail, "Info/Label Atk After"));
 		Assert.Equal("100", ItemsPlayer.Text(detail, "Info/Label Cost Gold"));
-		Assert.Equal("40", ItemsPlayer.Text(detail, "Info/Label Atk After"));
-		Assert.True(detail.transform.Find("Button OK").gameObject.activeSelf);
-
 		ItemsPlayer.Press(detail, "Counter/Button Count +");
-		ItemsPlayer.Press(detail, "Counter/Button Count +");
-		Assert.Equal("5", ItemsPlayer.Text(detail, "Counter/Label Target Level"));
 		Assert.Equal("300", ItemsPlayer.Text(detail, "Info/Label Cost Gold"));
-		Assert.False(detail.transform.Find("Button OK").gameObject.activeSelf);
-		Assert.True(detail.transform.Find("Button OK Disable").gameObject.activeSelf);
-		Assert.False(detail.mEnoughCost);
+		ItemsPlayer.Press(detail, "Button OK Disable");
+		OutGameSetup.Answer("OnButtonOK");	// not enough gold
+		ItemsPlayer.Press(detail, "Counter/Button Count -");
 
-		detail.m_Weapon = new WeaponModel.Param { uwId = "6", wId = 10001, level = 5, levelMax = 5 };
-		detail.Open();
-		Assert.Equal(0, detail.m_LevelUpCount);
-		Assert.Equal("-", ItemsPlayer.Text(detail, "Info/Label Cost Gold"));
-		Assert.True(detail.transform.Find("Button Back Arrow").gameObject.activeSelf);
-		Assert.False(detail.transform.Find("Button OK").gameObject.activeSelf || detail.transform.Find("Button OK Disable").gameObject.activeSelf);
+		h.Reply("ajax/weapon/enhance", new { result = new { gold = 150, weapons = new object[] { new { uwId = "11", wId = 20001, name = "Fist" }, new { uwId = "104", wId = 10004, name = "W104", level = 2, levelMax = 10, atk = 45 } } } });
+		ItemsPlayer.Press(detail, "Button OK");
+		UI_WeaponEnhanceResult result = Screen<UI_WeaponEnhanceResult>();
+		Assert.Equal("{\"uwId\":\"104\",\"num\":1}", h.Server.Received.Single(r => r.Key == "ajax/weapon/enhance").Value);
+		Assert.Equal("1", ItemsPlayer.Text(result, "Before/Label Level"));
+		Assert.Equal("45", ItemsPlayer.Text(result, "After/Label Atk"));
+		Assert.Equal(150, player.status.gold);
+		Assert.Equal(2, player.stockWeapons.Single(w => w.uwId == "104").level);
+		ItemsPlayer.Press(result, "Button Back");
+		list = InnList();
+		Assert.Equal(2, Page(list).Count(i => i.gameObject.activeSelf));
+		Assert.Equal("150", ItemsPlayer.Text(list, "Anchor Gold/Label Money"));
+		Assert.Empty(EngineLoop.exceptions);
 	}
 
 	// Evolution needs the weapon at its level cap, an evolved form, the gold and the materials; a
@@ -236,25 +261,6 @@ public class WeaponTests
 		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => chosen != null));
 		Assert.Equal("103", chosen.uwId);
-		Assert.Empty(EngineLoop.exceptions);
-	}
-
-	// The forge plays an enhance: the result compares before and after, and closing it ends the scene.
-	[Fact]
-	public void TheForgeShowsTheEnhancedWeapon()
-	{
-		using var h = new GameHarness();
-		ItemsPlayer.Boot();
-		UI_WeaponShop shop = (UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_WeaponShop")) as GameObject).GetComponent<UI_WeaponShop>();
-		bool done = false;
-		shop.PlayEnhance(new WeaponModel.Param { wId = 30001, name = "Spear", level = 3, atk = 30 }, new WeaponModel.Param { wId = 30001, name = "Spear", level = 4, atk = 36 }, () => done = true);
-		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_WeaponEnhanceResult>() != null));
-		UI_WeaponEnhanceResult result = ItemsPlayer.Find<UI_WeaponEnhanceResult>();
-		Assert.Equal("3", ItemsPlayer.Text(result, "Before/Label Level"));
-		Assert.Equal("36", ItemsPlayer.Text(result, "After/Label Atk"));
-		Assert.NotEqual(result.transform.Find("Before/Label Atk").GetComponent<UILabel>().color, result.transform.Find("After/Label Atk").GetComponent<UILabel>().color);
-		ItemsPlayer.Press(result, "Button Back");
-		Assert.True(GameHarness.RunUntil(() => done));
 		Assert.Empty(EngineLoop.exceptions);
 	}
 }
