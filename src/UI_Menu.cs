@@ -259,8 +259,8 @@ public class UI_Menu : UIController
 
 	/// <summary>
 	/// The equipment list for unit: the stock weapons of its weapon type, the default one first. A
-	/// weapon changed is sent (ajax/weapon/equip) and the server's cards and decks become the
-	/// player's; onClose runs at the end.
+	/// weapon changed is sent (ajax/weapon/equip) and the server's decks become the player's;
+	/// onClose runs at the end.
 	/// </summary>
 	private void OpenWeaponEquip(UnitModel.Param unit, Action onClose)
 	{
@@ -298,7 +298,6 @@ public class UI_Menu : UIController
 				}
 				else
 				{
-					player.stockCards = ret.result.cards;
 					player.decks = ret.result.decks;
 					player.RefreshDecks();
 				}

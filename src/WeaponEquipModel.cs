@@ -1,7 +1,16 @@
+using System.Collections.Generic;
+
 /// <summary>
-/// Reply to a weapon change of a unit: the player's cards and decks as they now are.
+/// Reply to a weapon change of a unit: the player's decks as they now are.
 /// </summary>
-public class WeaponEquipModel : App.Network.DeckUpdateDeck
+public class WeaponEquipModel : BaseModel
 {
-	public static new string URL = "ajax/weapon/equip";
+	public class Param
+	{
+		public List<DeckModel.Param> decks = new List<DeckModel.Param>();
+	}
+
+	public Param result = new Param();
+
+	public static string URL = "ajax/weapon/equip";
 }

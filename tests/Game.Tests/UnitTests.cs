@@ -20,30 +20,61 @@ public class UnitTests
 	}
 
 	// A touch on a unit: NGUI's press, then its click.
-	static void TapUnit(UI_UnitEditList list, string name)
+	static void TapUnit(Component list, string name)
 	{
 		GameObject item = list.GetComponentsInChildren<UI_UnitListItem>().First(i => i.m_Unit.Name == name).gameObject;
 		item.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		item.SendMessage("OnClick");
 	}
 
-	// The party editor: taking a unit out and putting one in sends the new party; the server's decks
-	// become the player's. Closing without a change sends nothing.
+	// The area's deck page from the title, with taps: map -> location -> quest -> helper -> decks.
+	static void DeckPage(GameHarness h)
+	{
+		ItemsPlayer.AreaReplies(h);
+		h.Reply("ajax/quest/list", new { result = new { locations = new[] { new { locationId = 1, name = "Forest" } }, quests = new[] { new { questId = 11, locationId = 1, questStatus = 1 } },
+			friends = new[] { new { userInfo = new { id = 77 }, card = new { cardId = 10200000, modelId = 10200000 }, weapon = new { wId = 20001 } } } } });
+		OutGameSetup.Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonArea");
+		Assert.True(GameHarness.RunUntil(() => Idle() && ItemsPlayer.Find<UI_AreaLocation>() != null));
+		ItemsPlayer.Find<UI_AreaLocation>().gameObject.SendMessage("OnClick");
+		Assert.True(GameHarness.RunUntil(() => Idle() && ItemsPlayer.Find<UI_QuestListItem>() != null));
+		ItemsPlayer.Find<UI_QuestListItem>().gameObject.SendMessage("OnClick");
+		Assert.True(GameHarness.RunUntil(() => Idle() && ItemsPlayer.Find<UI_FriendListItem>() != null));
+		ItemsPlayer.Press(ItemsPlayer.Find<UI_FriendListItem>(), "Button");
+		Assert.True(GameHarness.RunUntil(() => Idle() && ItemsPlayer.Find<UI_DeckListItem>() != null));
+	}
+
+	// The area between transitions: its input blocker (OverAll) is down.
+	static bool Idle()
+	{
+		UI_Area area = ItemsPlayer.Find<UI_Area>();
+		return area != null && !area.transform.Find("OverAll").gameObject.activeSelf;
+	}
+
+	// A tap on a unit of the deck page opens its unit menu.
+	static UI_UnitMenu UnitMenu(string name)
+	{
+		GameHarness.RunUntil(() => false, 2);
+		TapUnit(ItemsPlayer.Find<UI_DeckListItem>(), name);
+		return ItemsPlayer.Find<UI_UnitMenu>();
+	}
+
+	// Leave in a party unit's menu opens the party editor: taking a unit out and putting one in sends
+	// the new party, and the server's decks show on the page. Closing without a change sends nothing.
 	[Fact]
 	public void APartyChangeIsSentAndTheDecksAreReplaced()
 	{
 		using var h = new GameHarness();
 		PlayerModel.Param player = ThreeUnits();
-		UI_Area area = ItemsPlayer.OpenArea(h);
-		int closed = 0;
-		area.OpenUnitEditList(() => closed++);
+		DeckPage(h);
+		UI_UnitMenu menu = UnitMenu("Ann");
+		Assert.False(menu.m_ButtonJoin.isEnabled);
+		ItemsPlayer.Press(menu, "Button Leave");
 		UI_UnitEditList list = ItemsPlayer.Find<UI_UnitEditList>();
 		Assert.Equal(3, list.GetComponentsInChildren<UI_UnitListItem>().Length);
 		ItemsPlayer.Press(list, "Button OK");
-		Assert.Equal(1, closed);
 		Assert.DoesNotContain(h.Server.Received, r => r.Key == "ajax/deck/updatedeck");
 
-		area.OpenUnitEditList(() => closed++);
+		ItemsPlayer.Press(UnitMenu("Ann"), "Button Leave");
 		GameHarness.RunUntil(() => false, 2);
 		list = ItemsPlayer.Find<UI_UnitEditList>();
 		TapUnit(list, "Ann");
@@ -52,28 +83,45 @@ public class UnitTests
 		h.Reply("ajax/deck/updatedeck", new { result = new { cards = player.stockCards.Select(c => new { c.ucId, c.cId, c.name }), decks = new[] { new { units = new[] {
 			new { ueId = "101", order = 0, ucId = "1", uwId = "11" }, new { ueId = "103", order = 1, ucId = "3", uwId = "0" } } } } } });
 		ItemsPlayer.Press(list, "Button OK");
-		Assert.True(GameHarness.RunUntil(() => closed == 2));
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_UnitEditList>() == null));
 		Assert.Equal("{\"dn\":0,\"ueids\":[\"101\",\"103\"]}", h.Server.Received.Single(r => r.Key == "ajax/deck/updatedeck").Value);
 		Assert.Equal(new[] { "Bea", "Cid" }, player.CurrentDeck.HandUnits.Select(u => u.Name));
+		Assert.Equal(new[] { "Bea", "Cid" }, ItemsPlayer.Find<UI_DeckListItem>().GetComponentsInChildren<UI_UnitListItem>().Select(i => i.m_Unit.Name).Take(2));
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	// The unit menu opened from the menu shows the unit; its icon opens the detail again; Close shuts it.
+	// Weapon change in a deck unit's menu opens the equipment list for the unit: a weapon kept for
+	// another card is refused, leaving with a changed weapon asks whether to keep it; the change is
+	// sent and the server's decks show on the page. The skill tree stays off.
 	[Fact]
-	public void TheUnitMenuShowsTheUnit()
+	public void TheUnitMenuChangesTheUnitsWeapon()
 	{
 		using var h = new GameHarness();
 		PlayerModel.Param player = ThreeUnits();
-		UI_Menu menu = Singleton<OutGameManager>.I.Menu;
-		menu.OpenUnitDetail(player.decks[0].units[0]);
-		UI_UnitMenu unitMenu = ItemsPlayer.Find<UI_UnitMenu>();
-		Assert.Equal("Bea", ItemsPlayer.Text(unitMenu, "Label Name"));
-		Assert.Equal("Fist", ItemsPlayer.Text(unitMenu, "Label Weapon"));
-		Assert.Equal("3", ItemsPlayer.Text(unitMenu, "Label Lv"));
-		Assert.NotNull(unitMenu.GetComponentInChildren<UI_UnitListItem>());
-		Assert.False(unitMenu.m_ButtonSoulBoard.isEnabled);
-		ItemsPlayer.Press(unitMenu, "Button Close");
-		Assert.False(menu.IsUnitDetailOpen);
+		player.stockWeapons.Add(new WeaponModel.Param { uwId = "21", wId = 20002, name = "Claw", exclusiveUseCardId = 10900000 });
+		player.stockWeapons.Add(new WeaponModel.Param { uwId = "22", wId = 20003, name = "Knuckle", atk = 10 });
+		DeckPage(h);
+		UI_UnitMenu menu = UnitMenu("Bea");
+		Assert.Equal("Fist", ItemsPlayer.Text(menu, "Label Weapon"));
+		Assert.Equal("3", ItemsPlayer.Text(menu, "Label Lv"));
+		Assert.False(menu.m_ButtonSoulBoard.isEnabled);
+		ItemsPlayer.Press(menu, "Button Weapon Change");
+		UI_WeaponEditList list = ItemsPlayer.Find<UI_WeaponEditList>();
+		Assert.True(GameHarness.RunUntil(() => list.Player != null));
+		Transform page = list.transform.Find("Anchor List/Weapon List/List 0");
+		page.GetComponentsInChildren<UI_WeaponEditListItem>().First(i => i.m_Weapon.uwId == "21").gameObject.SendMessage("OnClick");
+		ItemsPlayer.Press(list, "Anchor Bottom/Button Decide");
+		OutGameSetup.Answer("OnButtonOK");
+		page.GetComponentsInChildren<UI_WeaponEditListItem>().First(i => i.m_Weapon.uwId == "22").gameObject.SendMessage("OnClick");
+		Assert.Equal("+10", ItemsPlayer.Text(list, "Anchor Param/Label Atk"));
+
+		h.Reply("ajax/weapon/equip", new { result = new { decks = new[] { new { units = new[] {
+			new { ueId = "101", order = 0, ucId = "1", uwId = "22" }, new { ueId = "102", order = 1, ucId = "2", uwId = "0" } } } } } });
+		ItemsPlayer.Press(list, "Anchor Bottom/Button Cancel");
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(GameHarness.RunUntil(() => player.decks[0].units[0].Weapon.name == "Knuckle"));
+		Assert.Equal("{\"ueId\":\"101\",\"uwId\":\"22\"}", h.Server.Received.Single(r => r.Key == "ajax/weapon/equip").Value);
+		Assert.Equal("Knuckle", ItemsPlayer.Text(UnitMenu("Bea"), "Label Weapon"));
 		Assert.Empty(EngineLoop.exceptions);
 	}
 

@@ -20,20 +20,6 @@ public class WeaponTests
 		return player;
 	}
 
-	// The weapon list as the game opens it (the edit list prefab, a mode, the stock and who holds what).
-	static UI_WeaponEditList OpenList(PlayerModel.Param player, UI_WeaponEditList.MODE mode, Action<WeaponModel.Param> onClose = null)
-	{
-		GameObject obj = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_WeaponEditListEq_v2")) as GameObject;
-		obj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
-		UI_WeaponEditList list = obj.GetComponent<UI_WeaponEditList>();
-		list.mMode = mode;
-		list.TRADE_SELECT_MAX = 2;
-		list.m_OnClose = onClose;
-		list.Open(player.stockWeapons, Vector3.zero, player.decks[0].units);
-		GameHarness.RunUntil(() => false, 5);
-		return list;
-	}
-
 	static List<UI_WeaponEditListItem> Page(UI_WeaponEditList list)
 	{
 		return list.transform.Find("Anchor List/Weapon List/List 0").GetComponentsInChildren<UI_WeaponEditListItem>().ToList();
@@ -44,14 +30,14 @@ public class WeaponTests
 		Page(list).First(i => i.m_Weapon.uwId == uwId).gameObject.SendMessage("OnClick");
 	}
 
-	// A weapon is marked favourite; closing the list sends every mark and takes the server's stock.
+	// A weapon is marked favourite in the inn's list; leaving the list sends every mark and takes the
+	// server's stock.
 	[Fact]
 	public void AFavouriteIsSentWhenTheListClosesAndTheReplyIsApplied()
 	{
 		using var h = new GameHarness();
 		PlayerModel.Param player = Stock();
-		WeaponModel.Param chosen = null;
-		UI_WeaponEditList list = OpenList(player, UI_WeaponEditList.MODE.ENHANCE, w => chosen = w);
+		UI_WeaponEditList list = Inn("Enhance");
 		player.stockWeapons[3].wsType1 = 2;
 		player.stockWeapons[3].wsId1 = 7;
 		player.stockWeapons[3].wsName1 = "Guard";
@@ -67,12 +53,11 @@ public class WeaponTests
 		Assert.True(list.transform.Find("Anchor WeaponName/Button UnFavorite").gameObject.activeSelf);
 
 		h.Reply("ajax/weapon/updatefavorite", new { result = new { weapons = new object[] { new { uwId = "11", wId = 20001, name = "Fist" }, new { uwId = "103", wId = 10003, name = "W103", favorite = true } } } });
-		ItemsPlayer.Press(list, "Anchor Bottom/Button Decide");
-		Assert.True(GameHarness.RunUntil(() => chosen != null));
+		ItemsPlayer.Press(list, "Anchor Bottom/Button Cancel");
+		Assert.True(GameHarness.RunUntil(() => !list.gameObject.activeSelf));
 		Assert.Equal("{\"favoriteUwIds\":[\"103\"],\"unFavoriteUwIds\":[\"11\",\"101\",\"102\",\"104\",\"105\"]}", h.Server.Received.Single(r => r.Key == "ajax/weapon/updatefavorite").Value);
 		Assert.Equal(new[] { "11", "103" }, player.stockWeapons.Select(w => w.uwId));
 		Assert.Same(player.stockWeapons[0], player.decks[0].units[0].Weapon);
-		Assert.Equal("103", chosen.uwId);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
@@ -88,7 +73,7 @@ public class WeaponTests
 		using var h = new GameHarness();
 		PlayerModel.Param player = Stock();
 		player.stockWeapons[0].rar = 2;
-		UI_WeaponEditList list = OpenList(player, UI_WeaponEditList.MODE.ENHANCE);
+		UI_WeaponEditList list = Inn("Enhance");
 		ItemsPlayer.Press(list, "Anchor List/Button Rotation");
 		UI_WeaponSortList sort = list.GetComponentInChildren<UI_WeaponSortList>();
 		ItemsPlayer.Press(sort, "Button Sort " + key);
@@ -165,8 +150,8 @@ public class WeaponTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	// Evolution needs the weapon at its level cap, an evolved form, the gold and the materials; a
-	// favourite weapon is not counted as a material.
+	// The inn's evolution needs the weapon at its level cap, an evolved form, the gold and the
+	// materials (a favourite weapon is not counted as one); OK sends it and the forge shows the result.
 	[Theory]
 	[InlineData(10, false, 500, true)]
 	[InlineData(9, false, 500, false)]
@@ -182,27 +167,43 @@ public class WeaponTests
 		player.stockWeapons.Add(weapon);
 		player.stockWeapons.Add(new WeaponModel.Param { uwId = "6", wId = 10001 });
 		player.stockWeapons.Add(new WeaponModel.Param { uwId = "7", wId = 10001, favorite = favouriteMaterial });
-		UI_WeaponDetail detail = (UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_WeaponDetail")) as GameObject).GetComponent<UI_WeaponDetail>();
-		detail.m_Type = UI_WeaponDetail.Type.Evolve;
-		detail.m_Weapon = weapon;
-		detail.Open();
+		UI_WeaponEditList list = Inn("Evolution");
+		Tap(list, "5");
+		ItemsPlayer.Press(list, "Anchor Bottom/Button Decide");
+		UI_WeaponDetail detail = Screen<UI_WeaponDetail>();
 		Assert.Equal(canEvolve, detail.mEnoughCost);
 		Assert.Equal(canEvolve, detail.transform.Find("Button OK").gameObject.activeSelf);
 		Assert.Equal(favouriteMaterial ? "1" : "2", ItemsPlayer.Text(detail, "Costs/Cost 1/Label Own"));
 		Assert.Equal("W+", ItemsPlayer.Text(detail, "Info/Label Evolution Name"));
+
+		// OK evolves (the server takes the gold and the materials); a refused one sends nothing.
+		h.Reply("ajax/weapon/evolution", new { result = new { gold = gold - 500, weapons = new[] { new { uwId = "5", wId = 10002, name = "W+", level = 1, levelMax = 20 } } } });
+		ItemsPlayer.Press(detail, canEvolve ? "Button OK" : "Button OK Disable");
+		if (!canEvolve)
+		{
+			OutGameSetup.Answer("OnButtonOK");
+			Assert.False(h.Sent("ajax/weapon/evolution"));
+			return;
+		}
+		Assert.Equal("W+", ItemsPlayer.Text(Screen<UI_WeaponEvolutionResult>(), "View/Label Name"));
+		Assert.Equal("{\"uwId\":\"5\"}", h.Server.Received.Single(r => r.Key == "ajax/weapon/evolution").Value);
+		Assert.Equal(0, player.status.gold);
+		Assert.Equal(10002, player.stockWeapons.Single().wId);
+		ItemsPlayer.Press(Screen<UI_WeaponEvolutionResult>(), "Button OK");
+		Assert.Single(Page(InnList()), i => i.gameObject.activeSelf);
+		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	// Selling: an equipped or favourite weapon cannot be chosen, a chosen one can be taken back, and a
-	// rare one asks before the list closes. Trading: OK only with exactly the number asked for.
+	// The inn's sale: an equipped or favourite weapon cannot be chosen, a chosen one can be taken back,
+	// and a rare one asks before the list closes; the price is confirmed, the sale sent, and the
+	// reply's weapons and gold are the player's.
 	[Fact]
-	public void SellAndTradeChooseOnlyWeaponsThatMayGo()
+	public void TheInnSellsOnlyWeaponsThatMayGo()
 	{
 		using var h = new GameHarness();
 		PlayerModel.Param player = Stock();
 		player.stockWeapons[1].favorite = true;
-		WeaponModel.Param closed = null;
-		bool isClosed = false;
-		UI_WeaponEditList list = OpenList(player, UI_WeaponEditList.MODE.SELL, w => { closed = w; isClosed = true; });
+		UI_WeaponEditList list = Inn("Sell");
 		GameObject ok = list.transform.Find("Anchor Bottom/Button Decide").gameObject;
 		Tap(list, "11");
 		OutGameSetup.Answer("OnButtonOK");
@@ -214,53 +215,56 @@ public class WeaponTests
 		OutGameSetup.Answer("OnButtonOK");	// a rare one is warned of
 		Tap(list, "103");
 		Tap(list, "103");
-		Assert.Equal(new[] { "102" }, list.m_SelectWeapons.Select(w => w.uwId));
-		Assert.True(ok.GetComponent<Collider>().enabled);
+		Tap(list, "104");
+		Assert.Equal(new[] { "102", "104" }, list.m_SelectWeapons.Select(w => w.uwId));
 		ok.SendMessage("OnClick");
 		OutGameSetup.Answer("OnButtonNo");	// W102 has rarity 4
 		GameHarness.RunUntil(() => false, 30);
-		Assert.False(isClosed);
+		Assert.True(list.gameObject.activeSelf);
 
-		UnityEngine.Object.Destroy(list.gameObject);
+		h.Reply("ajax/weapon/sell", new { result = new { gold = 1010, weapons = new[] { new { uwId = "11", wId = 20001 }, new { uwId = "101", wId = 10001 } } } });
+		ok.SendMessage("OnClick");
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(GameHarness.RunUntil(() => !list.gameObject.activeSelf));
+		OutGameSetup.Answer("OnButtonYes");	// the price
+		Assert.True(GameHarness.RunUntil(() => player.status.gold == 1010));
+		Assert.Equal("{\"uwIds\":[\"102\",\"104\"]}", h.Server.Received.Single(r => r.Key == "ajax/weapon/sell").Value);
+		Assert.Equal(2, Page(InnList()).Count(i => i.gameObject.activeSelf));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	// The inn's trade: the server's prizes are listed; for the one chosen, exactly the number asked of
+	// the player's weapons (not an excluded one) is given; the trade screen's OK sends the trade and
+	// the reply's weapons are the player's.
+	[Fact]
+	public void TheInnTradesWeaponsForAPrize()
+	{
+		using var h = new GameHarness();
+		PlayerModel.Param player = Stock();
+		player.status.isWeaponTradeOpen = true;
 		player.stockWeapons[3].tradeType = (int)WeaponModel.Param.TradeType.Excluded;
-		list = OpenList(player, UI_WeaponEditList.MODE.TRADE_MATERIAL);
-		ok = list.transform.Find("Anchor Bottom/Button Decide").gameObject;
+		h.Reply("ajax/weapon/tradelist", new { result = new { num = 2, weapons = new[] { new { wId = 30001, name = "Spear" } } } });
+		UI_WeaponEditList list = Inn("Trade");
+		Tap(list, "0");
+		ItemsPlayer.Press(list, "Anchor Bottom/Button Decide");
+		Assert.True(GameHarness.RunUntil(() => list.mMode == UI_WeaponEditList.MODE.TRADE_MATERIAL));
+		GameObject ok = list.transform.Find("Anchor Bottom/Button Decide").gameObject;
 		Tap(list, "103");
 		OutGameSetup.Answer("OnButtonOK");
 		Tap(list, "104");
 		Assert.False(ok.GetComponent<Collider>().enabled);
 		Tap(list, "105");
 		Assert.True(ok.GetComponent<Collider>().enabled);
-		Assert.Equal(new[] { "104", "105" }, list.m_SelectWeapons.Select(w => w.uwId));
-	}
+		ok.SendMessage("OnClick");
+		UI_WeaponTradeDetail detail = Screen<UI_WeaponTradeDetail>();
+		Assert.Equal("Spear", ItemsPlayer.Text(detail, "Info/Label Name"));
+		Assert.Equal("W105", ItemsPlayer.Text(detail, "Info/Material 2/Label Name"));
 
-	// Equipping: the unit stands with the weapon tapped; a weapon kept for another card is refused,
-	// and leaving with a changed weapon asks whether to keep it.
-	[Fact]
-	public void EquippingRefusesAnotherCardsWeaponAndAsksBeforeLeaving()
-	{
-		using var h = new GameHarness();
-		PlayerModel.Param player = Stock();
-		player.stockCards[0].modelId = 10100000;
-		player.stockWeapons[2].exclusiveUseCardId = 10900000;
-		WeaponModel.Param chosen = null;
-		GameObject obj = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_WeaponEditListEq_v2")) as GameObject;
-		UI_WeaponEditList list = obj.GetComponent<UI_WeaponEditList>();
-		list.mMode = UI_WeaponEditList.MODE.EQUIPMENT;
-		list.m_OnClose = w => chosen = w;
-		list.Open(player.stockWeapons, Vector3.zero, player.decks[0].units, player.decks[0].units[0]);
-		Assert.True(GameHarness.RunUntil(() => list.Player != null));
-		Assert.Equal("Bea", ItemsPlayer.Text(list, "Anchor UnitName/Label Name"));
-		Tap(list, "102");
-		ItemsPlayer.Press(list, "Anchor Bottom/Button Decide");
-		OutGameSetup.Answer("OnButtonOK");
-		Tap(list, "103");
-		Assert.Equal("+10", ItemsPlayer.Text(list, "Anchor Param/Label Atk"));
-		Assert.True(GameHarness.RunUntil(() => list.Player.EquipWeapon.weaponId == 10003));
-		ItemsPlayer.Press(list, "Anchor Bottom/Button Cancel");
-		OutGameSetup.Answer("OnButtonYes");
-		Assert.True(GameHarness.RunUntil(() => chosen != null));
-		Assert.Equal("103", chosen.uwId);
+		h.Reply("ajax/weapon/trade", new { result = new { weapons = new[] { new { uwId = "11", wId = 20001 }, new { uwId = "106", wId = 30001 } } } });
+		ItemsPlayer.Press(detail, "Button OK");
+		Assert.True(GameHarness.RunUntil(() => player.stockWeapons.Count == 2));
+		Assert.Equal("{\"wId\":30001,\"uwIds\":[\"104\",\"105\"]}", h.Server.Received.Single(r => r.Key == "ajax/weapon/trade").Value);
+		Assert.Equal(1000, player.status.gold);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 }
