@@ -279,12 +279,12 @@ public class UI_Inn : UIController
 	}
 
 	/// <summary>
-	/// Sends a request with input blocked; an error is shown and the inn goes back to its buttons.
+	/// Sends a request (with no param, one that only asks) with input blocked; an error is shown and
+	/// the inn goes back to its buttons.
 	/// </summary>
 	private void Send<TParam, T>(string url, TParam param, Action<T> onReply) where T : BaseModel, new()
 	{
-		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
-		Singleton<NetworkManager>.I.Request<TParam, T>(url, param, (ret) =>
+		Action<T> onComplete = (ret) =>
 		{
 			Singleton<UIManager>.I.CommonUI.FrontalCollider = false;
 			if (ret.Error != Error.None)
@@ -293,7 +293,16 @@ public class UI_Inn : UIController
 				return;
 			}
 			onReply(ret);
-		});
+		};
+		Singleton<UIManager>.I.CommonUI.FrontalCollider = true;
+		if (param == null)
+		{
+			Singleton<NetworkManager>.I.Request<T>(url, onComplete);
+		}
+		else
+		{
+			Singleton<NetworkManager>.I.Request<TParam, T>(url, param, onComplete);
+		}
 	}
 
 	private void Warn(Common_msg msg)
