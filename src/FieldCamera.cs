@@ -84,6 +84,17 @@ public class FieldCamera : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The scene's camera is the 3D camera while its scene runs.
+	/// </summary>
+	private void Awake()
+	{
+		if (Singleton<CameraManager>.IsValid())
+		{
+			Singleton<CameraManager>.I.root3D = GetComponent<Camera>();
+		}
+	}
+
 	private void LateUpdate()
 	{
 		float deltaTime = Time.deltaTime;

@@ -579,6 +579,19 @@ public class InGameManager : Singleton<InGameManager>
 	}
 
 	/// <summary>
+	/// The HUD and its stick are under the Common scene's UI, which stays: they leave with this scene.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		if (InGameUI != null)
+		{
+			Destroy(InGameUI.gameObject);
+			Destroy(virtualStick.gameObject);
+		}
+		base.OnDestroy();
+	}
+
+	/// <summary>
 	/// パーティを出す. The leader is controlled by the user; the other members wait in reserve
 	/// (hidden) for a character change; the helper follows the leader by AI.
 	/// </summary>

@@ -51,6 +51,17 @@ public class StageManagerStateResult : StageManagerStateBase
 		}, string.Empty);
 	}
 
+	/// <summary>
+	/// The result screen is under the system GUI camera, which stays: it leaves with the in-game scene.
+	/// </summary>
+	public override void OnExit(IState nextState)
+	{
+		if (resultObject != null)
+		{
+			Object.Destroy(resultObject);
+		}
+	}
+
 	private void OpenResult(QuestCompleteModel.Param result)
 	{
 		resultObject = Object.Instantiate(Resources.Load("UI/Prefabs/UI_Result")) as GameObject;

@@ -112,8 +112,7 @@ public class AccountTests
 		Assert.Equal(3, h.Server.Received.Count(r => r.Key == "ajax/user/setstopper"));
 		Assert.True(Singleton<UIManager>.I.CommonUI.FrontalCollider);
 		OutGameSetup.Answer("OnButtonNo");
-		Assert.Equal(OutGameManager.Scene.Fatal, OutGameManager.m_DefaultScene);
-		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;	// the screen a boot opens, for the tests after
+		Assert.True(OutGameSetup.GoesTo(OutGameManager.Scene.Fatal));
 		Assert.False(Singleton<GlobalDataManager>.I.m_Player.info.IsStopperSet);
 	}
 
@@ -125,8 +124,7 @@ public class AccountTests
 		Singleton<GlobalDataManager>.I.m_Player.info.id = 7;
 		Singleton<GlobalDataManager>.I.UpdateUserLanguage(3);
 		OutGameSetup.Answer("OnButtonNo");
-		Assert.Equal(OutGameManager.Scene.Fatal, OutGameManager.m_DefaultScene);
-		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;	// the screen a boot opens, for the tests after
+		Assert.True(OutGameSetup.GoesTo(OutGameManager.Scene.Fatal));
 		Assert.Equal(1, SaveData.GetInt(SaveData.Key.Language, 1));
 	}
 

@@ -76,10 +76,6 @@ public static class InGameSetup
 		data.m_CurrentGeneratedQuest = quest;
 		data.m_CurrentQuest = new QuestModel.Param { name = "Quest", sm1Name = "Sub 1", sm2Name = "Sub 2", sm3Name = "Sub 3" };
 		data.m_CurrentLocation = new LocationModel.Param { name = "Location" };
-		if (Singleton<CameraManager>.I.root3D.GetComponent<FieldCamera>() == null)
-		{
-			Singleton<CameraManager>.I.root3D.gameObject.AddComponent<FieldCamera>();
-		}
 	}
 
 	/// <summary>A tap (press and release) on the field: the user's normal attack.</summary>

@@ -121,9 +121,8 @@ public class OptionsTests
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
-		NotificationManager news = GameHarness.Create("NotificationManager", typeof(NotificationManager)).GetComponent<NotificationManager>();
-		GameObject view = new GameObject("NotificationUI");
-		typeof(NotificationManager).GetField("m_UIObject", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(news, view);
+		NotificationManager news = Singleton<NotificationManager>.I;
+		GameObject view = news.transform.Find("NotificationUI").gameObject;
 		string closedWith = null;
 		news.Open(GlobalDataManager.NotificationUrl_News, msg => closedWith = msg);
 		WebViewObject page = news.GetComponent<WebViewObject>();
@@ -132,7 +131,6 @@ public class OptionsTests
 		page.SendPageMessage("goto:gacha");
 		Assert.Equal("goto:gacha", closedWith);
 		Assert.False(view.activeSelf);
-		Assert.Equal(OutGameManager.Scene.Gacha, OutGameManager.m_DefaultScene);
-		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;	// the screen a boot opens, for the tests after
+		Assert.True(OutGameSetup.GoesTo(OutGameManager.Scene.Gacha));
 	}
 }

@@ -138,7 +138,7 @@ public class PresentTests
 		h.Reply("ajax/achievement/list", new { result = new { uploaded = new[] { new { id = 1, key = "first_quest" } }, notUploaded = new[] { new { id = 2, key = "gacha_10" } } } });
 		menu.createAchievement();
 		Assert.True(GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog()));
-		Assert.Equal("first_quest\ngacha_10", Singleton<UIManager>.I.transform.Find("ScrollDialog/Label Body").GetComponent<UILabel>().text);
+		Assert.Equal("first_quest\ngacha_10", Singleton<UIManager>.I.CommonUI.transform.Find("ScrollDialog/LabelBody").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
