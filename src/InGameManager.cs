@@ -579,14 +579,15 @@ public class InGameManager : Singleton<InGameManager>
 	}
 
 	/// <summary>
-	/// The HUD and its stick are under the Common scene's UI, which stays: they leave with this scene.
+	/// The HUD and its stick are under the Common scene's UI, which stays: they leave with this scene,
+	/// before they update again without it.
 	/// </summary>
 	protected override void OnDestroy()
 	{
 		if (InGameUI != null)
 		{
-			Destroy(InGameUI.gameObject);
-			Destroy(virtualStick.gameObject);
+			DestroyImmediate(InGameUI.gameObject);
+			DestroyImmediate(virtualStick.gameObject);
 		}
 		base.OnDestroy();
 	}

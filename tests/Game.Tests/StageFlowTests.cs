@@ -53,6 +53,8 @@ public class StageFlowTests
 		InGameSetup.Click(result.ResultRewardDialog.ButtonOK.gameObject);
 		Assert.Equal("OutGame", Application.loadedLevelName);
 		Assert.Equal(OutGameManager.Scene.Area, OutGameManager.m_DefaultScene);
+		EngineLoop.RunFrame();
+		Assert.Empty(Object.FindObjectsOfType<UI_Result>());
 	}
 
 	[Fact]

@@ -261,16 +261,45 @@ public class WorldAreaTests
 		Assert.Equal(2, Sent(h, "ajax/quest/list").Length);
 	}
 
+	// Set out from the area: a tap hurts the monster, the party down is continued for crystals, and
+	// a retire from the pause menu goes back to the quest's location with nothing of the HUD left.
 	[Fact]
 	public void BackFromQuestReturnsToItsLocation()
 	{
 		using var h = new GameHarness();
 		Start(h);
+		h.Reply("ajax/quest/generate", new { result = new { continueCostList = new { one = 5 }, stages = new[] { new { stageId = 1,
+			enemies = new[] { new { id = 1, spawnId = 1, smonId = 1, appear = 0 } },
+			enemyParams = new[] { new { smonId = 1, monsterId = InGameSetup.MonsterId, hp = 500, atk = 80, def = 20, hit = 100, agi = 50, level = 1, ai = 0 } } } } } });
+		h.Reply("ajax/quest/retire", new { result = new { } });
+		// A party and a helper whose model ships (src/Resources/Character/Prefabs/Player).
+		Singleton<GlobalDataManager>.I.m_Player.decks = new List<DeckModel.Param> { new DeckModel.Param { units = new List<UnitModel.Param> { InGameSetup.Unit(InGameSetup.SwordCardId, 0) } } };
+		h.Reply("ajax/quest/list", new { result = new { locations = new[] { new { locationId = 1, name = "Forest" } }, quests = new[] { new { questId = 12, locationId = 1, questStatus = 1 } },
+			friends = new[] { new { userInfo = new { id = 77 }, card = new { cardId = 10100000, modelId = 10100000 }, weapon = new { wId = 10001 } } } } });
+		Singleton<GlobalDataManager>.I.m_Player.status.crystal = 20;
 		UI_Area ui = ToDeck();
 		Tap(ui, "Deck/Button (btn_challenge) Deck");
-		Assert.True(GameHarness.RunUntil(() => Singleton<SceneManager>.I.IsTargetScene(SceneManager.Scene.InGame)));
-		SceneManager.ChangeOutGame(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 600));
+		Player player = (Player)Singleton<CharacterManager>.I.myChara;
+		Character monster = Singleton<CharacterManager>.I.GetEnemies().Single();
+		Assert.True(GameHarness.RunUntil(() => Vector3.Distance(monster.myTransform.position, player.myTransform.position) < 2f, 300));
+		InGameSetup.Tap();
+		Assert.True(GameHarness.RunUntil(() => monster.Hp < monster.MaxHp, 60));
+
+		player.Hp = 0;
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(GameHarness.RunUntil(() => Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 60));
+		Assert.Equal(player.MaxHp, player.Hp);
+		Assert.Equal(15, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
+
+		UI_InGame hud = Singleton<InGameManager>.I.InGameUI;
+		InGameSetup.Click(hud.pauseButton.transform.Find("Button (btn_pause)").gameObject);
+		InGameSetup.Click(All<UI_InGamePauseMenu>().Single().transform.Find("RetireButton").gameObject);
+		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => Idle(Area()) && All<UI_QuestListItem>().Length > 0));
+		Assert.True(hud == null && All<VirtualStick>().Length == 0);
+		EngineLoop.RunFrames(10);
+		Assert.Empty(EngineLoop.exceptions);
 		Assert.True(Area().transform.Find("Location").gameObject.activeSelf);
 		Assert.Equal(1, Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId);
 		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;
