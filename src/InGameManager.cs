@@ -579,6 +579,20 @@ public class InGameManager : Singleton<InGameManager>
 	}
 
 	/// <summary>
+	/// The HUD and its stick are under the Common scene's UI, which stays: they leave with this scene,
+	/// before they update again without it.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		if (InGameUI != null)
+		{
+			DestroyImmediate(InGameUI.gameObject);
+			DestroyImmediate(virtualStick.gameObject);
+		}
+		base.OnDestroy();
+	}
+
+	/// <summary>
 	/// パーティを出す. The leader is controlled by the user; the other members wait in reserve
 	/// (hidden) for a character change; the helper follows the leader by AI.
 	/// </summary>
