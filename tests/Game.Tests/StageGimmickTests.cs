@@ -5,40 +5,57 @@ using Xunit;
 
 public class StageGimmickTests
 {
-	// Placement object ids of src/Resources/Data/PlacementObject.bytes (category * 10000 + number).
-	const int PushSwitchId = 1, PushSwitchOnceId = 2, PushSwitchOnOffId = 3, PressSwitchId = 5, ResetSwitchId = 6;
-	const int MoveObjectId = 10001, StalactiteId = 20001, QuickSandId = 20002, CameraId = 30001;
+	// Placement object id of src/Resources/Data/PlacementObject.bytes (category * 10000 + number).
+	const int CameraId = 30001;
+	// The stages of src/Resources/Stage: switches (push at z 4: x 0 plain, x -4 once, x 4 on/off) and a goal
+	// to the block stage; a block, its press switch and the reset switch; stalactite; quicksand; camera.
 	internal const int StageId = 2;
-
-	static StageData.PlacementObject Obj(int id, float x, float z)
-	{
-		return new StageData.PlacementObject { id = id, position = new Vector3(x, 0f, z) };
-	}
+	const int SwitchStage = 2, BlockStage = 3, StalactiteStage = 4, QuickSandStage = 5, CameraStage = 6;
 
 	// The party's leader (past the tutorial) on the quest whose stages are the maps (stage ids from
 	// StageId); their monsters stand idle (no AI), far off. StageFlowTests starts its quests so too.
 	internal static Player Begin(QuestGenerateModel.Param quest, params StageData[] maps)
 	{
 		InGameSetup.Managers();
-		Singleton<GlobalDataManager>.I.m_Tutorial.step = (int)Tutorial.Step.GuildQuestEnd;
+		int[] ids = new int[maps.Length];
 		for (int i = 0; i < maps.Length; i++)
 		{
 			maps[i].mapModelName = "field_plain";
 			if (maps[i].startPoints.Count == 0) maps[i].startPoints.Add(new StageData.StartPoint());
 			maps[i].spawnPoints.Add(new StageData.SpawnPoint { spawnId = 1, position = new Vector3(0f, 0f, 40f) });
 			Singleton<GlobalDataManager>.I.m_StageDatas[AssetModel.StageData.GetAssetPath(StageId + i)] = maps[i];
-			quest.stages[i].stageId = StageId + i;
+			ids[i] = StageId + i;
+		}
+		return Run(quest, ids);
+	}
+
+	// The same on the shipped stages of those ids.
+	static Player Play(QuestGenerateModel.Param quest, params int[] stageIds)
+	{
+		InGameSetup.Managers();
+		return Run(quest, stageIds);
+	}
+
+	static Player Run(QuestGenerateModel.Param quest, int[] stageIds)
+	{
+		Singleton<GlobalDataManager>.I.m_Tutorial.step = (int)Tutorial.Step.GuildQuestEnd;
+		for (int i = 0; i < stageIds.Length; i++)
+		{
+			quest.stages[i].stageId = stageIds[i];
 			quest.stages[i].enemyParams.ForEach(p => p.ai = -1);
 		}
 		InGameSetup.Start(quest, InGameSetup.Unit(InGameSetup.SwordCardId, 0));
 		return (Player)Singleton<CharacterManager>.I.myChara;
 	}
 
-	static Player Begin(params StageData.PlacementObject[] objects)
+	static Player Begin(int stageId)
 	{
-		StageData map = ScriptableObject.CreateInstance<StageData>();
-		map.placementObjects.AddRange(objects);
-		return Begin(InGameSetup.Quest(InGameSetup.MonsterId), map);
+		return Play(InGameSetup.Quest(InGameSetup.MonsterId), stageId);
+	}
+
+	static SwitchBase SwitchAt(float x)
+	{
+		return Singleton<StageManager>.I.switchs.Single(s => s.transform.position == new Vector3(x, 0f, 4f));
 	}
 
 	static void StandOn(Character chara, Component obj)
@@ -57,10 +74,9 @@ public class StageGimmickTests
 	public void PushSwitchFromThePlacementDataIsOnWhileThePlayerStandsOnIt()
 	{
 		using var h = new GameHarness();
-		Player player = Begin(Obj(PushSwitchId, 0f, 4f));
-		SwitchBase sw = Singleton<StageManager>.I.switchs.Single();
+		Player player = Begin(SwitchStage);
+		SwitchBase sw = SwitchAt(0f);
 		Assert.IsType<PushSwitch>(sw);
-		Assert.Equal(new Vector3(0f, 0f, 4f), sw.transform.position);
 		Assert.False(sw.IsValid);
 
 		StandOn(player, sw);
@@ -72,13 +88,13 @@ public class StageGimmickTests
 
 	// The once-switch stays on; the on/off switch flips at each step onto it.
 	[Theory]
-	[InlineData(PushSwitchOnceId, true, true, true)]
-	[InlineData(PushSwitchOnOffId, true, true, false)]
-	public void PushSwitchKindsAnswerSteppingOnOffAndOnAgain(int id, bool onFirstStep, bool afterLeaving, bool onSecondStep)
+	[InlineData(-4f, true, true, true)]
+	[InlineData(4f, true, true, false)]
+	public void PushSwitchKindsAnswerSteppingOnOffAndOnAgain(float x, bool onFirstStep, bool afterLeaving, bool onSecondStep)
 	{
 		using var h = new GameHarness();
-		Player player = Begin(Obj(id, 0f, 4f));
-		SwitchBase sw = Singleton<StageManager>.I.switchs.Single();
+		Player player = Begin(SwitchStage);
+		SwitchBase sw = SwitchAt(x);
 		StandOn(player, sw);
 		Assert.Equal(onFirstStep, sw.IsValid);
 		StepOff(player);
@@ -92,8 +108,8 @@ public class StageGimmickTests
 	public void MonsterOrFallenPlayerDoesNotPressAPushSwitch()
 	{
 		using var h = new GameHarness();
-		Player player = Begin(Obj(PushSwitchId, 0f, 4f));
-		SwitchBase sw = Singleton<StageManager>.I.switchs.Single();
+		Player player = Begin(SwitchStage);
+		SwitchBase sw = SwitchAt(0f);
 		StandOn(Singleton<CharacterManager>.I.GetEnemies().Single(), sw);
 		Assert.False(sw.IsValid);
 		player.Hp = 0;
@@ -106,7 +122,7 @@ public class StageGimmickTests
 	public void BlockPushedOntoAPressSwitchTurnsItOnAndTheResetSwitchPutsItBack()
 	{
 		using var h = new GameHarness();
-		Player player = Begin(Obj(MoveObjectId, 0f, 3f), Obj(PressSwitchId, 0f, 5.5f), Obj(ResetSwitchId, 6f, 0f));
+		Player player = Begin(BlockStage);
 		MoveObject block = Singleton<StageManager>.I.moveObjects.Single();
 		SwitchBase press = Singleton<StageManager>.I.switchs.First(s => !(s is ResetSwitch));
 		// Against the block, facing it (+z): an attack pushes it one step away.
@@ -129,7 +145,7 @@ public class StageGimmickTests
 	public void StalactiteRisesFallsOnThePlayerBelowAndRisesAgain()
 	{
 		using var h = new GameHarness();
-		Player player = Begin(Obj(StalactiteId, 0f, 0f));
+		Player player = Begin(StalactiteStage);
 		Transform stone = Singleton<StageManager>.I.stageObjects.Single().transform;
 		Assert.True(GameHarness.RunUntil(() => stone.position.y == 8f, 120));
 		int hp = player.Hp;
@@ -145,7 +161,7 @@ public class StageGimmickTests
 	public void QuickSandPullsThePlayerToItsMiddle()
 	{
 		using var h = new GameHarness();
-		Player player = Begin(Obj(QuickSandId, 0f, 4f));
+		Player player = Begin(QuickSandStage);
 		player.myTransform.position = new Vector3(2f, 0f, 4f);
 		EngineLoop.RunFrames(10);
 		Assert.InRange(player.myTransform.position.x, 0f, 1.5f);
@@ -162,10 +178,7 @@ public class StageGimmickTests
 		stage.enemies[1].appear = (int)InGameManager.Enemy.Appear.MONITORING_CAMERA;
 		stage.enemies[1].spawnId = 2;
 		stage.placementObjects = new List<QuestGenerateModel.Stage.PlacementObject> { new QuestGenerateModel.Stage.PlacementObject { id = CameraId, atk = 2, def = 2 } };
-		StageData map = ScriptableObject.CreateInstance<StageData>();
-		map.placementObjects.Add(Obj(CameraId, 0f, 10f));
-		map.spawnPoints.Add(new StageData.SpawnPoint { spawnId = 2, position = new Vector3(5f, 0f, 10f) });
-		Player player = Begin(quest, map);
+		Player player = Play(quest, CameraStage);
 		MonitoringCameraObjectBase cam = (MonitoringCameraObjectBase)Singleton<StageManager>.I.stageObjects.Single();
 		// Out of its fan (5 m ahead) nothing happens.
 		EngineLoop.RunFrames(30);
@@ -186,11 +199,8 @@ public class StageGimmickTests
 		using var h = new GameHarness();
 		QuestGenerateModel.Param quest = InGameSetup.Quest(InGameSetup.MonsterId);
 		quest.stages.Add(InGameSetup.Quest(InGameSetup.MonsterId).stages[0]);
-		StageData map = ScriptableObject.CreateInstance<StageData>();
-		map.goals.Add(new StageData.Goal { position = new Vector3(0f, 0f, 8f), stageId = StageId + 1 });
-		StageData nextMap = ScriptableObject.CreateInstance<StageData>();
-		nextMap.startPoints.Add(new StageData.StartPoint { position = new Vector3(3f, 0f, 3f) });
-		Player player = Begin(quest, map, nextMap);
+		Player player = Play(quest, SwitchStage, BlockStage);
+		Assert.Equal(3, Singleton<StageManager>.I.switchs.Count);
 
 		Singleton<CharacterManager>.I.GetEnemies().Single().Hp = 0;
 		Assert.True(GameHarness.RunUntil(() => Object.FindObjectsOfType<TouchWarpBox>().Length == 1, 30));
@@ -199,7 +209,7 @@ public class StageGimmickTests
 		Assert.IsType<StageManagerStatePlaying>(Singleton<StageManager>.I.StateContext.CurrentState);
 
 		StandOn(player, goal);
-		Assert.True(GameHarness.RunUntil(() => Singleton<InGameManager>.I.currentStageId == StageId + 1 && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 120));
+		Assert.True(GameHarness.RunUntil(() => Singleton<InGameManager>.I.currentStageId == BlockStage && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 120));
 		Assert.Equal(new Vector3(3f, 0f, 3f), player.myTransform.position);
 		Assert.True(player.characterController.enabled);
 		Assert.Single(Singleton<CharacterManager>.I.GetEnemies(), e => !e.IsDead());
