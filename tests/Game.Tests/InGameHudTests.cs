@@ -195,8 +195,12 @@ public class InGameHudTests
 			Player player = (Player)Singleton<CharacterManager>.I.myChara;
 
 			Assert.True(Hud.emotionMenu.gameObject.activeSelf);
+			Hud.emotionMenu.transform.Find("Button").gameObject.SendMessage("OnClick");
+			Assert.True(GameHarness.RunUntil(() => Hud.emotionMenu.menuButton.transform.localEulerAngles.z == 180f, 30));
 			Hud.emotionMenu.transform.Find("Emotion2").gameObject.SendMessage("OnClick");	// Banzai
 
+			// The emotion's action (Resources/Action/act_00000032) plays on.
+			EngineLoop.RunFrames(20);
 			Assert.Equal(Character.ActingActionMode.IsCancelable, player.ActingAction);
 			string log = string.Format(Singleton<MessageManager>.I.GetMessage(Message.Common_msg.EMOTION_LOG_BANZAI), "user1");
 			Assert.Equal(log, Object.FindObjectsOfType<UI_EventLog>().Single().label.text);

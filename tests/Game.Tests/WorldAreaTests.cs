@@ -262,6 +262,47 @@ public class WorldAreaTests
 	}
 
 	[Fact]
+	public void AFailedRequestAnsweredNoShowsTheFatalScreen()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/quest/list", new { error = (int)Error.Unknown });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => OpenDialog() != null));
+		Tap(OpenDialog(), "ButtonNo");
+		Assert.True(GameHarness.RunUntil(() => All<UI_Fatal>().Length == 1 && OpenDialog() != null));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void ALockedLocationsYesOpensThePortal()
+	{
+		using var h = new GameHarness();
+		Start(h, locations: new object[] { new { locationId = 1, lockBpName = "Ruins" } });
+		OpenArea();
+		TapLocation(1);
+		Assert.True(GameHarness.RunUntil(() => OpenDialog() != null));
+		Tap(OpenDialog(), "ButtonYes");
+		Assert.True(GameHarness.RunUntil(() => All<UIController>().Any(c => c.name == "UI_Portal(Clone)")));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void TheLoginBonusShowsOnTheAreaMapUntilOK()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/user/dailybonus", new { result = new { loginBonus = new[] { new { bonusType = 2, num = 500 } } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => All<UI_DailyBonus>().Any(b => b.gameObject.activeInHierarchy)));
+		UI_DailyBonus bonus = All<UI_DailyBonus>().Single();
+		Assert.Equal("Gold x500", bonus.transform.Find("Label Bonus").GetComponent<UILabel>().text);
+		Tap(bonus, "Button OK");
+		Assert.True(GameHarness.RunUntil(() => All<UI_DailyBonus>().Length == 0 && Idle(Area())));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void BackFromQuestReturnsToItsLocation()
 	{
 		using var h = new GameHarness();
