@@ -303,6 +303,26 @@ public class WorldAreaTests
 	}
 
 	[Fact]
+	public void AfterTheNameIsSetTheTalkLeadsToTheAchievements()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		Singleton<GlobalDataManager>.I.m_Player.info.name = UserInfoModel.SYS_DEFAULT_NAME;
+		h.Reply("ajax/user/updatename", new { result = new { userInfo = new { id = 5, name = "Alice" } } });
+		h.Reply("ajax/achievement/list", new { result = new { uploaded = new[] { new { key = "first_quest" } } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => All<UI_InputUserName>().Length == 1));
+		UI_InputUserName input = All<UI_InputUserName>().Single();
+		input.transform.Find("Input Name").GetComponent<UIInput>().value = "Alice";
+		Tap(input, "Button OK");
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(GameHarness.RunUntil(() => All<UI_SimpleTalk>().Length == 1));
+		Tap(All<UI_SimpleTalk>().Single());
+		Assert.True(GameHarness.RunUntil(() => h.Sent("ajax/achievement/list") && All<UI_SimpleTalk>().Length == 0));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void BackFromQuestReturnsToItsLocation()
 	{
 		using var h = new GameHarness();
