@@ -285,6 +285,24 @@ public class TownTests
 	}
 
 	[Fact]
+	public void ACitizensOpenTalkIsPlayedPageByPageAndItsEndSent()
+	{
+		using var h = new GameHarness();
+		var card = new { ucId = "77", cardId = 10100000, name = "Cit", love = 10, loveMax = 10, talkEventName0 = "00000001", talkEventName0Status = 1 };
+		TownManager town = Enter(h, new { result = new { regionId = 1, carpenterNum = 1, walkCardArr = new[] { new { ucId = "77", card, greetFlag = 1 } } } });
+		h.Reply("ajax/city/endtalkevent", new { result = new { card = new { ucId = "77", cardId = 10100000, name = "Cit", love = 10, loveMax = 10, talkEventName0 = "00000001", talkEventName0Status = 2 } } });
+		Assert.True(GameHarness.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TownCharacter>().Length == 1));
+		town.transform.Cast<Transform>().Single(t => t.name.StartsWith("CitizenEventLogo")).gameObject.SendMessage("OnClick");
+		UI_Talk talk = UnityEngine.Object.FindObjectsOfType<UI_Talk>().Single();
+		Assert.Equal("Welcome to the town.", talk.transform.Find("Label Body").GetComponent<UILabel>().text);
+		talk.gameObject.SendMessage("OnClick");
+		Assert.Equal("The talk is over.", talk.transform.Find("Label Body").GetComponent<UILabel>().text);
+		talk.gameObject.SendMessage("OnClick");
+		Assert.True(GameHarness.RunUntil(() => h.Sent("ajax/city/endtalkevent") && UnityEngine.Object.FindObjectsOfType<UI_Talk>().Length == 0));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void LeavingAndComingBackLoadsTheTownAgain()
 	{
 		using var h = new GameHarness();
