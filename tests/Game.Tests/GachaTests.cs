@@ -77,6 +77,25 @@ public class GachaTests
 		return ItemsPlayer.Find<UI_Gacha>();
 	}
 
+	// A story banner plays its talk over the gacha; after the last page the gacha page is back.
+	[Fact]
+	public void AStoryBannerPlaysItsTalk()
+	{
+		using var h = new GameHarness();
+		ItemsPlayer.Boot();
+		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new[] {
+			new { id = 2, num = 1, crystalNum = 5, bannerImg = "story", linkType = 3, linkUrl = "00000001", cardAds = new[] { new { cId = 10100000, name = "Ann", rar = 3 } } } } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Gacha);
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaEventBanner>() != null));
+		ItemsPlayer.Find<UI_GachaEventBanner>().gameObject.SendMessage("OnClick");
+		UI_Talk talk = ItemsPlayer.Find<UI_Talk>();
+		Assert.Equal("Hello.", ItemsPlayer.Text(talk, "Label Body"));
+		talk.gameObject.SendMessage("OnClick");
+		talk.gameObject.SendMessage("OnClick");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Talk>() == null && ItemsPlayer.Find<UI_GachaEventBanner>() != null));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
 	// Draw, confirm, watch the reveal, tap through: the new card is shown and is the player's.
 	[Fact]
 	public void ACharacterDrawIsSentShownAndStored()

@@ -294,9 +294,9 @@ public class TownTests
 		Assert.True(GameHarness.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TownCharacter>().Length == 1));
 		town.transform.Cast<Transform>().Single(t => t.name.StartsWith("CitizenEventLogo")).gameObject.SendMessage("OnClick");
 		UI_Talk talk = UnityEngine.Object.FindObjectsOfType<UI_Talk>().Single();
-		Assert.Equal("Welcome to the town.", talk.transform.Find("Label Body").GetComponent<UILabel>().text);
+		Assert.Equal("Hello.", talk.transform.Find("Label Body").GetComponent<UILabel>().text);
 		talk.gameObject.SendMessage("OnClick");
-		Assert.Equal("The talk is over.", talk.transform.Find("Label Body").GetComponent<UILabel>().text);
+		Assert.Equal("See you.", talk.transform.Find("Label Body").GetComponent<UILabel>().text);
 		talk.gameObject.SendMessage("OnClick");
 		Assert.True(GameHarness.RunUntil(() => h.Sent("ajax/city/endtalkevent") && UnityEngine.Object.FindObjectsOfType<UI_Talk>().Length == 0));
 		Assert.Empty(EngineLoop.exceptions);
