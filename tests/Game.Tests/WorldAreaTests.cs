@@ -264,6 +264,67 @@ public class WorldAreaTests
 	// Set out from the area: a tap hurts the monster, the party down is continued for crystals, and
 	// a retire from the pause menu goes back to the quest's location with nothing of the HUD left.
 	[Fact]
+	public void AFailedRequestAnsweredNoShowsTheFatalScreen()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/quest/list", new { error = (int)Error.Unknown });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => OpenDialog() != null));
+		Tap(OpenDialog(), "ButtonNo");
+		Assert.True(GameHarness.RunUntil(() => All<UI_Fatal>().Length == 1 && OpenDialog() != null));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void ALockedLocationsYesOpensThePortal()
+	{
+		using var h = new GameHarness();
+		Start(h, locations: new object[] { new { locationId = 1, lockBpName = "Ruins" } });
+		OpenArea();
+		TapLocation(1);
+		Assert.True(GameHarness.RunUntil(() => OpenDialog() != null));
+		Tap(OpenDialog(), "ButtonYes");
+		Assert.True(GameHarness.RunUntil(() => All<UIController>().Any(c => c.name == "UI_Portal(Clone)")));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void TheLoginBonusShowsOnTheAreaMapUntilOK()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/user/dailybonus", new { result = new { loginBonus = new[] { new { bonusType = 2, num = 500 } } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => All<UI_DailyBonus>().Any(b => b.gameObject.activeInHierarchy)));
+		UI_DailyBonus bonus = All<UI_DailyBonus>().Single();
+		Assert.Equal("Gold x500", bonus.transform.Find("Label Bonus").GetComponent<UILabel>().text);
+		Tap(bonus, "Button OK");
+		Assert.True(GameHarness.RunUntil(() => All<UI_DailyBonus>().Length == 0 && Idle(Area())));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void AfterTheNameIsSetTheTalkLeadsToTheAchievements()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		Singleton<GlobalDataManager>.I.m_Player.info.name = UserInfoModel.SYS_DEFAULT_NAME;
+		h.Reply("ajax/user/updatename", new { result = new { userInfo = new { id = 5, name = "Alice" } } });
+		h.Reply("ajax/achievement/list", new { result = new { uploaded = new[] { new { key = "first_quest" } } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => All<UI_InputUserName>().Length == 1));
+		UI_InputUserName input = All<UI_InputUserName>().Single();
+		input.transform.Find("Input Name").GetComponent<UIInput>().value = "Alice";
+		Tap(input, "Button OK");
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(GameHarness.RunUntil(() => All<UI_SimpleTalk>().Length == 1));
+		Tap(All<UI_SimpleTalk>().Single());
+		Assert.True(GameHarness.RunUntil(() => h.Sent("ajax/achievement/list") && All<UI_SimpleTalk>().Length == 0));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void BackFromQuestReturnsToItsLocation()
 	{
 		using var h = new GameHarness();
