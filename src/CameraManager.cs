@@ -8,8 +8,9 @@ public class CameraManager : Singleton<CameraManager>
 {
 	//!< 2D(UI) カメラ.
 	public Camera root2D;
-	//!< 3D カメラ.
-	public Camera root3D;
+	//!< 3D カメラ: the one a scene set, else the main camera (the Common scene's) once that scene's is gone.
+	public Camera root3D { get { return m_Root3D != null ? m_Root3D : Camera.main; } set { m_Root3D = value; } }
+	private Camera m_Root3D;
 
 	//!< カメラに近いキャラのアウトライン幅.
 	public float outlineMinDistanceSize = 0.003f;

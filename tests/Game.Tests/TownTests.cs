@@ -11,7 +11,7 @@ public class TownTests
 {
 	// House (bId 1, two levels) and an aether well (bId 2); region 1 has cells (2,2) and (3,2) and a
 	// street at (4,2), region 2 adds (5,2).
-	static readonly object Master = new { result = new {
+	internal static readonly object Master = new { result = new {
 		carpenterNumMax = 3, skipCrystalPerSecond = 60,
 		cityBuildableMasterArr = new[] { new { level = 1, bId = 1, bLevel = 1, bNum = 2 }, new { level = 1, bId = 2, bLevel = 1, bNum = 1 } },
 		cityBuildingMasterArr = new object[] {
@@ -29,7 +29,7 @@ public class TownTests
 		return new { ubId, bId, bLevel = level, posX = x, posZ = 2, status, buildRestTime = rest, spendTime = spend };
 	}
 
-	static object Town(params object[] buildings)
+	internal static object Town(params object[] buildings)
 	{
 		return new { result = new { regionId = 1, carpenterNum = 1, crystalForCarpenter = 100, hasTownMission = 1, userCityBuildingArr = buildings } };
 	}

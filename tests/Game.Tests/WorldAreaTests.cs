@@ -365,4 +365,19 @@ public class WorldAreaTests
 		Assert.Equal(1, Singleton<GlobalDataManager>.I.m_CurrentLocation.locationId);
 		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;
 	}
+
+	[Fact]
+	public void TheMenusTownButtonOpensTheTownAfterTheArea()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		OpenArea();
+		h.Reply("ajax/city/master", TownTests.Master);
+		h.Reply("ajax/city/info", TownTests.Town());
+		Tap(All<UI_Menu>().Single(), "BottomMenu/ButtonTown");
+		Assert.True(GameHarness.RunUntil(() => Singleton<TownManager>.IsValid() && Area() == null));
+		EngineLoop.RunFrames(10);
+		Assert.Empty(EngineLoop.exceptions);
+		Assert.NotNull(Singleton<TownManager>.I.MainCamera);
+	}
 }
