@@ -13,10 +13,8 @@ public class StageFlowTests
 		return quest;
 	}
 
-	static StageData Map()
-	{
-		return ScriptableObject.CreateInstance<StageData>();
-	}
+	// src/Resources/Stage: a plain stage, and one with a break target.
+	const int PlainStage = 1, BreakTargetStage = 7;
 
 	static void BeatTheStage()
 	{
@@ -33,7 +31,7 @@ public class StageFlowTests
 	{
 		using var h = new GameHarness();
 		h.Reply("ajax/quest/complete", new { result = new { userStatus = new { before = new { gold = 100, level = 3 }, after = new { gold = 400, level = 3 } }, retRewards = new { questRewards = new { getMoney = 300 } } } });
-		StageGimmickTests.Begin(Quest(1), Map());
+		StageGimmickTests.Play(Quest(1), PlainStage);
 
 		BeatTheStage();
 		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateResult, 150));
@@ -61,13 +59,13 @@ public class StageFlowTests
 	public void BeatingAStageWithoutGoalsGoesOnToTheNextAndOnlyTheLastOneClears()
 	{
 		using var h = new GameHarness();
-		StageGimmickTests.Begin(Quest(2), Map(), Map());
-		Assert.Equal(StageGimmickTests.StageId, Singleton<InGameManager>.I.currentStageId);
+		StageGimmickTests.Play(Quest(2), PlainStage, BreakTargetStage);
+		Assert.Equal(PlainStage, Singleton<InGameManager>.I.currentStageId);
 
 		BeatTheStage();
 		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageChange, 30));
 		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStatePlaying, 120));
-		Assert.Equal(StageGimmickTests.StageId + 1, Singleton<InGameManager>.I.currentStageId);
+		Assert.Equal(BreakTargetStage, Singleton<InGameManager>.I.currentStageId);
 		Assert.Single(Singleton<CharacterManager>.I.GetEnemies(), e => !e.IsDead());
 		Assert.False(h.Sent("ajax/quest/complete"));
 
@@ -89,7 +87,7 @@ public class StageFlowTests
 		h.Reply("ajax/quest/retire", new { result = new { userStatus = new { crystal = crystal } } });
 		QuestGenerateModel.Param quest = Quest(1);
 		quest.continueCostList.one = cost;
-		Player player = StageGimmickTests.Begin(quest, Map());
+		Player player = StageGimmickTests.Play(quest, PlainStage);
 		Singleton<GlobalDataManager>.I.m_Player.status.crystal = crystal;
 
 		player.Hp = 0;
@@ -125,7 +123,7 @@ public class StageFlowTests
 		h.Reply("ajax/quest/retire", new { result = new { } });
 		QuestGenerateModel.Param quest = Quest(1);
 		quest.timeAttackTime = 1f;
-		StageGimmickTests.Begin(quest, Map());
+		StageGimmickTests.Play(quest, PlainStage);
 		Assert.True(Singleton<InGameManager>.I.TimeAttackRestTime > 0f);
 
 		Assert.True(GameHarness.RunUntil(() => State() is StageManagerStateStageFail, 60));
@@ -140,9 +138,7 @@ public class StageFlowTests
 		using var h = new GameHarness();
 		QuestGenerateModel.Param quest = Quest(1);
 		quest.stages[0].placementObjects = new List<QuestGenerateModel.Stage.PlacementObject> { new QuestGenerateModel.Stage.PlacementObject { id = 40001, hp = 1 } };
-		StageData map = Map();
-		map.placementObjects.Add(new StageData.PlacementObject { id = 40001, position = new Vector3(0f, 0f, 2f), isBreakTarget = true });
-		StageGimmickTests.Begin(quest, map);
+		StageGimmickTests.Play(quest, BreakTargetStage);
 		PlacementObject target = (PlacementObject)Singleton<StageManager>.I.stageObjects.Single();
 		Assert.True(target.IsBreakTarget);
 

@@ -9,28 +9,11 @@ public class StageGimmickTests
 	const int CameraId = 30001;
 	// The stages of src/Resources/Stage: switches (push at z 4: x 0 plain, x -4 once, x 4 on/off) and a goal
 	// to the block stage; a block, its press switch and the reset switch; stalactite; quicksand; camera.
-	internal const int StageId = 2;
 	const int SwitchStage = 2, BlockStage = 3, StalactiteStage = 4, QuickSandStage = 5, CameraStage = 6;
 
-	// The party's leader (past the tutorial) on the quest whose stages are the maps (stage ids from
-	// StageId); their monsters stand idle (no AI), far off. StageFlowTests starts its quests so too.
-	internal static Player Begin(QuestGenerateModel.Param quest, params StageData[] maps)
-	{
-		InGameSetup.Managers();
-		int[] ids = new int[maps.Length];
-		for (int i = 0; i < maps.Length; i++)
-		{
-			maps[i].mapModelName = "field_plain";
-			if (maps[i].startPoints.Count == 0) maps[i].startPoints.Add(new StageData.StartPoint());
-			maps[i].spawnPoints.Add(new StageData.SpawnPoint { spawnId = 1, position = new Vector3(0f, 0f, 40f) });
-			Singleton<GlobalDataManager>.I.m_StageDatas[AssetModel.StageData.GetAssetPath(StageId + i)] = maps[i];
-			ids[i] = StageId + i;
-		}
-		return Run(quest, ids);
-	}
-
-	// The same on the shipped stages of those ids.
-	static Player Play(QuestGenerateModel.Param quest, params int[] stageIds)
+	// The party's leader (past the tutorial) on the quest played on the shipped stages of those ids;
+	// their monsters stand idle (no AI). StageFlowTests starts its quests so too.
+	internal static Player Play(QuestGenerateModel.Param quest, params int[] stageIds)
 	{
 		InGameSetup.Managers();
 		return Run(quest, stageIds);
