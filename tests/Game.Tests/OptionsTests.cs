@@ -7,21 +7,13 @@ using Xunit;
 
 public class OptionsTests
 {
-	static GameObject OpenOption(Action onClose)
-	{
-		GameObject go = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_Option")) as GameObject;
-		go.GetComponent<UI_Option>().Open(false, onClose);
-		return go;
-	}
-
 	[Fact]
 	public void OptionsAreSavedAndComeBackAfterARestart()
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
 		GlobalDataManager g = Singleton<GlobalDataManager>.I;
-		bool closed = false;
-		GameObject option = OpenOption(() => closed = true);
+		GameObject option = OutGameSetup.OpenOptions(h).gameObject;
 
 		// screen: left-handed puts the mini map, friend icon and skill buttons on the left
 		OutGameSetup.Press(option, "Button Screen");
@@ -39,7 +31,7 @@ public class OptionsTests
 		option.transform.Find("SubOptionQuality/Slider Quality FPS").GetComponent<UISlider>().value = 1f;
 		Assert.Equal(60, Application.targetFrameRate);
 		OutGameSetup.Press(option, "Button Back");
-		Assert.True(closed);
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Option>() == null));
 
 		// the game is suspended (saved), then started again: the options come back
 		g.gameObject.SendMessage("OnApplicationPause", true, SendMessageOptions.RequireReceiver);
@@ -52,14 +44,15 @@ public class OptionsTests
 		}
 		typeof(CryptoPrefs).GetField("m_Values", BindingFlags.Static | BindingFlags.NonPublic)
 			.SetValue(null, typeof(CryptoPrefs).GetMethod("Load", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null));
-		GameHarness.Create("Common", typeof(NetworkManager), typeof(GlobalDataManager), typeof(SoundManager));
+		Host.Boot();
+		Assert.True(GameHarness.RunUntil(Host.IsTitleShown));
 		ConfigModel.Param config = Singleton<GlobalDataManager>.I.m_Config;
 		Assert.Equal(ConfigModel.Param.HandednessType.L, config.handednessType);
 		Assert.Equal(ConfigModel.Param.CameraShakeType.None, config.CameraShake);
 		Assert.Equal(0f, config.volumeVoice);
 		Assert.Equal(60, Application.targetFrameRate);
 		// and the options screen shows them
-		option = OpenOption(null);
+		option = OutGameSetup.OpenOptions(h).gameObject;
 		Assert.Equal(0f, option.transform.Find("SubOptionSound/Slider Voice").GetComponent<UISlider>().value);
 		Assert.False(option.transform.Find("SubOptionScreen/Group Handedness/Button SkillButton L").GetComponent<Collider>().enabled);
 		Assert.Empty(EngineLoop.exceptions);
@@ -69,14 +62,16 @@ public class OptionsTests
 	public void InBattleTheAccountControlsAreHidden()
 	{
 		using var h = new GameHarness();
-		OutGameSetup.Managers();
-		GameObject option = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_Option")) as GameObject;
-		option.GetComponent<UI_Option>().Open(true, null);
+		InGameSetup.Managers();
+		InGameSetup.Start(InGameSetup.Quest(InGameSetup.MonsterId), InGameSetup.Unit(InGameSetup.SwordCardId, 0));
+		InGameSetup.Click(Singleton<InGameManager>.I.InGameUI.pauseButton.transform.Find("Button (btn_pause)").gameObject);
+		InGameSetup.Click(ItemsPlayer.Find<UI_InGamePauseMenu>().transform.Find("OptionButton").gameObject);
+		GameObject option = ItemsPlayer.Find<UI_Option>().gameObject;
 		foreach (string path in new[] { "Button Account", "Button Cache", "Group Parent", "Group Stopper" })
 		{
 			Assert.False(option.transform.Find(path).gameObject.activeSelf);
 		}
-		// outside a quest the layout can still be changed
+		// while the stage is played the layout can still be changed
 		Assert.True(option.transform.Find("SubOptionScreen/Group Handedness").gameObject.activeSelf);
 	}
 
@@ -100,7 +95,8 @@ public class OptionsTests
 	{
 		using var h = new GameHarness();
 		SaveData.DeleteAll();
-		GameHarness.Create("Common", typeof(NetworkManager), typeof(GlobalDataManager));
+		Host.Boot();
+		Assert.True(GameHarness.RunUntil(Host.IsTitleShown));
 		Assert.Equal(new ConfigModel.Param().handednessType, Singleton<GlobalDataManager>.I.m_Config.handednessType);
 		Assert.True(CryptoPrefs.HasKey("Account") && CryptoPrefs.HasKey("Config") && CryptoPrefs.HasKey("CommonSaveData"));
 	}

@@ -52,6 +52,32 @@ public static class OutGameSetup
 		screen.transform.Find(path).gameObject.SendMessage("OnClick");
 	}
 
+	/// <summary>
+	/// Presses a button of the out-game menu's window ("Button Option", "Button LoginStamp"): its Menu
+	/// button is up on a screen past the title once the tutorial is over (the gacha, if none is on yet).
+	/// </summary>
+	public static void PressMenu(GameHarness h, string button)
+	{
+		GameObject menu = Singleton<OutGameManager>.I.Menu.gameObject;
+		if (!menu.transform.Find("ButtonMenu").gameObject.activeSelf)
+		{
+			Singleton<GlobalDataManager>.I.m_Tutorial.step = (int)Tutorial.Step.GuildQuestEnd;
+			h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new object[0] } });
+			h.Reply("ajax/gacha/weaponinfo", new { result = new { gachaMasterList = new object[0] } });
+			Press(menu, "BottomMenu/ButtonGacha");
+			Assert.True(GameHarness.RunUntil(() => menu.transform.Find("ButtonMenu").gameObject.activeSelf));
+		}
+		Press(menu, "ButtonMenu");
+		Press(menu, "MenuWindow/" + button);
+	}
+
+	/// <summary>The options as a user opens them: the menu's Menu button, then Option.</summary>
+	public static UI_Option OpenOptions(GameHarness h)
+	{
+		PressMenu(h, "Button Option");
+		return ItemsPlayer.Find<UI_Option>();
+	}
+
 	/// <summary>A screen (UI/Prefabs/prefab) made under the system GUI parent.</summary>
 	public static GameObject Open(string prefab)
 	{
