@@ -11,32 +11,40 @@ public class AccountTests
 		return h.Server.Received.Last(r => r.Key == path).Value;
 	}
 
+	// The area map from the menu: with the name not yet set, the area asks for it.
+	static UI_InputUserName NameInput(GameHarness h)
+	{
+		ItemsPlayer.AreaReplies(h);
+		OutGameSetup.Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonArea");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_InputUserName>() != null));
+		return ItemsPlayer.Find<UI_InputUserName>();
+	}
+
 	[Fact]
 	public void AnAccountIsRegisteredNamedAndSet()
 	{
 		using var h = new GameHarness();
-		OutGameSetup.Managers();
+		ItemsPlayer.Boot();
 		GlobalDataManager g = Singleton<GlobalDataManager>.I;
+		g.m_Tutorial.step = 0;
 
 		// register: the reply's tutorial step, server time and language are applied
-		h.Reply("ajax/regist/create", new { result = new { userId = 7, userInfo = new { id = 7, name = UserInfoModel.SYS_DEFAULT_NAME } }, tutorial = 1, st = 1600000000, languageId = 2 });
+		h.Reply("ajax/regist/create", new { result = new { userId = 7, userInfo = new { id = 7, name = UserInfoModel.SYS_DEFAULT_NAME } }, tutorial = 21, st = 1600000000, languageId = 2 });
 		UserRegisterModel reg = OutGameSetup.Send<UserRegisterSendParam, UserRegisterModel>(UserRegisterModel.URL, new UserRegisterSendParam { region = 3 });
 		Assert.Contains("\"region\":3", Body(h, "ajax/regist/create"));
-		Assert.Equal(1, g.m_Tutorial.step);
+		Assert.Equal((int)Tutorial.Step.GuildQuestEnd, g.m_Tutorial.step);
 		Assert.InRange((g.m_CurrentTime - GlobalDataManager.UnixEpoch.AddSeconds(1600000000)).TotalSeconds, 0, 60);
 		g.m_Player.info = reg.result.userInfo;
 		Assert.Equal(2, g.PlayerLanguageId);
 		Assert.False(g.IsNameRegistered());
 
 		// user name: typed, confirmed, sent; the reply's user info becomes the player's
-		GameObject nameInput = OutGameSetup.Open("UI_InputUserName");
-		bool nameClosed = false;
-		nameInput.GetComponent<UI_InputUserName>().m_OnClose = () => nameClosed = true;
+		GameObject nameInput = NameInput(h).gameObject;
 		nameInput.transform.Find("Input Name").GetComponent<UIInput>().value = "Alice";
 		h.Reply("ajax/user/updatename", new { result = new { userInfo = new { id = 7, name = "Alice" } } });
 		OutGameSetup.Press(nameInput, "Button OK");
 		OutGameSetup.Answer("OnButtonYes");
-		Assert.True(GameHarness.RunUntil(() => nameClosed));
+		Assert.True(GameHarness.RunUntil(() => nameInput == null));
 		Assert.Contains("\"name\":\"Alice\"", Body(h, "ajax/user/updatename"));
 		Assert.True(g.IsNameRegistered());
 
@@ -52,8 +60,7 @@ public class AccountTests
 		Assert.Equal(1, OutGameSetup.Send<UserSetPasswordSendParam, UserSetPasswordModel>(UserSetPasswordModel.URL, new UserSetPasswordSendParam { password = "pw", newPassword = "pw2", confirmPassword = "pw2" }).result.success);
 
 		// stopper: set from the options once the server has confirmed it
-		GameObject option = OutGameSetup.Open("UI_Option");
-		option.GetComponent<UI_Option>().Open(false, null);
+		GameObject option = OutGameSetup.OpenOptions(h).gameObject;
 		h.Reply("ajax/user/setstopper", new { result = new { success = 1 } });
 		OutGameSetup.Press(option, "Group Stopper/Button Stopper ON");
 		OutGameSetup.Answer("OnButtonOK");
@@ -62,7 +69,7 @@ public class AccountTests
 
 		// language: saved, then the game restarts from the empty scene
 		h.Reply("ajax/user/setuserlanguage", new { result = new { success = true } });
-		GameObject scene = new GameObject("AreaScene");
+		OutGameManager scene = Singleton<OutGameManager>.I;
 		g.UpdateUserLanguage(3);
 		Assert.True(GameHarness.RunUntil(() => scene == null));
 		Assert.Equal("EmptyScene", Application.loadedLevelName);
@@ -94,8 +101,7 @@ public class AccountTests
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
-		GameObject option = OutGameSetup.Open("UI_Option");
-		option.GetComponent<UI_Option>().Open(false, null);
+		GameObject option = OutGameSetup.OpenOptions(h).gameObject;
 
 		// the server's own refusal: told, nothing changes
 		h.Reply("ajax/user/setstopper", new { error = (int)App.Network.Error.ERR_USER_SETSTOPPER_DB_ERROR });
@@ -132,13 +138,13 @@ public class AccountTests
 	public void TheReservedNameIsRefused()
 	{
 		using var h = new GameHarness();
-		OutGameSetup.Managers();
-		GameObject nameInput = OutGameSetup.Open("UI_InputUserName");
+		ItemsPlayer.Boot().info.name = UserInfoModel.SYS_DEFAULT_NAME;
+		GameObject nameInput = NameInput(h).gameObject;
 		nameInput.transform.Find("Input Name").GetComponent<UIInput>().value = UserInfoModel.SYS_DEFAULT_NAME;
 		OutGameSetup.Press(nameInput, "Button OK");
 		OutGameSetup.Answer("OnButtonOK");
 		GameHarness.RunUntil(() => false, 10);
-		Assert.Empty(h.Server.Received);
+		Assert.False(h.Sent("ajax/user/updatename"));
 	}
 
 	[Fact]
@@ -146,15 +152,14 @@ public class AccountTests
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
-		GameObject option = OutGameSetup.Open("UI_Option");
-		option.GetComponent<UI_Option>().Open(false, null);
+		GameObject option = OutGameSetup.OpenOptions(h).gameObject;
 		OutGameSetup.Press(option, "Group Parent/Button Parent ON");
 		GameObject lockDialog = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[5].transform.GetChild(0).gameObject;
 		lockDialog.transform.Find("Input Password").GetComponent<UIInput>().value = "1234";
 		lockDialog.transform.Find("Input Confirm").GetComponent<UIInput>().value = "1235";
 		OutGameSetup.Press(lockDialog, "Button OK");
 		GameHarness.RunUntil(() => false, 10);
-		Assert.Empty(h.Server.Received);
+		Assert.False(h.Sent("ajax/user/resetparentpass"));
 
 		h.Reply("ajax/user/resetparentpass", new { result = new { success = 1 } });
 		lockDialog.transform.Find("Input Confirm").GetComponent<UIInput>().value = "1234";
@@ -206,8 +211,7 @@ public class AccountTests
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
 		Singleton<GlobalDataManager>.I.m_Player.info.IsParentPassSet = true;
-		GameObject option = OutGameSetup.Open("UI_Option");
-		option.GetComponent<UI_Option>().Open(false, null);
+		GameObject option = OutGameSetup.OpenOptions(h).gameObject;
 		OutGameSetup.Press(option, "Group Parent/Button Parent OFF");
 		UI_ParentalLock lockDialog = ItemsPlayer.Find<UI_ParentalLock>();
 

@@ -65,7 +65,8 @@ public static class OutGameSetup
 			h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new object[0] } });
 			h.Reply("ajax/gacha/weaponinfo", new { result = new { gachaMasterList = new object[0] } });
 			Press(menu, "BottomMenu/ButtonGacha");
-			Assert.True(GameHarness.RunUntil(() => menu.transform.Find("ButtonMenu").gameObject.activeSelf));
+			Assert.True(GameHarness.RunUntil(() => menu.transform.Find("ButtonMenu").gameObject.activeSelf && h.Sent("ajax/gacha/info") && !Singleton<UIManager>.I.CommonUI.FrontalCollider));
+			EngineLoop.RunFrames(30);	// the gacha fades in
 		}
 		Press(menu, "ButtonMenu");
 		Press(menu, "MenuWindow/" + button);
