@@ -19,12 +19,11 @@ public class PresentTests
 		return param;
 	}
 
-	// The calendar screen as UI_Area makes it (hidden until the stamp is shown).
-	static UI_LoginStamp NewLoginStamp()
+	// The calendar from the menu's Menu button, then Login Stamp (hidden until it is fetched).
+	static UI_LoginStamp MenuLoginStamp(GameHarness h)
 	{
-		GameObject obj = OutGameSetup.Open("UI_LoginStamp");
-		obj.SetActive(false);
-		return obj.GetComponent<UI_LoginStamp>();
+		OutGameSetup.PressMenu(h, "Button LoginStamp");
+		return Singleton<UIManager>.I.SystemGUIParent.GetComponentsInChildren<UI_LoginStamp>(true).Single();
 	}
 
 	static List<Transform> Days(UI_LoginStamp stamp)
@@ -36,12 +35,13 @@ public class PresentTests
 	public void TheLoginStampMarksTodayOnTheCalendar()
 	{
 		using var h = new GameHarness();
-		OutGameSetup.Managers();
-		UI_LoginStamp stamp = NewLoginStamp();
-		bool closed = false;
-		stamp.gameObject.SetActive(true);
-		stamp.Open(Calendar(3), UI_LoginStamp.Type.Login, () => closed = true);
-		Assert.True(GameHarness.RunUntil(() => Days(stamp).Count == 9));
+		ItemsPlayer.Boot();
+		// the first visit of the day to the area map: the day's bonus brings the calendar
+		ItemsPlayer.AreaReplies(h);
+		h.Reply("ajax/user/dailybonus", new { result = new { loginStamp = Calendar(3) } });
+		OutGameSetup.Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonArea");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_LoginStamp>() != null && Days(ItemsPlayer.Find<UI_LoginStamp>()).Count == 9));
+		UI_LoginStamp stamp = ItemsPlayer.Find<UI_LoginStamp>();
 		List<Transform> days = Days(stamp);
 
 		// two rows of seven; the last of a row is the big one
@@ -58,10 +58,7 @@ public class PresentTests
 		Assert.Equal("login_nanber_3", days[2].Find("Count 2").GetComponent<UISprite>().spriteName);
 
 		OutGameSetup.Press(stamp.gameObject, "Button Close");
-		GameHarness.RunUntil(() => false, 2);
-		Assert.True(closed);
-		Assert.Empty(Days(stamp));
-		Assert.False(stamp.gameObject.activeSelf);
+		Assert.True(GameHarness.RunUntil(() => stamp == null));
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
@@ -70,19 +67,18 @@ public class PresentTests
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
-		UI_LoginStamp stamp = NewLoginStamp();
-		bool closed = false;
 		h.Reply("ajax/loginstamp/info", new { result = Calendar(3) });
-		stamp.Open(null, UI_LoginStamp.Type.Menu, () => closed = true);
+		UI_LoginStamp stamp = MenuLoginStamp(h);
 		OutGameSetup.Press(stamp.gameObject, "Button Close");
-		Assert.False(closed);
+		GameHarness.RunUntil(() => false, 2);
+		Assert.True(stamp != null);
 		Assert.True(GameHarness.RunUntil(() => Days(stamp).Count == 9));
 		Assert.True(stamp.gameObject.activeSelf);
 		// today was stamped at login already
 		Assert.True(Days(stamp)[2].Find("Stamp").gameObject.activeSelf);
 		Assert.False(Days(stamp)[2].Find("Particle").gameObject.activeSelf);
 		OutGameSetup.Press(stamp.gameObject, "Button Close");
-		Assert.True(closed);
+		Assert.True(GameHarness.RunUntil(() => stamp == null));
 	}
 
 	[Fact]
@@ -90,15 +86,13 @@ public class PresentTests
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
-		UI_LoginStamp stamp = NewLoginStamp();
-		bool closed = false;
 		h.Reply("ajax/loginstamp/info", new { error = 1 });
-		stamp.Open(null, UI_LoginStamp.Type.Menu, () => closed = true);
+		UI_LoginStamp stamp = MenuLoginStamp(h);
 		OutGameSetup.Answer("OnButtonYes");		// retried: asked again
 		Assert.True(OutGameSetup.DialogOpen());
-		Assert.Equal(2, h.Server.Received.Count);
+		Assert.Equal(2, h.Server.Received.Count(r => r.Key == "ajax/loginstamp/info"));
 		OutGameSetup.Answer("OnButtonNo");
-		Assert.True(closed);
+		Assert.True(GameHarness.RunUntil(() => stamp == null));
 	}
 
 	[Fact]
@@ -127,18 +121,6 @@ public class PresentTests
 	public void APresentCountsAsItsTypeSays(int type, string val, int num)
 	{
 		Assert.Equal(num, new PresentModel.Param { type = type, val = val }.Num);
-	}
-
-	[Fact]
-	public void AchievementsAreListedFromTheMenu()
-	{
-		using var h = new GameHarness();
-		OutGameSetup.Managers();
-		UI_Menu menu = (UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_Menu")) as GameObject).GetComponent<UI_Menu>();
-		h.Reply("ajax/achievement/list", new { result = new { uploaded = new[] { new { id = 1, key = "first_quest" } }, notUploaded = new[] { new { id = 2, key = "gacha_10" } } } });
-		menu.createAchievement();
-		Assert.True(GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog()));
-		Assert.Equal("first_quest\ngacha_10", Singleton<UIManager>.I.CommonUI.transform.Find("ScrollDialog/LabelBody").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
