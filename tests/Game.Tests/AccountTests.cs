@@ -176,10 +176,8 @@ public class AccountTests
 		using var h = new GameHarness();
 		ItemsPlayer.Boot();
 		GameObject menu = Singleton<OutGameManager>.I.Menu.gameObject;
-		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new object[0] } });
-		h.Reply("ajax/gacha/weaponinfo", new { result = new { gachaMasterList = new object[0] } });
-		OutGameSetup.Press(menu, "BottomMenu/ButtonGacha");
-		Assert.True(GameHarness.RunUntil(() => menu.transform.Find("ButtonMenu").gameObject.activeSelf));
+		OutGameSetup.OpenGacha(h);
+		Assert.True(menu.transform.Find("ButtonMenu").gameObject.activeSelf);
 
 		OutGameSetup.Press(menu, "ButtonMenu");
 		OutGameSetup.Press(menu, "MenuWindow/Button Option");

@@ -52,6 +52,18 @@ public static class OutGameSetup
 		screen.transform.Find(path).gameObject.SendMessage("OnClick");
 	}
 
+	/// <summary>The gacha from the menu's bottom Gacha button (the tutorial over), once it is up.</summary>
+	public static UI_Gacha OpenGacha(GameHarness h)
+	{
+		Singleton<GlobalDataManager>.I.m_Tutorial.step = (int)Tutorial.Step.GuildQuestEnd;
+		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new object[0] } });
+		h.Reply("ajax/gacha/weaponinfo", new { result = new { gachaMasterList = new object[0] } });
+		Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonGacha");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Gacha>() != null && h.Sent("ajax/gacha/info") && !Singleton<UIManager>.I.CommonUI.FrontalCollider));
+		EngineLoop.RunFrames(30);	// it fades in
+		return ItemsPlayer.Find<UI_Gacha>();
+	}
+
 	/// <summary>
 	/// Presses a button of the out-game menu's window ("Button Option", "Button LoginStamp"): its Menu
 	/// button is up on a screen past the title once the tutorial is over (the gacha, if none is on yet).
@@ -59,15 +71,7 @@ public static class OutGameSetup
 	public static void PressMenu(GameHarness h, string button)
 	{
 		GameObject menu = Singleton<OutGameManager>.I.Menu.gameObject;
-		if (!menu.transform.Find("ButtonMenu").gameObject.activeSelf)
-		{
-			Singleton<GlobalDataManager>.I.m_Tutorial.step = (int)Tutorial.Step.GuildQuestEnd;
-			h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new object[0] } });
-			h.Reply("ajax/gacha/weaponinfo", new { result = new { gachaMasterList = new object[0] } });
-			Press(menu, "BottomMenu/ButtonGacha");
-			Assert.True(GameHarness.RunUntil(() => menu.transform.Find("ButtonMenu").gameObject.activeSelf && h.Sent("ajax/gacha/info") && !Singleton<UIManager>.I.CommonUI.FrontalCollider));
-			EngineLoop.RunFrames(30);	// the gacha fades in
-		}
+		if (!menu.transform.Find("ButtonMenu").gameObject.activeSelf) OpenGacha(h);
 		Press(menu, "ButtonMenu");
 		Press(menu, "MenuWindow/" + button);
 	}

@@ -9,39 +9,16 @@ public class PurchaseTests
 		new { productId = "crystal_5", name = "5 Crystals", priceText = "120 yen", crystalNum = 5 },
 		new { productId = "crystal_60", name = "60 Crystals", priceText = "1200 yen", crystalNum = 60 } } } };
 
-	// The crystal shop as the game opens it (CarpenterAddMenu, UI_Gacha): under the system GUI camera.
-	static UI_Purchase OpenShop(List<bool> closes)
+	// The crystal shop from the gacha's Purchase button.
+	static UI_Purchase OpenShop()
 	{
-		GameObject obj = Object.Instantiate(Resources.Load("UI/Prefabs/UI_Purchase")) as GameObject;
-		obj.transform.parent = Singleton<UIManager>.I.SystemGUICamera.transform;
-		UI_Purchase purchase = obj.GetComponent<UI_Purchase>();
-		purchase.m_OnClose = closes.Add;
-		return purchase;
+		ItemsPlayer.Press(ItemsPlayer.Find<UI_Gacha>(), "Page Top/Button Purchase");
+		return ItemsPlayer.Find<UI_Purchase>();
 	}
 
 	static List<string> Rows(UI_Purchase purchase, string label)
 	{
 		return purchase.transform.Find("Grid").Cast<Transform>().Select(t => t.Find(label).GetComponent<UILabel>().text).ToList();
-	}
-
-	[Fact]
-	public void TheShopListsTheProductsAndNothingIsPaid()
-	{
-		using var h = new GameHarness();
-		OutGameSetup.Managers();
-		h.Reply("ajax/gold/purchaseitemlist", ShopList);
-		List<bool> closes = new List<bool>();
-		UI_Purchase purchase = OpenShop(closes);
-		Assert.True(GameHarness.RunUntil(() => Rows(purchase, "Label Name").Count == 2));
-		// the store knows no products here: the server's names and prices stay
-		Assert.Equal(new[] { "5 Crystals", "60 Crystals" }, Rows(purchase, "Label Name"));
-		Assert.Equal(new[] { "120 yen", "1200 yen" }, Rows(purchase, "Label Price"));
-		Assert.False(Singleton<UIManager>.I.CommonUI.FrontalCollider);
-
-		OutGameSetup.Press(purchase.gameObject, "Button Close");
-		Assert.Equal(new[] { false }, closes);
-		Assert.Equal(new[] { "ajax/gold/purchaseitemlist" }, h.Server.Received.Select(r => r.Key));
-		Assert.Empty(EngineLoop.exceptions);
 	}
 
 	[Fact]
@@ -68,38 +45,37 @@ public class PurchaseTests
 	{
 		using var h = new GameHarness();
 		OutGameSetup.Managers();
-		List<bool> closes = new List<bool>();
+		OutGameSetup.OpenGacha(h);
 
 		// the server has no list
-		OpenShop(closes);
+		OpenShop();
 		OutGameSetup.Answer("OnButtonOK");
-		Assert.Equal(new[] { false }, closes);
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Purchase>() == null));
 
 		// the store never answers: given up after 20 seconds
 		h.Reply("ajax/gold/purchaseitemlist", ShopList);
-		OpenShop(closes);
+		OpenShop();
 		Assert.True(GameHarness.RunUntil(() => Native.Replies.Count > 0));
 		Native.Replies.Clear();
 		Assert.False(GameHarness.RunUntil(() => Singleton<UIManager>.I.CommonUI.IsOpenDialog(), (int)(19f / EngineLoop.frameTime)));
 		OutGameSetup.Answer("OnButtonOK");
-		Assert.Equal(new[] { false, false }, closes);
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Purchase>() == null));
 	}
 
-	// From the gacha's Purchase button: a product tap asks the server, the store sells nothing, the
-	// user is told, the crystals stay; Close shuts the shop.
+	// From the gacha's Purchase button: the server's products are listed (the store knows none of
+	// them here), a product tap asks the server, the store sells nothing, the user is told, the
+	// crystals stay; Close shuts the shop.
 	[Fact]
 	public void TheGachasShopAsksTheServerEndsUnpaidAndCloses()
 	{
 		using var h = new GameHarness();
 		PlayerModel.Param player = ItemsPlayer.Boot();
-		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new object[0] } });
-		h.Reply("ajax/gacha/weaponinfo", new { result = new { gachaMasterList = new object[0] } });
-		OutGameSetup.Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonGacha");
-		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Gacha>() != null));
+		OutGameSetup.OpenGacha(h);
 		h.Reply("ajax/gold/purchaseitemlist", ShopList);
-		ItemsPlayer.Press(ItemsPlayer.Find<UI_Gacha>(), "Page Top/Button Purchase");
-		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Purchase>() != null && Rows(ItemsPlayer.Find<UI_Purchase>(), "Label Name").Count == 2));
-		UI_Purchase purchase = ItemsPlayer.Find<UI_Purchase>();
+		UI_Purchase purchase = OpenShop();
+		Assert.True(GameHarness.RunUntil(() => Rows(purchase, "Label Name").Count == 2));
+		Assert.Equal(new[] { "5 Crystals", "60 Crystals" }, Rows(purchase, "Label Name"));
+		Assert.Equal(new[] { "120 yen", "1200 yen" }, Rows(purchase, "Label Price"));
 
 		h.Reply("ajax/gold/canpurchase", new { result = new { } });
 		Assert.False(Singleton<UIManager>.I.CommonUI.IsOpenDialog());
