@@ -92,22 +92,30 @@ public class MessageBoardTests
 		Assert.Same(message.weapon, message.Unit.Weapon);
 	}
 
+	// A guild member's coop room, made from a coop quest's helper list; its owner's global chat
+	// button posts the invite once.
 	[Fact]
 	public void ACoopRoomIsPostedToTheGlobalBoard()
 	{
 		using var h = new GameHarness();
-		Boot();
-		h.Reply("ajax/coop/create", new { result = new { userLobby = new { id = "lobby-7", questId = 12, hard = 1 } } });
-		App.Network.Error? error = null;
-		Singleton<CoopManager>.I.CreateRoom(12, "", 1, false, false, 0, e => error = e);
-		Assert.True(GameHarness.RunUntil(() => error != null));
+		PlayerModel.Param player = ItemsPlayer.Boot();
+		player.info.id = 7;
+		player.status.guildId = 1;
+		ItemsPlayer.AreaReplies(h);
+		h.Reply("ajax/quest/list", new { result = new { locations = new[] { new { locationId = 1, name = "Forest" } }, quests = new[] { new { questId = 12, locationId = 1, questStatus = 1, multiFlag = 1 } },
+			friends = new[] { new { userInfo = new { id = 77 }, card = new { cardId = 10200000, modelId = 10200000 }, weapon = new { wId = 20001 } } } } });
+		h.Reply("ajax/coop/create", new { result = new { userLobby = new { id = "lobby-7", questId = 12, hard = 1, hostUserId = 7 } } });
+		OutGameSetup.HelperList();
+		ItemsPlayer.Press(UnityEngine.Object.FindObjectsOfType<UI_FriendListItem>().Single(f => f.m_FriendInfo == null), "Button");
+		UI_Area area = ItemsPlayer.Find<UI_Area>();
+		UIButton button = area.transform.Find("Coop/Button (btn_chat_global)").GetComponent<UIButton>();
+		Assert.True(GameHarness.RunUntil(() => OutGameSetup.AreaIdle() && button.gameObject.activeInHierarchy && button.isEnabled));
 		Singleton<GlobalDataManager>.I.m_BoardParameter.globalRoomId = 3;
 		h.Reply("ajax/board/coopinvite", new { result = new { } });
 
-		UIButton button = GameHarness.Create("Button (btn_chat_global)", typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
-		new UI_Area.CoopInfo { globalchatButton = button }.OnGlobalChatButton();
+		OutGameSetup.Press(area.gameObject, "Coop/Button (btn_chat_global)");
 		Assert.True(GameHarness.RunUntil(() => h.Server.Received.Any(r => r.Key == "ajax/board/coopinvite")));
-		Assert.Equal("{\"roomId\":3,\"questId\":12,\"lobbyId\":\"lobby-7\",\"hard\":1,\"gt\":0,\"roomType\":1}",
+		Assert.Equal("{\"roomId\":3,\"questId\":12,\"lobbyId\":\"lobby-7\",\"hard\":1,\"gt\":1,\"roomType\":1}",
 			h.Server.Received.Single(r => r.Key == "ajax/board/coopinvite").Value);
 		Assert.False(button.isEnabled);		// one invite a room
 		Assert.Empty(EngineLoop.exceptions);

@@ -83,6 +83,27 @@ public static class OutGameSetup
 		return ItemsPlayer.Find<UI_Option>();
 	}
 
+	/// <summary>The area screen between transitions: its input blocker (OverAll) is down.</summary>
+	public static bool AreaIdle()
+	{
+		UI_Area area = ItemsPlayer.Find<UI_Area>();
+		return area != null && !area.transform.Find("OverAll").gameObject.activeSelf;
+	}
+
+	/// <summary>
+	/// The helper list of a quest, with taps from the title (the server's replies stored): the menu's
+	/// Area button, the first location, its first quest.
+	/// </summary>
+	public static void HelperList()
+	{
+		Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonArea");
+		Assert.True(GameHarness.RunUntil(() => AreaIdle() && ItemsPlayer.Find<UI_AreaLocation>() != null));
+		ItemsPlayer.Find<UI_AreaLocation>().gameObject.SendMessage("OnClick");
+		Assert.True(GameHarness.RunUntil(() => AreaIdle() && ItemsPlayer.Find<UI_QuestListItem>() != null));
+		ItemsPlayer.Find<UI_QuestListItem>().gameObject.SendMessage("OnClick");
+		Assert.True(GameHarness.RunUntil(() => AreaIdle() && ItemsPlayer.Find<UI_FriendListItem>() != null));
+	}
+
 	/// <summary>A screen (UI/Prefabs/prefab) made under the system GUI parent.</summary>
 	public static GameObject Open(string prefab)
 	{

@@ -33,21 +33,9 @@ public class UnitTests
 		ItemsPlayer.AreaReplies(h);
 		h.Reply("ajax/quest/list", new { result = new { locations = new[] { new { locationId = 1, name = "Forest" } }, quests = new[] { new { questId = 11, locationId = 1, questStatus = 1 } },
 			friends = new[] { new { userInfo = new { id = 77 }, card = new { cardId = 10200000, modelId = 10200000 }, weapon = new { wId = 20001 } } } } });
-		OutGameSetup.Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonArea");
-		Assert.True(GameHarness.RunUntil(() => Idle() && ItemsPlayer.Find<UI_AreaLocation>() != null));
-		ItemsPlayer.Find<UI_AreaLocation>().gameObject.SendMessage("OnClick");
-		Assert.True(GameHarness.RunUntil(() => Idle() && ItemsPlayer.Find<UI_QuestListItem>() != null));
-		ItemsPlayer.Find<UI_QuestListItem>().gameObject.SendMessage("OnClick");
-		Assert.True(GameHarness.RunUntil(() => Idle() && ItemsPlayer.Find<UI_FriendListItem>() != null));
+		OutGameSetup.HelperList();
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_FriendListItem>(), "Button");
-		Assert.True(GameHarness.RunUntil(() => Idle() && ItemsPlayer.Find<UI_DeckListItem>() != null));
-	}
-
-	// The area between transitions: its input blocker (OverAll) is down.
-	static bool Idle()
-	{
-		UI_Area area = ItemsPlayer.Find<UI_Area>();
-		return area != null && !area.transform.Find("OverAll").gameObject.activeSelf;
+		Assert.True(GameHarness.RunUntil(() => OutGameSetup.AreaIdle() && ItemsPlayer.Find<UI_DeckListItem>() != null));
 	}
 
 	// A tap on a unit of the deck page opens its unit menu.
