@@ -125,16 +125,18 @@ public class OptionsTests
 	public void TheNewsPageGoesWhereItsMessageSays()
 	{
 		using var h = new GameHarness();
-		OutGameSetup.Managers();
+		ItemsPlayer.Boot();
+		ItemsPlayer.AreaReplies(h);
+		Singleton<GlobalDataManager>.I.m_CommonSaveData.read.lastNewsId = -1;	// the news not read yet: the area map opens it
 		NotificationManager news = Singleton<NotificationManager>.I;
 		GameObject view = news.transform.Find("NotificationUI").gameObject;
-		string closedWith = null;
-		news.Open(GlobalDataManager.NotificationUrl_News, msg => closedWith = msg);
+		OutGameSetup.Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonArea");
+		Assert.True(GameHarness.RunUntil(() => view.activeSelf));
 		WebViewObject page = news.GetComponent<WebViewObject>();
 		Assert.Equal(NetworkManager.APP_HOST + "news?purchasetype=0", page.Url);
 
 		page.SendPageMessage("goto:gacha");
-		Assert.Equal("goto:gacha", closedWith);
+		Assert.Equal(0, Singleton<GlobalDataManager>.I.m_CommonSaveData.read.lastNewsId);	// read
 		Assert.False(view.activeSelf);
 		Assert.True(OutGameSetup.GoesTo(OutGameManager.Scene.Gacha));
 	}

@@ -103,12 +103,4 @@ public static class OutGameSetup
 		ItemsPlayer.Find<UI_QuestListItem>().gameObject.SendMessage("OnClick");
 		Assert.True(GameHarness.RunUntil(() => AreaIdle() && ItemsPlayer.Find<UI_FriendListItem>() != null));
 	}
-
-	/// <summary>A screen (UI/Prefabs/prefab) made under the system GUI parent.</summary>
-	public static GameObject Open(string prefab)
-	{
-		GameObject go = Object.Instantiate(Resources.Load("UI/Prefabs/" + prefab)) as GameObject;
-		go.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
-		return go;
-	}
 }
