@@ -52,11 +52,55 @@ public static class OutGameSetup
 		screen.transform.Find(path).gameObject.SendMessage("OnClick");
 	}
 
-	/// <summary>A screen (UI/Prefabs/prefab) made under the system GUI parent.</summary>
-	public static GameObject Open(string prefab)
+	/// <summary>The gacha from the menu's bottom Gacha button (the tutorial over), once it is up.</summary>
+	public static UI_Gacha OpenGacha(GameHarness h)
 	{
-		GameObject go = Object.Instantiate(Resources.Load("UI/Prefabs/" + prefab)) as GameObject;
-		go.transform.parent = Singleton<UIManager>.I.SystemGUIParent.transform;
-		return go;
+		Singleton<GlobalDataManager>.I.m_Tutorial.step = (int)Tutorial.Step.GuildQuestEnd;
+		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new object[0] } });
+		h.Reply("ajax/gacha/weaponinfo", new { result = new { gachaMasterList = new object[0] } });
+		Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonGacha");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_Gacha>() != null && h.Sent("ajax/gacha/info") && !Singleton<UIManager>.I.CommonUI.FrontalCollider));
+		EngineLoop.RunFrames(30);	// it fades in
+		return ItemsPlayer.Find<UI_Gacha>();
+	}
+
+	/// <summary>
+	/// Presses a button of the out-game menu's window ("Button Option", "Button LoginStamp"): its Menu
+	/// button is up on a screen past the title once the tutorial is over (the gacha, if none is on yet).
+	/// </summary>
+	public static void PressMenu(GameHarness h, string button)
+	{
+		GameObject menu = Singleton<OutGameManager>.I.Menu.gameObject;
+		if (!menu.transform.Find("ButtonMenu").gameObject.activeSelf) OpenGacha(h);
+		Press(menu, "ButtonMenu");
+		Press(menu, "MenuWindow/" + button);
+	}
+
+	/// <summary>The options as a user opens them: the menu's Menu button, then Option.</summary>
+	public static UI_Option OpenOptions(GameHarness h)
+	{
+		PressMenu(h, "Button Option");
+		return ItemsPlayer.Find<UI_Option>();
+	}
+
+	/// <summary>The area screen between transitions: its input blocker (OverAll) is down.</summary>
+	public static bool AreaIdle()
+	{
+		UI_Area area = ItemsPlayer.Find<UI_Area>();
+		return area != null && !area.transform.Find("OverAll").gameObject.activeSelf;
+	}
+
+	/// <summary>
+	/// The helper list of a quest, with taps from the title (the server's replies stored): the menu's
+	/// Area button, the first location, its first quest.
+	/// </summary>
+	public static void HelperList()
+	{
+		Press(Singleton<OutGameManager>.I.Menu.gameObject, "BottomMenu/ButtonArea");
+		Assert.True(GameHarness.RunUntil(() => AreaIdle() && ItemsPlayer.Find<UI_AreaLocation>() != null));
+		ItemsPlayer.Find<UI_AreaLocation>().gameObject.SendMessage("OnClick");
+		Assert.True(GameHarness.RunUntil(() => AreaIdle() && ItemsPlayer.Find<UI_QuestListItem>() != null));
+		ItemsPlayer.Find<UI_QuestListItem>().gameObject.SendMessage("OnClick");
+		Assert.True(GameHarness.RunUntil(() => AreaIdle() && ItemsPlayer.Find<UI_FriendListItem>() != null));
 	}
 }
