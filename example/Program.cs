@@ -5,8 +5,9 @@ using App.Network;
 using UnityEngine;
 
 // The host's part: it stands where the Unity player would start the boot scene. It starts the game
-// server stand-in on 127.0.0.1 (answering from example/replies), boots the game and runs frames
-// until the out-game title is up.
+// server stand-in on 127.0.0.1 (answering from example/replies) and the coop relay stand-in beside
+// it (the coop server a room reply names), boots the game and runs frames until the out-game title
+// is up.
 public static class Program
 {
 	//!< Frames the boot may take before it counts as failed (30 frames a game second).
@@ -15,10 +16,13 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		using (GameServer.AppServer server = new GameServer.AppServer(FindReplies()))
+		using (GameServer.CoopRelay relay = new GameServer.CoopRelay())
 		{
 			server.Start();
 			NetworkManager.APP_HOST = server.Host;
 			Console.WriteLine("[Host] game server stand-in on " + server.Host + " (replies: " + server.Folder + ")");
+			relay.Start();
+			Console.WriteLine("[Host] coop relay stand-in on ws://" + relay.Host + ":" + relay.Port + "/");
 
 			Host.Boot();
 			for (int frame = 0; frame < FrameBudget; frame++)

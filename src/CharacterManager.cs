@@ -727,7 +727,7 @@ public class CharacterManager : Singleton<CharacterManager>
 	/// </summary>
 	private void SetupBossCoopParameters(Monster monster)
 	{
-		if (Singleton<CoopManager>.I.IsRoomOwner()) {
+		if (Singleton<CoopManager>.I.IsHostPlayer()) {
 			monster.StateContext = new BossStateContext();
 			monster.CoopMode = StageObject.CoopModeType.ORIGINAL;
 			
@@ -2839,30 +2839,13 @@ public class CharacterManager : Singleton<CharacterManager>
 		// whenever SetupMonster runs.
 		if(enemy.data.IsBoss() && Singleton<CoopManager>.I.IsCoop) {
 			SetupBossCoopParameters(monster);
-            useAIControll = Singleton<CoopManager>.I.IsRoomOwner();
+            useAIControll = Singleton<CoopManager>.I.IsHostPlayer();
 		}
 
-        // A negative ai value means no AI controller is attached.
-        if (useAIControll && (int)enemy.param.ai >= 0)
-        {
-            string aiFile = string.Empty;
-			EnemyAIController enemyAIController = monster.GetComponent<EnemyAIController>();
-			// A pre-built object may already have a controller, so one is added only when it is
-			// missing. This avoids two controllers on one object.
-			if (enemyAIController == null)
-			{
-            	enemyAIController = monster.gameObject.AddComponent<EnemyAIController>();
-			}
-
-            // This uses the same size digit as AddMonsterComponent, so the AI file name matches
-            // the component that was picked. For example, size 1, MonsterType 45 and ai 3 give
-            // "AISystem/Monster/AI104503".
-            Monster.SizeType sizeType =  (Monster.SizeType)( (int)enemy.param.monsterId / 10000000 );
-            // The "000" and "00" formats pad with zeros, and these fixed widths are part of the
-            // asset name. Changing a format string would stop the AI file from being found.
-            aiFile = "AISystem/Monster/AI" + ((int)sizeType).ToString("0") + monster.MonsterType.ToString("000") + enemy.param.ai.ToString("00");
-			enemyAIController.SetupAIController(aiFile);
-        }
+		if (useAIControll)
+		{
+			SetupMonsterAI(monster, enemy);
+		}
 
 		// The final scale is the base 1.25 times the per-enemy scale, and only when that scale is
 		// positive. For example, 0.8 gives 1.25 * 0.8 = 1.0. Zero or a negative value leaves the
@@ -2886,6 +2869,53 @@ public class CharacterManager : Singleton<CharacterManager>
 		}
 
 		return monster;
+	}
+
+	/// <summary>
+	/// The monster thinks by the AI file of its type and the enemy's ai (AISystem/Monster/AI...).
+	/// </summary>
+	private void SetupMonsterAI(Monster monster, InGameManager.Enemy enemy)
+	{
+        // A negative ai value means no AI controller is attached.
+        if ((int)enemy.param.ai >= 0)
+        {
+            string aiFile = string.Empty;
+			EnemyAIController enemyAIController = monster.GetComponent<EnemyAIController>();
+			// A pre-built object may already have a controller, so one is added only when it is
+			// missing. This avoids two controllers on one object.
+			if (enemyAIController == null)
+			{
+            	enemyAIController = monster.gameObject.AddComponent<EnemyAIController>();
+			}
+
+            // This uses the same size digit as AddMonsterComponent, so the AI file name matches
+            // the component that was picked. For example, size 1, MonsterType 45 and ai 3 give
+            // "AISystem/Monster/AI104503".
+            Monster.SizeType sizeType =  (Monster.SizeType)( (int)enemy.param.monsterId / 10000000 );
+            // The "000" and "00" formats pad with zeros, and these fixed widths are part of the
+            // asset name. Changing a format string would stop the AI file from being found.
+            aiFile = "AISystem/Monster/AI" + ((int)sizeType).ToString("0") + monster.MonsterType.ToString("000") + enemy.param.ai.ToString("00");
+			enemyAIController.SetupAIController(aiFile);
+        }
+	}
+
+	/// <summary>
+	/// 協力プレイ: this client hosts now (the one before left). The bosses it mirrored become
+	/// originals, as on the host: their hits and AI run here from now on.
+	/// </summary>
+	public void TakeOverBosses()
+	{
+		if (EnemyRoot == null) {
+			return;
+		}
+		foreach (Monster monster in EnemyRoot.GetComponentsInChildren<Monster>()) {
+			if (!monster.IsMirror) {
+				continue;
+			}
+			Destroy(monster.GetComponent<NetworkController>());
+			SetupBossCoopParameters(monster);
+			SetupMonsterAI(monster, (InGameManager.Enemy)monster.baseData);
+		}
 	}
 
     private void setupBossHpBar(InGameManager.Enemy enemy, Monster monster)

@@ -955,6 +955,11 @@ public class CoopManager : Singleton<CoopManager>
 				{
 					bool wasHost = RoomInfo.userLobby != null && info.userId == RoomInfo.userLobby.hostUserId;
 					AddEventLog(wasHost ? Message.Common_msg.COOP_INGAME_DISCONNECT_FROM_HOST : Message.Common_msg.COOP_INGAME_DISCONNECT_FROM_GUEST, info.userName);
+					// The next member hosts: the bosses it mirrored run on it now.
+					if (IsHostPlayer() && Singleton<CharacterManager>.IsValid())
+					{
+						Singleton<CharacterManager>.I.TakeOverBosses();
+					}
 				}
 				if (info.status == ClientStatus.GAMEOVER)
 				{

@@ -31,14 +31,14 @@ public class StageManager : Singleton<StageManager>
 	}
 
 	/// <summary>
-	/// 状態管理. A change asked to be synced is sent to the other coop players by the room owner.
+	/// 状態管理. A change asked to be synced is sent to the other coop players by the host.
 	/// </summary>
 	private class StageStateContext : StateContext<StageManager>
 	{
 		public override void SetState(IState state, bool sync = false)
 		{
 			base.SetState(state, sync);
-			if (sync && state != null && Singleton<CoopManager>.IsValid() && Singleton<CoopManager>.I.IsCoop && Singleton<CoopManager>.I.IsRoomOwner())
+			if (sync && state != null && Singleton<CoopManager>.IsValid() && Singleton<CoopManager>.I.IsCoop && Singleton<CoopManager>.I.IsHostPlayer())
 			{
 				Singleton<CoopManager>.I.SendStatePacket(state);
 			}

@@ -35,9 +35,10 @@ public class StageManagerStatePlaying : StageManagerStateBase
 
 	public override IState Update()
 	{
-		// The room owner (or the only player) decides the stage's end.
+		// The host (the room owner, or the next member once it left; or the only player) decides
+		// the stage's end.
 		bool isCoop = Singleton<CoopManager>.IsValid() && Singleton<CoopManager>.I.IsCoop;
-		if (isCoop && !Singleton<CoopManager>.I.IsRoomOwner())
+		if (isCoop && !Singleton<CoopManager>.I.IsHostPlayer())
 		{
 			return this;
 		}

@@ -180,6 +180,10 @@ public partial class UI_Area : UIController
 			m_DeckInfo.ShowQuestInfo ();
 			break;
 		
+		case "Button SearchNum":
+			ChangePlace ( Place.SearchNum );
+			break;
+
 		case "Button Coop":
 			// ﾏｯﾌﾟからｺｰｵﾌﾟルームに移動する際はｸｴｽﾄ進行状況を無視するようにする
 			m_isBackToMapFromCoopRoom = true;

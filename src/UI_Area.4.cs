@@ -1023,7 +1023,7 @@ public partial class UI_Area : UIController
 				});
 				m_isBackToMapFromCoopRoom = false;
 				m_isOpenMapCoop = true;
-				m_CoopInfo.CreateRoom(delegate(App.Network.Error ret)
+				Action<App.Network.Error> onRoom = delegate(App.Network.Error ret)
 				{
 					if (ret == App.Network.Error.None)
 					{
@@ -1038,7 +1038,18 @@ public partial class UI_Area : UIController
 						Singleton<UIManager>.I.CommonUI.OpenDialog(Dialog.Type.OK, Singleton<MessageManager>.I.GetMessage(Message.Common_msg.ERR_LOBBY_SEARCH_NOT_FOUND));
 						ChangePlace(Place.Map);
 					}
-				});
+				};
+				if (Singleton<CoopManager>.I.IsCoop)
+				{
+					// The map's coop button is already in a room (joined, or made when none was
+					// found): that room is entered, no other is created.
+					m_CurrentPlace = place;
+					onRoom(App.Network.Error.None);
+				}
+				else
+				{
+					m_CoopInfo.CreateRoom(onRoom);
+				}
 				break;
 			}
 			else

@@ -1,14 +1,18 @@
 // Stand-in for the coop server (the WebSocket server a room names in RoomModel.UserLobby.wsHost and
 // wsPorts): a plain relay on 127.0.0.1. A client joins a room by connecting to
 // ws://127.0.0.1:<port>/<room id>; each text message it sends is passed as is to the other
-// clients of that room. It reads nothing of the packets and keeps nothing but who is in which room.
+// clients of that room. It reads nothing of the packets but whom they are from (the game's "from"),
+// and keeps nothing but who is in which room. When a member's socket ends (it left, or its game
+// dropped), the others of the room are told that this member left, as its own CLIENT_STATUS LEAVE.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.WebSockets;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
@@ -29,6 +33,7 @@ namespace GameServer
 		class Client
 		{
 			public WebSocket Socket;
+			public int UserId;		//!< the "from" of its packets, 0 until it sent one
 			public readonly SemaphoreSlim SendLock = new SemaphoreSlim(1, 1);
 		}
 
@@ -86,6 +91,10 @@ namespace GameServer
 					message.Write(buffer, 0, result.Count);
 					if (result.EndOfMessage)
 					{
+						if (client.UserId == 0)
+						{
+							client.UserId = FromOf(message.ToArray());
+						}
 						await Pass(room, client, message.ToArray()).ConfigureAwait(false);
 						message.SetLength(0);
 					}
@@ -94,11 +103,33 @@ namespace GameServer
 			catch (Exception)
 			{
 			}
+			if (client.UserId != 0)
+			{
+				string left = "{\"type\":\"Coop_Model_ClientStatus\",\"from\":" + client.UserId + ",\"to\":0,\"seq\":0,\"ack\":false,\"room\":true,\"body\":{\"status\":" + Leave + "}}";
+				await Pass(room, client, Encoding.UTF8.GetBytes(left)).ConfigureAwait(false);
+			}
 			lock (m_Rooms)
 			{
 				m_Rooms[room].Remove(client);
 			}
 			client.Socket.Dispose();
+		}
+
+		//!< CoopManager.ClientStatus.LEAVE, the status a member that left has.
+		const int Leave = 6;
+
+		// The sender's user id of a packet ({"from": id, ...}), 0 when it names none.
+		static int FromOf(byte[] message)
+		{
+			try
+			{
+				JToken from = JObject.Parse(Encoding.UTF8.GetString(message))["from"];
+				return (from != null) ? (int)from : 0;
+			}
+			catch (Exception)
+			{
+				return 0;
+			}
 		}
 
 		// Each of the others of the room gets the message, one send at a time per socket.
