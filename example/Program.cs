@@ -41,9 +41,11 @@ public static class Program
 		}
 	}
 
-	// example/replies of the checkout, found above the program's folder.
+	// The setting GAME_REPLIES_PATH, else example/replies of the checkout, found above the program's folder.
 	static string FindReplies()
 	{
+		string setting = Environment.GetEnvironmentVariable("GAME_REPLIES_PATH");
+		if (!string.IsNullOrEmpty(setting)) return setting;
 		for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
 		{
 			string path = Path.Combine(d.FullName, "example", "replies");
