@@ -208,6 +208,18 @@ public class CoopManager : Singleton<CoopManager>
 		{
 			Receive(text);
 		}
+		if (inRoom && socket.IsDropped())
+		{
+			// The coop server is gone: for this client the others have left, and it plays on alone.
+			inRoom = false;
+			socket.Close();
+			foreach (ClientInfo c in ClientList.Where(c => c != null && c != localClientInfo).ToList())
+			{
+				Coop_Model_ClientStatus leave = new Coop_Model_ClientStatus();
+				leave.status = (int)ClientStatus.LEAVE;
+				ApplyRoomPacket(leave, c.userId);
+			}
+		}
 	}
 
 	#region Room

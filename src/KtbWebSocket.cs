@@ -16,12 +16,14 @@ public class KtbWebSocket : Singleton<KtbWebSocket>
 	private ClientWebSocket socket;
 	private BlockingCollection<string> sendQueue;
 	private readonly ConcurrentQueue<string> receiveQueue = new ConcurrentQueue<string>();
+	private volatile bool dropped;
 
 	/// <summary>接続 (url: ws://host:port/room)</summary>
 	public void Connect(string url)
 	{
 		Close();
 		receiveQueue.Clear();
+		dropped = false;
 		socket = new ClientWebSocket();
 		sendQueue = new BlockingCollection<string>();
 		ClientWebSocket ws = socket;
@@ -34,6 +36,14 @@ public class KtbWebSocket : Singleton<KtbWebSocket>
 	public bool IsConnected()
 	{
 		return socket != null && socket.State == WebSocketState.Open;
+	}
+
+	/// <summary>
+	/// 切断されたか: the connection ended, or never opened, without Close (the coop server is gone).
+	/// </summary>
+	public bool IsDropped()
+	{
+		return dropped;
 	}
 
 	/// <summary>送信 (順番に送られる)</summary>
@@ -114,6 +124,10 @@ public class KtbWebSocket : Singleton<KtbWebSocket>
 		catch (Exception e)
 		{
 			UnityEngine.Debug.LogWarning("[KtbWebSocket] receive: " + e.Message);
+		}
+		if (ws == socket)
+		{
+			dropped = true;
 		}
 		ws.Dispose();
 	}

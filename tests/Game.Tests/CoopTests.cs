@@ -108,11 +108,14 @@ public class CoopTests
 	}
 
 	/// <summary>
-	/// The owner's game is gone without a word (its socket ends, no LEAVE sent): the relay tells the
-	/// room, and the one left sees the owner leave.
+	/// The owner is gone without a word (no LEAVE sent): its game dropped, and the relay tells the
+	/// room; or the coop server itself is gone, and this game sees its socket drop. Either way the
+	/// owner has left for this game, which hosts from then on.
 	/// </summary>
-	[Fact]
-	public void TheRelayTellsTheRoomWhenAMembersSocketEnds()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void ADroppedOwnerIsSeenLeaving(bool relayGone)
 	{
 		using var h = new GameHarness();
 		using var relay = new GameServer.CoopRelay(GameHarness.FreePort());
@@ -122,7 +125,8 @@ public class CoopTests
 		guest.IsCoop = true;
 		Assert.False(guest.IsHostPlayer());
 
-		Object.Destroy(owner.gameObject);
+		if (relayGone) relay.Stop();
+		else Object.Destroy(owner.gameObject);
 		Assert.True(GameHarness.RunUntil(() => Member(guest, 1).status == CoopManager.ClientStatus.LEAVE));
 		Assert.True(guest.IsHostPlayer() && guest.IsSinglePlayer());
 		Assert.Empty(EngineLoop.exceptions);
