@@ -117,6 +117,7 @@ public partial class UI_Area : UIController
 													m_MapInfo.m_ButtonCrusade.gameObject.SetActive(value: true);
 												}
 												bool isEnableCoop = Singleton<GlobalDataManager>.I.m_CurrentArea.questList.IsEnableCoop;
+												m_MapInfo.m_ButtonCoop.gameObject.SetActive(isEnableCoop);
 												difficultButton.gameObject.SetActive(Singleton<GlobalDataManager>.I.m_CurrentArea.AreaStatus == AreaModel.Param.Status.Cleared);
 												if (Singleton<GlobalDataManager>.I.m_Tutorial.IsGoToWorldTutorial())
 												{

@@ -10,17 +10,23 @@ public class CoopTests
 {
 	/// <summary>
 	/// The room of users 1 (its owner) and 2, on the relay. The owner's game is another device: its
-	/// coop client (as the Common scene holds it, example/Host.cs) makes the room as user 1; this
-	/// game (user 2) is booted to the title and joins it as the map's coop button does
-	/// (ajax/coop/joinnormal, 2-player coop). Returns the owner's client once both are connected.
+	/// coop client (as the Common scene holds it, example/Host.cs) has made the room as user 1. This
+	/// game (user 2) is booted to the title, opens the area map of a coop area and taps the map's
+	/// coop button (ajax/coop/joinnormal), which takes it into the room (fromMap false: joins from the
+	/// title as that button does, for a quest set out from the title). Returns the owner's client
+	/// once both are connected.
 	/// </summary>
-	static CoopManager Meet(GameHarness h, GameServer.CoopRelay relay)
+	static CoopManager Meet(GameHarness h, GameServer.CoopRelay relay, bool fromMap = true)
 	{
-		var slots = new[] { 1, 2 }.Select(id => new { status = 20, userInfo = new { userId = id, name = "user" + id, card = new { cardId = InGameSetup.SwordCardId, modelId = InGameSetup.SwordCardId, level = 1, hp = 1000, atk = 100, def = 50, comboNum = 1 }, weapon = new { wId = 10001 } } });
+		var card = new { cardId = InGameSetup.SwordCardId, modelId = InGameSetup.SwordCardId, level = 1, hp = 1000, atk = 100, def = 50, comboNum = 1 };
+		var slots = new[] { 1, 2 }.Select(id => new { status = 20, userInfo = new { userId = id, name = "user" + id, card, weapon = new { wId = 10001 } } });
 		var room = new { result = new { userLobby = new { id = "lobby-7", hostUserId = 1, slotInfos = slots, questId = 1, wsHost = relay.Host, wsPorts = new[] { relay.Port } },
-			questInfo = new { questId = 1, name = "Quest" }, locationInfo = new { locationId = 1, name = "Forest" } } };
-		h.Reply("ajax/coop/create", room);
-		h.Reply("ajax/coop/joinnormal", room);
+			questInfo = new { questId = 1, locationId = 1, name = "Quest" }, locationInfo = new { locationId = 1, name = "Forest" } } };
+		foreach (string path in new[] { "create", "joinnormal", "server" }) h.Reply("ajax/coop/" + path, room);
+		h.Reply("ajax/world/list", new { result = new { worlds = new[] { new { worldId = 1 } } } });
+		h.Reply("ajax/area/list", new { result = new { worldId = 1, areas = new[] { new { areaId = 2, areaStatus = 2 } } } });
+		h.Reply("ajax/quest/list", new { result = new { coopFlag = 1, locations = new[] { new { locationId = 1, name = "Forest" } }, quests = new[] { new { questId = 1, locationId = 1, questStatus = 1 } } } });
+		foreach (string path in new[] { "crusade/info", "user/dailybonus", "elite/rankingreward" }) h.Reply("ajax/" + path, new { result = new { } });
 		GameObject ownersDevice = GameHarness.Create("Owner", typeof(KtbWebSocket), typeof(CoopManager));
 		Object.DontDestroyOnLoad(ownersDevice);
 		CoopManager owner = ownersDevice.GetComponent<CoopManager>();
@@ -28,29 +34,47 @@ public class CoopTests
 		Assert.True(GameHarness.RunUntil(Host.IsTitleShown));
 
 		GlobalDataManager data = Singleton<GlobalDataManager>.I;
+		data.m_Player.info.id = 1;
+		owner.gameType = CoopManager.GameType.Single2p;
+		App.Network.Error? error = null;
+		owner.CreateRoom(1, "", 0, false, false, 0, e => error = e);
+		Assert.True(GameHarness.RunUntil(() => error == App.Network.Error.None));
+
+		data.m_Player.info.id = 2;
 		data.m_Player.decks = new System.Collections.Generic.List<DeckModel.Param> { new DeckModel.Param { units = { InGameSetup.Unit(InGameSetup.SwordCardId, 0) } } };
-		foreach (CoopManager coop in new[] { owner, Singleton<CoopManager>.I })
+		if (!fromMap)
 		{
-			data.m_Player.info.id = (coop == owner) ? 1 : 2;
-			coop.gameType = CoopManager.GameType.Single2p;
-			App.Network.Error? error = null;
-			if (coop == owner) coop.CreateRoom(1, "", 0, false, false, 0, e => error = e);
-			else coop.JoinNormalRoom(2, e => error = e);
-			Assert.True(GameHarness.RunUntil(() => error != null));
-			Assert.Equal(App.Network.Error.None, error);
+			// As the map's coop button does it (UI_Area's CoopInfo.JoinNormalRoom, then the room's quest).
+			Singleton<CoopManager>.I.gameType = CoopManager.GameType.Single2p;
+			Singleton<CoopManager>.I.JoinNormalRoom(2, e => error = e);
+			Assert.True(GameHarness.RunUntil(() => Singleton<KtbWebSocket>.I.IsConnected()));
+			data.m_CurrentQuest = Singleton<CoopManager>.I.RoomInfo.questInfo;
+			data.m_CurrentLocation = Singleton<CoopManager>.I.RoomInfo.locationInfo;
+			System.Threading.Thread.Sleep(50);
+			return owner;
 		}
-		data.m_CurrentQuest = Singleton<CoopManager>.I.RoomInfo.questInfo;	// as the map's coop button takes the room's
-		data.m_CurrentLocation = Singleton<CoopManager>.I.RoomInfo.locationInfo;
-		Assert.True(GameHarness.RunUntil(() => owner.GetComponent<KtbWebSocket>().IsConnected() && Singleton<KtbWebSocket>.I.IsConnected()));
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Transform coopButton = null;
+		Assert.True(GameHarness.RunUntil(() => Area() != null && (coopButton = Area().transform.Find("Map/Buttons/Button Coop")).gameObject.activeInHierarchy));
+		coopButton.gameObject.SendMessage("OnClick");
+		Assert.True(GameHarness.RunUntil(() => Area().transform.Find("Coop").gameObject.activeInHierarchy
+			&& owner.GetComponent<KtbWebSocket>().IsConnected() && Singleton<KtbWebSocket>.I.IsConnected()));
 		System.Threading.Thread.Sleep(50);	// the relay takes a member into the room just after its handshake
 		return owner;
 	}
+
+	static UI_Area Area() { return Object.FindObjectsOfType<UI_Area>().FirstOrDefault(); }
 
 	static CoopManager.ClientInfo Member(CoopManager coop, int userId)
 	{
 		return coop.ClientList.Single(c => c != null && c.userId == userId);
 	}
 
+	/// <summary>
+	/// The map's coop button stays in the room it joined (no room of its own is made); in it, the
+	/// guest's ready (the room's ok button) reaches the owner, and the owner's start confirmation
+	/// reaches the guest.
+	/// </summary>
 	[Fact]
 	public void TwoGamesMeetInOneRoomAndSeeEachOthersPackets()
 	{
@@ -59,17 +83,13 @@ public class CoopTests
 		relay.Start();
 		CoopManager owner = Meet(h, relay);
 		CoopManager guest = Singleton<CoopManager>.I;
-		Assert.True(owner.IsRoomOwner() && !guest.IsRoomOwner());
-		Assert.Same(Member(guest, 1), guest.buddyInfo);
+		Assert.Single(h.Server.Received, r => r.Key == "ajax/coop/create");	// the owner's
+		Assert.True(owner.IsRoomOwner() && !guest.IsRoomOwner() && guest.IsCoop);
 
-		// The guest is ready (the room's ok button), the owner confirms the start.
-		guest.GetLocalClientInfo().status = CoopManager.ClientStatus.READY;
-		guest.SendRoomPacketBroadcast(new Coop_Model_ClientStatus { status = (int)CoopManager.ClientStatus.READY }, true, false);
+		OutGameSetup.Press(Area().gameObject, "Coop/Button (btn_coop_yes)");
 		Assert.True(GameHarness.RunUntil(() => Member(owner, 2).status == CoopManager.ClientStatus.READY));
-		bool confirm = false;
-		guest.OnConfirm += () => confirm = true;
 		owner.PrepareInvokeMatch();
-		Assert.True(GameHarness.RunUntil(() => confirm && Member(guest, 1).status == CoopManager.ClientStatus.CONFIRM));
+		Assert.True(GameHarness.RunUntil(() => Member(guest, 1).status == CoopManager.ClientStatus.CONFIRM));
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
@@ -87,7 +107,7 @@ public class CoopTests
 		QuestGenerateModel.Param quest = InGameSetup.Quest(InGameSetup.MonsterId);
 		quest.stages[0].enemies[0].boss = 1;
 		h.Reply("ajax/quest/generate", new { result = quest });
-		CoopManager owner = Meet(h, relay);
+		CoopManager owner = Meet(h, relay, false);
 		owner.enabled = false;	// the owner's game plays on its own device; here it only starts and leaves
 
 		owner.SendRoomPacketBroadcast(new Coop_Model_ClientStatus { status = (int)CoopManager.ClientStatus.PLAYING }, true, false);
@@ -122,7 +142,6 @@ public class CoopTests
 		relay.Start();
 		CoopManager owner = Meet(h, relay);
 		CoopManager guest = Singleton<CoopManager>.I;
-		guest.IsCoop = true;
 		Assert.False(guest.IsHostPlayer());
 
 		if (relayGone) relay.Stop();
