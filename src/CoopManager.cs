@@ -208,6 +208,18 @@ public class CoopManager : Singleton<CoopManager>
 		{
 			Receive(text);
 		}
+		if (inRoom && socket.IsDropped())
+		{
+			// The coop server is gone: for this client the others have left, and it plays on alone.
+			inRoom = false;
+			socket.Close();
+			foreach (ClientInfo c in ClientList.Where(c => c != null && c != localClientInfo).ToList())
+			{
+				Coop_Model_ClientStatus leave = new Coop_Model_ClientStatus();
+				leave.status = (int)ClientStatus.LEAVE;
+				ApplyRoomPacket(leave, c.userId);
+			}
+		}
 	}
 
 	#region Room
@@ -955,6 +967,11 @@ public class CoopManager : Singleton<CoopManager>
 				{
 					bool wasHost = RoomInfo.userLobby != null && info.userId == RoomInfo.userLobby.hostUserId;
 					AddEventLog(wasHost ? Message.Common_msg.COOP_INGAME_DISCONNECT_FROM_HOST : Message.Common_msg.COOP_INGAME_DISCONNECT_FROM_GUEST, info.userName);
+					// The next member hosts: the bosses it mirrored run on it now.
+					if (IsHostPlayer() && Singleton<CharacterManager>.IsValid())
+					{
+						Singleton<CharacterManager>.I.TakeOverBosses();
+					}
 				}
 				if (info.status == ClientStatus.GAMEOVER)
 				{
