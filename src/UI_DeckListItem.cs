@@ -47,9 +47,21 @@ public class UI_DeckListItem : MonoBehaviour
 		item.Open(unit, UI_UnitListItem.ParamShowType.None, false);
 		if (isOwn)
 		{
-			// Weapon and party changes show on the page once the menu or the party edit closes.
-			item.m_OnClick = (i) => Singleton<OutGameManager>.I.Menu.OpenUnitDetail(i.m_Unit, Refresh,
-				() => m_Place.transform.GetComponentInParent<UI_Area>().OpenUnitEditList(Refresh));
+			// The party edit acts on this page's deck; weapon and party changes show on every page
+			// once the menu or the party edit closes (the reply replaces all decks).
+			item.m_OnClick = (i) => Singleton<OutGameManager>.I.Menu.OpenUnitDetail(i.m_Unit, RefreshPages, () =>
+			{
+				Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo = m_DeckIndex;
+				m_Place.transform.GetComponentInParent<UI_Area>().OpenUnitEditList(RefreshPages);
+			});
+		}
+	}
+
+	private void RefreshPages()
+	{
+		foreach (UI_DeckListItem page in transform.parent.GetComponentsInChildren<UI_DeckListItem>(true))
+		{
+			page.Refresh();
 		}
 	}
 

@@ -305,7 +305,7 @@ public class UI_Menu : UIController
 				if (onClose != null) onClose();
 			});
 		};
-		list.Open(weapons, Vector3.zero, player.CurrentDeck.units, unit);
+		list.Open(weapons, Vector3.zero, player.decks.First(d => d.units.Contains(unit)).units, unit);
 	}
 
 	public void OpenWeaponSkillDetail(WeaponModel.Param weapon, UnitModel.Param unit)

@@ -113,6 +113,53 @@ public class UnitTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
+	// Each deck page's unit menu acts on its own deck: a weapon changed on the first page shows on
+	// the second for the same unit, whose menu there is on; its party edit sends the second deck,
+	// and the set-out from that page sends it too.
+	[Fact]
+	public void EachDeckPagesUnitMenuActsOnItsDeck()
+	{
+		using var h = new GameHarness();
+		PlayerModel.Param player = ThreeUnits();
+		player.stockWeapons.Add(new WeaponModel.Param { uwId = "22", wId = 20003, name = "Knuckle" });
+		player.decks.Add(new DeckModel.Param { units = new List<UnitModel.Param> {
+			new UnitModel.Param { ueId = "201", order = 0, ucId = "1", uwId = "11" }, new UnitModel.Param { ueId = "203", order = 1, ucId = "3", uwId = "0" } } });
+		player.RefreshDecks();
+		DeckPage(h);
+		ItemsPlayer.Press(UnitMenu("Bea"), "Button Weapon Change");
+		UI_WeaponEditList list = ItemsPlayer.Find<UI_WeaponEditList>();
+		Assert.True(GameHarness.RunUntil(() => list.Player != null));
+		list.transform.Find("Anchor List/Weapon List/List 0").GetComponentsInChildren<UI_WeaponEditListItem>().First(i => i.m_Weapon.uwId == "22").gameObject.SendMessage("OnClick");
+		h.Reply("ajax/weapon/equip", new { result = new { decks = new[] { new { units = new[] { new { ueId = "101", order = 0, ucId = "1", uwId = "22" } } },
+			new { units = new[] { new { ueId = "201", order = 0, ucId = "1", uwId = "22" }, new { ueId = "203", order = 1, ucId = "3", uwId = "0" } } } } } });
+		ItemsPlayer.Press(list, "Anchor Bottom/Button Cancel");
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(GameHarness.RunUntil(() => player.decks[1].units[0].Weapon.name == "Knuckle"));
+
+		Transform decks = ItemsPlayer.Find<UI_Area>().transform.Find("Deck/DeckParts/DeckList");
+		decks.GetComponent<UIScrollView>().MoveRelative(new Vector3(-720f, 0f, 0f));
+		decks.GetComponent<UICenterOnChild>().Recenter();
+		GameHarness.RunUntil(() => false, 2);
+		TapUnit(decks.Find("UI_DeckListItem1"), "Bea");
+		UI_UnitMenu menu = ItemsPlayer.Find<UI_UnitMenu>();
+		Assert.Equal("Knuckle", ItemsPlayer.Text(menu, "Label Weapon"));
+		Assert.True(menu.m_ButtonLeave.isEnabled);
+		ItemsPlayer.Press(menu, "Button Leave");
+		GameHarness.RunUntil(() => false, 2);
+		UI_UnitEditList edit = ItemsPlayer.Find<UI_UnitEditList>();
+		Assert.Equal(new[] { "Bea", "Cid" }, edit.GetComponentsInChildren<UI_UnitListItem>().Select(i => i.m_Unit.Name));
+		TapUnit(edit, "Cid");
+		h.Reply("ajax/deck/updatedeck", new { result = new { cards = player.stockCards.Select(c => new { c.ucId, c.cId, c.name }), decks = new[] {
+			new { units = new[] { new { ueId = "101", order = 0, ucId = "1", uwId = "22" } } }, new { units = new[] { new { ueId = "201", order = 0, ucId = "1", uwId = "22" } } } } } });
+		ItemsPlayer.Press(edit, "Button OK");
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_UnitEditList>() == null));
+		Assert.Equal("{\"dn\":1,\"ueids\":[\"201\"]}", h.Server.Received.Single(r => r.Key == "ajax/deck/updatedeck").Value);
+		Assert.Empty(EngineLoop.exceptions);
+		h.Reply("ajax/assetbundle/version", new { tutorial = 21, st = 1500000000 });
+		ItemsPlayer.Press(ItemsPlayer.Find<UI_Area>(), "Deck/Button (btn_challenge) Deck");
+		Assert.True(GameHarness.RunUntil(() => h.Server.Received.Any(r => r.Key == "ajax/quest/generate" && r.Value.Contains("\"did\":1,"))));
+	}
+
 	// A unit's stats: the card's with the weapon's, raised by the town's rate for its weapon type, then
 	// by its passive skills (a rate, then a flat amount); the list shows raised stats in their colour.
 	[Fact]
