@@ -649,14 +649,20 @@ public class InGameManager : Singleton<InGameManager>
 			{
 				helperPlayer.IsHelper = true;
 				helperPlayer.PlayerSlotNo = -1;
-				FriendAIController ai = helperPlayer.gameObject.AddComponent<FriendAIController>();
-				ai.AttachOwner();
-				ai.SetLeaderCharacter(characterManager.myChara);
-				ai.SetupAIController(helperPlayer.EquipWeapon.type);
-				helperPlayer.controller = ai;
+				AttachFriendAI(helperPlayer);
 				characterManager.helper = helperPlayer;
 			}
 		}
+	}
+
+	/// <summary>The friend AI that follows the leader (the helper's, and a waiting member's until it comes in).</summary>
+	private void AttachFriendAI(Player player)
+	{
+		FriendAIController ai = player.gameObject.AddComponent<FriendAIController>();
+		ai.AttachOwner();
+		ai.SetLeaderCharacter(Singleton<CharacterManager>.I.myChara);
+		ai.SetupAIController(player.EquipWeapon.type);
+		player.controller = ai;
 	}
 
 	/// <summary>
@@ -686,6 +692,7 @@ public class InGameManager : Singleton<InGameManager>
 		player.CoopMode = isPuppet ? StageObject.CoopModeType.PUPPET : StageObject.CoopModeType.ORIGINAL;
 		if (!isControlled && !isPuppet)
 		{
+			AttachFriendAI(player);
 			player.gameObject.SetActive(false);
 		}
 		return player;

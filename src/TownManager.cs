@@ -918,6 +918,7 @@ public class TownManager : Singleton<TownManager>
 		if (status != null)
 		{
 			Player.status = status;
+			Singleton<OutGameManager>.I.Menu.RefreshTopMenu();
 		}
 		if (addParameter != null)
 		{
@@ -1047,6 +1048,7 @@ public class TownManager : Singleton<TownManager>
 			Player.town.carpenterNum = ret.result.carpenterNum;
 			Player.town.crystalForCarpenter = ret.result.crystalForCarpenter;
 			Player.status.crystal = ret.result.crystal;
+			Singleton<OutGameManager>.I.Menu.RefreshTopMenu();
 			for (int i = carpenterNum; i < Player.town.carpenterNum; i++)
 			{
 				PopCarpenter(i);

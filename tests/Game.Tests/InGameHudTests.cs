@@ -54,13 +54,13 @@ public class InGameHudTests
 		InGameSetup.Click(Hud.playerInfos[0].icon.chara.gameObject);
 		Assert.Same(member, Singleton<CharacterManager>.I.myChara);
 		Assert.True(leader.IsReturning && member.IsAppearing);
+		Assert.Equal(new Vector3(2f, 0f, -1f), member.myTransform.position);
 		EngineLoop.RunFrames(30);
 
 		Assert.Same(member, Singleton<CharacterManager>.I.myChara);
 		Assert.Equal(1, igm.CurrentCharacterSlotNo);
 		Assert.True(member.gameObject.activeSelf);
 		Assert.False(leader.gameObject.activeSelf);
-		Assert.Equal(new Vector3(2f, 0f, -1f), member.myTransform.position);
 		Assert.Equal("/800", Hud.myCharaMaxHpLabel.text);
 		Assert.True(Hud.playerInfos[0].gameObject.activeSelf);
 		Assert.NotNull(member.GetComponent<UserController>());

@@ -19,7 +19,7 @@ public class StageGimmickTests
 		return Run(quest, stageIds);
 	}
 
-	static Player Run(QuestGenerateModel.Param quest, int[] stageIds)
+	static Player Run(QuestGenerateModel.Param quest, int[] stageIds, int partySize = 1)
 	{
 		Singleton<GlobalDataManager>.I.m_Tutorial.step = (int)Tutorial.Step.GuildQuestEnd;
 		for (int i = 0; i < stageIds.Length; i++)
@@ -27,13 +27,14 @@ public class StageGimmickTests
 			quest.stages[i].stageId = stageIds[i];
 			quest.stages[i].enemyParams.ForEach(p => p.ai = -1);
 		}
-		InGameSetup.Start(quest, InGameSetup.Unit(InGameSetup.SwordCardId, 0));
+		InGameSetup.Start(quest, Enumerable.Range(0, partySize).Select(i => InGameSetup.Unit(InGameSetup.SwordCardId, i)).ToArray());
 		return (Player)Singleton<CharacterManager>.I.myChara;
 	}
 
-	static Player Begin(int stageId)
+	static Player Begin(int stageId, int partySize = 1)
 	{
-		return Play(InGameSetup.Quest(InGameSetup.MonsterId), stageId);
+		InGameSetup.Managers();
+		return Run(InGameSetup.Quest(InGameSetup.MonsterId), new[] { stageId }, partySize);
 	}
 
 	static SwitchBase SwitchAt(float x)
@@ -87,17 +88,22 @@ public class StageGimmickTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
+	// A monster or a fallen leader does not press it; the next member, coming in where the leader
+	// fell, presses it again.
 	[Fact]
 	public void MonsterOrFallenPlayerDoesNotPressAPushSwitch()
 	{
 		using var h = new GameHarness();
-		Player player = Begin(SwitchStage);
+		Player player = Begin(SwitchStage, 2);
 		SwitchBase sw = SwitchAt(0f);
 		StandOn(Singleton<CharacterManager>.I.GetEnemies().Single(), sw);
 		Assert.False(sw.IsValid);
-		player.Hp = 0;
 		StandOn(player, sw);
+		player.Hp = 0;
+		EngineLoop.RunFrames(3);
 		Assert.False(sw.IsValid);
+		Player next = Singleton<InGameManager>.I.players[1];
+		Assert.True(GameHarness.RunUntil(() => Singleton<CharacterManager>.I.myChara == next && next.gameObject.activeSelf && sw.IsValid, 300));
 		Assert.Empty(EngineLoop.exceptions);
 	}
 

@@ -63,6 +63,12 @@ public class TownTests
 		EngineLoop.RunFrames(3);
 	}
 
+	// The top menu's figure of the player's status.
+	static string TopMenu(string label)
+	{
+		return ItemsPlayer.Text(Singleton<OutGameManager>.I.Menu, "TopMenu/" + label);
+	}
+
 	static string CarpenterLabel()
 	{
 		return Singleton<TownManager>.I.transform.Find("TownPanel/CarpenterMenu/Carpenter/Value").GetComponent<UILabel>().text;
@@ -167,6 +173,7 @@ public class TownTests
 		Assert.Equal(body, h.Server.Received.Single(r => r.Key == path).Value);
 		Assert.Equal("+" + piled, town.transform.Find("TownPanel/AddValue/Label").GetComponent<UILabel>().text);
 		Assert.Equal(bId == 1 ? 1050 : 1000, Singleton<GlobalDataManager>.I.m_Player.status.money);
+		Assert.True(bId != 1 || TopMenu("LabelMoney") == "1,050");
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
@@ -286,7 +293,7 @@ public class TownTests
 		Assert.True(GameHarness.RunUntil(() => Carpenters().Length == 2));
 		Assert.Equal("{\"nowCarpenterNum\":1,\"nowCrystal\":150}", h.Server.Received.Single(r => r.Key == "ajax/city/carpenter").Value);
 		Assert.Equal("2/2", CarpenterLabel());
-		Assert.Equal(50, Singleton<GlobalDataManager>.I.m_Player.status.crystal);
+		Assert.Equal("50", TopMenu("LabelCrystal"));
 		Assert.False(town.transform.Find("TownPanel/CarpenterMenu/AddMenu").gameObject.activeSelf);
 		Assert.Empty(EngineLoop.exceptions);
 	}
