@@ -54,6 +54,17 @@ public class MonsterStateModeChange : CharacterState
 		return (int)Character.StateID.ModeChange;
 	}
 
+	public override void OnEnter(IState prevState)
+	{
+		base.OnEnter(prevState);
+
+		// The mode is taken at once, even if another state replaces this one before it starts.
+		Monster monster = owner as Monster;
+		if (null != monster) {
+			monster.OnPreModeChange(modeId);
+		}
+	}
+
 	public override void Start()
 	{
 		base.Start();
@@ -64,11 +75,6 @@ public class MonsterStateModeChange : CharacterState
 		if (rotationAngle != 0f) {
 			owner.myTransform.rotation = owner.myTransform.rotation * Quaternion.Euler(0f, rotationAngle, 0f);
 			owner.TargetRotate = owner.myTransform.rotation;
-		}
-
-		Monster monster = owner as Monster;
-		if (null != monster) {
-			monster.OnPreModeChange(modeId);
 		}
 	}
 

@@ -6,7 +6,7 @@ using Xunit;
 public class QuestBattleTests
 {
 	// The Rate damage of one hit: (attack - defence reduction) / 2 by the value, with the ±5% roll; a critical halves the reduction.
-	static (int, int) RateDamageRange(int attack, int defence, int value)
+	internal static (int, int) RateDamageRange(int attack, int defence, int value)
 	{
 		int low = (int)((int)((attack - defence / 2f) / 2f * 0.95f) * value / 100f);
 		int high = (int)((int)((attack - defence / 4f) / 2f * 1.05f) * value / 100f);
