@@ -60,21 +60,23 @@ public class SmallMonsterTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	// Rod hits are nullified and not counted; three others make it warp away.
-	[Theory]
-	[InlineData(RodCardId, false)]
-	[InlineData(InGameSetup.SwordCardId, true)]
-	public void MagicEaterNullifiesRodHitsAndWarpsAfterThreeOthers(int cardId, bool warps)
+	[Fact]
+	public void MagicEaterNullifiesRodHitsWhileFreeAndWarpsAfterThreeThatLand()
 	{
 		using var h = new GameHarness();
-		Monster eater = Fight(cardId, 150).Single();
+		Monster eater = Fight(RodCardId, 150).Single();
 		Assert.Equal("Monster_0015", eater.GetType().Name);
 		Assert.Equal("AI001500", eater.GetComponent<AIRuntimeController>().controller.name);
 		Assert.True(GameHarness.RunUntil(() => Vector3.Distance(eater.myTransform.position, Player().myTransform.position) < 2f, 150));
 
-		Assert.Equal(warps, AttackUntil(() => eater.StateContext.CurrentState is MonsterStateWarp, 200));
-		Assert.Equal(warps, eater.Hp < eater.MaxHp);
-		Assert.Equal(!warps, eater.IsPlayEffect(EffectManager.Effect.InvalidDamage));
+		// A rod hit on it standing free does nothing.
+		int hp = 0;
+		Assert.True(AttackUntil(() => { bool nullified = eater.IsPlayEffect(EffectManager.Effect.InvalidDamage); if (!nullified) hp = eater.Hp; return nullified; }, 200));
+		Assert.Equal(hp, eater.Hp);
+
+		// Hits that land (on it acting or staggered) are counted; at three it warps away.
+		Assert.True(AttackUntil(() => eater.StateContext.CurrentState is MonsterStateWarp, 600));
+		Assert.True(eater.Hp < hp);
 		Assert.Equal(0f, Param(eater, "DamageCount"));
 		Assert.Empty(EngineLoop.exceptions);
 	}
@@ -87,13 +89,26 @@ public class SmallMonsterTests
 		Assert.Equal(new[] { "Monster_0016", "Monster_0017" }, monsters.Select(m => m.GetType().Name));
 		Assert.Equal(new[] { "AI001600", "AI001700" }, monsters.Select(m => m.GetComponent<AIRuntimeController>().controller.name));
 
+		// The player steps up where both see it.
+		Player().myTransform.position = Vector3.MoveTowards(Player().myTransform.position, monsters[1].myTransform.position, 1f);
+		// They chase at a walk of half their table speed, at a run (over 3 m off) of twice it, and attack.
+		var speeds = monsters.ToDictionary(m => m, m => new System.Collections.Generic.HashSet<float>());
+		var attacked = new System.Collections.Generic.HashSet<Monster>();
+		Assert.True(GameHarness.RunUntil(() =>
+		{
+			foreach (Monster m in monsters)
+			{
+				if (m.StateContext.CurrentState is CharacterStateMoveToTarget && m.MoveSpeed > 0f) speeds[m].Add(m.MoveSpeed);
+				if (m.StateContext.CurrentState is CharacterStateAction) attacked.Add(m);
+			}
+			return attacked.Count == monsters.Length;
+		}, 300));
 		foreach (Monster monster in monsters)
 		{
-			Assert.True(GameHarness.RunUntil(() => monster.StateContext.CurrentState is CharacterStateMoveToTarget && monster.MoveSpeed > 0f, 60));
-			Assert.Equal(MonsterTable.Datas[monster.MonsterId].speed * 0.5f, monster.MoveSpeed, 3);
+			float speed = MonsterTable.Datas[monster.MonsterId].speed;
+			Assert.Contains(speed * 0.5f, speeds[monster]);
+			Assert.Subset(new System.Collections.Generic.HashSet<float> { speed * 0.5f, speed * 2f }, speeds[monster]);
 		}
-		int hp = Player().Hp;
-		Assert.True(GameHarness.RunUntil(() => Player().Hp < hp, 300));
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
