@@ -314,6 +314,7 @@ public class StageManager : Singleton<StageManager>
 			return null;
 		}
 		chara.stageEnemyData = enemy;
+		chara.GroupID = enemy.data.group;
 		if (Singleton<InGameManager>.I.InGameUI != null && Singleton<InGameManager>.I.InGameUI.MiniMap != null)
 		{
 			Singleton<InGameManager>.I.InGameUI.MiniMap.AddChara(chara, MiniMap.CursorType.Enemy);
