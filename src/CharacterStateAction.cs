@@ -431,7 +431,7 @@ public class CharacterStateAction : CharacterState
 		}
 	}
 
-	/// <summary>時間が来たイベントを呼ぶ (owner の関数を object[] 引数で)</summary>
+	/// <summary>時間が来たイベントを呼ぶ (owner の関数を、引数1つはそのまま、複数は object[] で)</summary>
 	private void FireEvents(ActionObject step, ActionObjectTablePlayer aot)
 	{
 		while (aot.nextEvent < step.events.Count && step.events[aot.nextEvent].time <= aot.timer)
@@ -443,7 +443,7 @@ public class CharacterStateAction : CharacterState
 			{
 				args[i] = ev.args[i].Value;
 			}
-			owner.gameObject.SendMessage(ev.function, args, SendMessageOptions.DontRequireReceiver);
+			owner.gameObject.SendMessage(ev.function, (args.Length == 1) ? args[0] : args, SendMessageOptions.DontRequireReceiver);
 			if (owner.StateContext.CurrentState != this)
 			{
 				return;

@@ -7,6 +7,7 @@ public class StateContext<T> : IStateContext
 {
 	private IState currentState;
 	private bool started;
+	private IState exitingState;
 
 	public IState CurrentState
 	{
@@ -16,9 +17,16 @@ public class StateContext<T> : IStateContext
 	public virtual void SetState(IState state, bool sync = false)
 	{
 		IState prevState = currentState;
-		if (prevState != null)
+		if (prevState != null && prevState != exitingState)
 		{
+			exitingState = prevState;
 			prevState.OnExit(state);
+			exitingState = null;
+			// OnExit may itself set another state (a monster dies as its last action ends); that one then stays current.
+			if (currentState != prevState)
+			{
+				return;
+			}
 		}
 		currentState = state;
 		started = false;
