@@ -182,6 +182,8 @@ public class Monster_2030 : BossMonster
 		// final skill.
 		if(isLastSkill)	return;
 
+		isLastSkill = true;
+
 		DropItems(items.ToArray());
 		DeathEnemyRecode();
 		
@@ -193,7 +195,6 @@ public class Monster_2030 : BossMonster
 		
 		// イベントモードです。（他の行動は行なわず、スキルだけ実行）	
 		Idle(false);
-		isLastSkill = true;
 		Skill(GetEnemySkillId((int)SkillID.LAST_PRESENT));
 	}
 
