@@ -63,7 +63,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Drops every object, coroutine and pending call, and sets Time back to zero.
+		// Drops every object, coroutine and pending call, and sets Time and the random numbers back.
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects)
@@ -80,6 +80,7 @@ namespace UnityEngine
 			s_LevelWake = null;
 			exceptions.Clear();
 			Time.Reset();
+			Random.Reset();
 			Input.Reset();
 			Resources.ClearCache();
 			PlayerPrefs.Clear();

@@ -3,7 +3,13 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		static readonly System.Random rng = new System.Random();
+		static System.Random rng = new System.Random();
+
+		// A run started over (EngineLoop.Reset) draws the same numbers each time.
+		internal static void Reset()
+		{
+			rng = new System.Random(0);
+		}
 
 		// A float in min..max, both ends included.
 		public static float Range(float min, float max)

@@ -366,6 +366,38 @@ public class WorldAreaTests
 		OutGameManager.m_DefaultScene = OutGameManager.Scene.Title;
 	}
 
+	// A quest set out from the area whose reply names the monsters with a class of their own
+	// (Data/MonsterTable; 10000230 is the head of 10000220, 20000300's reinforcement waits in its group):
+	// each is popped with its class and the AI file of its type, and they fight the party.
+	[Fact]
+	public void AQuestFromTheAreaMeetsTheMonstersWithAClassOfTheirOwn()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		int[] ids = { 140, 150, 160, 170, 180, 190, 10000180, 10000220, 10000230, 10000240, 20000300, 20000310, InGameSetup.MonsterId };
+		h.Reply("ajax/quest/generate", new { result = new { stages = new[] { new { stageId = 1,
+			enemies = ids.Select((id, i) => new { id = i + 1, spawnId = 1, smonId = i + 1, appear = id == InGameSetup.MonsterId ? 1 : 0,
+				group = id == 10000230 ? 22 : id == InGameSetup.MonsterId ? 30 : id / 10 % 1000, clusterId = id == 10000230 ? 1 : 0, val1 = id == InGameSetup.MonsterId ? 1 : 0 }),
+			enemyParams = ids.Select((id, i) => new { smonId = i + 1, monsterId = id, hp = 5000, atk = 10, def = 20, hit = 100, agi = 50, level = 1, ai = 0 }) } } } });
+		h.Reply("ajax/quest/list", new { result = new { locations = new[] { new { locationId = 1, name = "Forest" } }, quests = new[] { new { questId = 12, locationId = 1, questStatus = 1 } },
+			friends = new[] { new { userInfo = new { id = 77 }, card = new { cardId = 10100000, modelId = 10100000 }, weapon = new { wId = 10001 } } } } });
+		Singleton<GlobalDataManager>.I.m_Player.decks = new List<DeckModel.Param> { new DeckModel.Param { units = new List<UnitModel.Param> { InGameSetup.Unit(InGameSetup.SwordCardId, 0, hp: 100000) } } };
+		Tap(ToDeck(), "Deck/Button (btn_challenge) Deck");
+		Assert.True(GameHarness.RunUntil(() => Singleton<StageManager>.IsValid() && Singleton<StageManager>.I.StateContext.CurrentState is StageManagerStatePlaying, 600));
+		Monster[] monsters = Singleton<CharacterManager>.I.GetEnemies().Cast<Monster>().OrderBy(m => m.MonsterId).ToArray();
+		Assert.Equal(ids.Where(id => id != InGameSetup.MonsterId).OrderBy(id => id), monsters.Select(m => m.MonsterId));
+		foreach (Monster monster in monsters)
+		{
+			string typeId = (monster.MonsterId / 10000000 * 1000 + monster.MonsterType).ToString("0000");
+			Assert.Equal("Monster_" + typeId, monster.GetType().Name);
+			Assert.Equal("AI" + typeId + "00", monster.GetComponent<EnemyAIController>().aiRuntimeController.originalController.name);
+		}
+		Player player = (Player)Singleton<CharacterManager>.I.myChara;
+		Assert.True(GameHarness.RunUntil(() => player.Hp < player.MaxHp, 600));
+		EngineLoop.RunFrames(300);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
 	[Fact]
 	public void TheMenusTownButtonOpensTheTownAfterTheArea()
 	{
