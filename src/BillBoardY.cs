@@ -16,7 +16,11 @@ public class BillBoardY : MonoBehaviour {
 	/// 更新.
 	/// </summary>
 	private void Update() {
-		Vector3 target = Singleton<CameraManager>.I.root3D.transform.position;
+		CameraManager cameraManager = Singleton<CameraManager>.I;
+		if (cameraManager == null || cameraManager.root3D == null) {
+			return;
+		}
+		Vector3 target = cameraManager.root3D.transform.position;
 
 		// Y軸は合わせて水平回転にする.
 		target.y = transform.position.y;
