@@ -38,13 +38,13 @@ public class BulletCannonShellController : BulletController
 		// 水平方向の距離(m)
 		Vector3 distance = _endPos - position;
 		float tideDistance = _tidemark;
-		float floorDistance = Mathf.Abs( position.y );
+		float floorDistance = Mathf.Abs( position.y + tideDistance );
 
 		// 水平方法の向き  saquareroot( 2 * 重力加速度 * 高さ )
 		Vector3 shootDir = new Vector3( distance.x , 0.0f , distance.z );
 		// Flight time is rise time to the peak plus fall time from the peak to y = 0. This assumes
 		// the ground is at y = 0. Example: gravity 9.81, tidemark 4.905 and start height 4.905
-		// give 1 + 1 = 2 s, so a 10 m gap gives 5 m/s horizontal speed.
+		// give 1 + 1.414 = 2.414 s, so a 10 m gap gives about 4.14 m/s horizontal speed.
 		shootDir /= Mathf.Sqrt( 2.0f / gravity * tideDistance ) + Mathf.Sqrt( 2.0f / gravity * floorDistance );
 		
 		// 垂直方向の初速度
