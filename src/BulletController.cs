@@ -489,7 +489,7 @@ public class BulletController : MonoBehaviour
 
 		// 爆発ダメージ用の当たり判定
 		var attack = GetComponent<AttackCollision>();
-		boxCollider = attack.GetComponent<BoxCollider>();
+		boxCollider = GetComponent<BoxCollider>();
 
 		// 形を変えても当たり判定が正しく判定されない為一度削除
 		boxCollider.rigidbody.Sleep();
@@ -500,7 +500,7 @@ public class BulletController : MonoBehaviour
 		// 当たり判定更新を有効にするために一度呼び出し
 		boxCollider.rigidbody.WakeUp();
 
-		if (skillDamageUpRate > 0f) {
+		if (skillDamageUpRate > 0f && attack != null) {
 			attack.attack.SkillDamageUpRate = skillDamageUpRate;
 		}
 
