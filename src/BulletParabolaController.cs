@@ -79,8 +79,8 @@ public class BulletParabolaController : BulletController
 
 		Vector3 currentPos = myTransform.position;
 		// Update needs _endPos, so Setup (or SetEndPosition) must run before the first frame. Once
-		// at or below the end height, the bullet is pinned there.
-		if (currentPos.y <= _endPos.Value.y) {
+		// at or below the end height while not rising, the bullet is pinned there.
+		if (currentPos.y <= _endPos.Value.y && rigidbody.velocity.y <= 0) {
 			rigidbody.velocity = Vector3.zero;
 			myTransform.rotation = Quaternion.identity;
 			myTransform.position = _endPos.Value;
