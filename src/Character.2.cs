@@ -104,7 +104,7 @@ public partial class Character : StageObject
 
 		if( null != effectArea )
 		{
-			GameObject.Destroy( effectArea );
+			GameObject.Destroy( effectArea.gameObject );
 		}
 		// Alpha is always forced to 1, whatever colour is passed in.
 		effectArea = CreateAngleArea( degree, radius, time, new Color( color3.x, color3.y, color3.z, 1f ) );
