@@ -217,7 +217,9 @@ public partial class Character : StageObject
                 {
                     return false;
                 }
-                return data.isSuperArmor;
+                if (data.isSuperArmor) {
+                    return true;
+                }
             }
         }
 
