@@ -742,7 +742,7 @@ public partial class Character : StageObject
 			}
 		}
 
-		return base.GetTimeAttackScoreValue();
+		return base.GetTimeAttackMinusScoreValue();
 	}
 
 	public virtual bool IsEnablePush()
@@ -934,7 +934,7 @@ public partial class Character : StageObject
 		int id = (int)args[0];
 		string parentNodeName = (string)args[1];
 		EffectController ec = this.PlayEffect(id, parentNodeName, Vector3.zero);
-		playingEffects.Add(ec);
+		if (ec != null && !playingEffects.Contains(ec)) playingEffects.Add(ec);
 	}
 
 	public EffectController PlayEffect(EffectManager.Effect effect, string parent_node_name, Vector3 offset)
