@@ -161,6 +161,7 @@ public partial class Character : StageObject {
 		CharacterStatusSpeedDown status = GetStatus( Refer.Status.SpeedDown ) as CharacterStatusSpeedDown;
 		if ( status == null ) {
 			status = gameObject.AddComponent< CharacterStatusSpeedDown >();
+			status.Setup( this, hit );
 		}
 
 		if ( status != null ) {
