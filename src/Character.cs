@@ -962,22 +962,22 @@ public partial class Character : StageObject
                     // 1000 with a scale of 0.3 gives 300.
                     float cloneAttackVal = attackVal * clone_status.AttackScale;
                     int attackVal2 = Util.Ftoi(cloneAttackVal);
-                    rtn = Shoot(currentAttack.hitDatas[hitId], type, speed, value.shootTransform.position, rotateY, attackVal2, Hit, value.shootTransform, false);
-                    if (rtn.attackCollision != null)
+                    var cloneRtn = Shoot(currentAttack.hitDatas[hitId], type, speed, value.shootTransform.position, rotateY, attackVal2, Hit, value.shootTransform, false);
+                    if (cloneRtn.attackCollision != null)
                     {
-                        rtn.attackCollision.skillId = skillId;
+                        cloneRtn.attackCollision.skillId = skillId;
                         if (!player.info.IsShadowCloneGainSP)
                         {
                             // Clone hits grant no SP unless the player has the shadow-clone SP
                             // option.
-                            rtn.attackCollision.isForcedCutSpAdd = true;
+                            cloneRtn.attackCollision.isForcedCutSpAdd = true;
                         }
                     }
                 }
             }
         }
 
-        // When clones fire, the value returned is the last clone's bullet, not the main bullet.
+        // The value returned is always the main bullet, even when clones fire.
         return rtn;
     }
 
