@@ -140,6 +140,10 @@ public class CharacterStatusFreeze : CharacterStatus
         {
             // The controller is fetched again because the character can be re-summoned with a
             // different controller.
+            if (controller != null)
+            {
+                controller.OnShortTapDelegate -= OnShortTap;
+            }
             controller = owner.controller as UserController;
 
             if (controller != null)
