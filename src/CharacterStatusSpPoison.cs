@@ -40,7 +40,7 @@ public class CharacterStatusSpPoison : CharacterStatusSpaceTimeEffectBase
 
 	protected override void OnSlipAction()
 	{
-		SpDamageData spDamageData = new SpDamageData(hit.statVal1, true, Refer.AttackTarget.Myself, default(Vector3));
+		SpDamageData spDamageData = new SpDamageData(damageValue, true, Refer.AttackTarget.Myself, default(Vector3));
 		owner.SpDamage(spDamageData);
 	}
 
