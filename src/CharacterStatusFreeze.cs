@@ -23,6 +23,7 @@ public class CharacterStatusFreeze : CharacterStatus
 
     public override void Setup(Character owner, AttackTable.HitData hit)
     {
+        this.hit = hit;
         // Without hit data the freeze lasts the player default of 10 seconds.
         float time = effectTimeDefaultPlayer;
 
@@ -47,6 +48,7 @@ public class CharacterStatusFreeze : CharacterStatus
     /// </summary>
     public void Setup(Character owner, AttackTable.HitData hit, int weaponParamStatVal1, int weaponParamStatVal2)
     {
+        this.hit = hit;
         float time = effectTimeDefaultPlayer;
 
         // Only the duration comes from the weapon; a value of zero or less keeps the 10 second

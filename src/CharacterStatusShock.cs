@@ -12,6 +12,7 @@ public class CharacterStatusShock : CharacterStatus
     /// </summary>
     public override void Setup(Character owner, AttackTable.HitData hit)
     {
+        this.hit = hit;
         // 基本の時間
         float arrangeEffectTime = 3.0f;
 
@@ -36,6 +37,7 @@ public class CharacterStatusShock : CharacterStatus
     // 電気は、エフェクト時間を変更する
     public void Setup(Character owner, AttackTable.HitData hit, int weaponParamStatVal1, int weaponParamStatVal2)
     {
+        this.hit = hit;
         // パネルから書き換える文 
         float arrangeEffectTime = 3.0f; //デフォルト値を適用させる
         // The time comes from weaponParamStatVal2 alone, and a non-positive value keeps 3 s.

@@ -16,6 +16,7 @@ public class CharacterStatusSpeedDown : CharacterStatus
 
 	public override void Setup(Character owner, AttackTable.HitData hit)
 	{
+		this.hit = hit;
 		float speedScale = 1f;
 		float time = 15f;
 		if (hit.stat != 0)
@@ -41,6 +42,7 @@ public class CharacterStatusSpeedDown : CharacterStatus
 
 	public override void Setup(Character owner, AttackTable.HitData hit, int weaponParamStatVal1)
 	{
+		this.hit = hit;
 		float speedScale = 1f;
 		float time = 15f;
 		// This overload always lasts 15 s.
@@ -50,6 +52,7 @@ public class CharacterStatusSpeedDown : CharacterStatus
 
 	public void Setup(Character owner, AttackTable.HitData hit, int weaponParamStatVal1, int weaponParamStatVal2)
 	{
+		this.hit = hit;
 		float speedScale = 1f;
 		float time = 15f;
 		speedScale = (float)weaponParamStatVal1 * 0.01f;
