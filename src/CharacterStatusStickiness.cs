@@ -44,6 +44,10 @@ public class CharacterStatusStickiness : CharacterStatus
 		{
 			// After a character change the controller may be different, so it is fetched and
 			// subscribed again.
+			if (controller != null)
+			{
+				controller.OnShortTapDelegate = (System.Action<Vector2>)System.Delegate.Remove(controller.OnShortTapDelegate, new System.Action<Vector2>(OnShortTap));
+			}
 			controller = (owner.controller as UserController);
 			if (controller != null)
 			{
