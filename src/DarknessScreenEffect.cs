@@ -44,13 +44,13 @@ public class DarknessScreenEffect: MonoBehaviour {
 			screenPos.y *= panelHeight * 0.5f;
 
 			Vector3 oneMScreenPos = Singleton<CameraManager>.I.root2D.ScreenToWorldPoint( Singleton<CameraManager>.I.root3D.WorldToScreenPoint(oneMPos) );
-			// This point is scaled by the full panel size instead of half, so circleSize follows
-			// from that mixed scaling and not from a pure screen distance.
-			oneMScreenPos.x *= panelWidth;
-			oneMScreenPos.y *= panelHeight;
+			// This point is scaled the same way, and the distance is doubled so circleSize is the
+			// diameter of the sight circle.
+			oneMScreenPos.x *= panelWidth * 0.5f;
+			oneMScreenPos.y *= panelHeight * 0.5f;
 			oneMScreenPos.z = screenPos.z;
 
-			circleSize = Vector3.Distance( screenPos, oneMScreenPos );
+			circleSize = Vector3.Distance( screenPos, oneMScreenPos ) * 2f;
 		}
 
 		// The hole sprite is drawn 5% larger than the circle so that its edge overlaps the four
