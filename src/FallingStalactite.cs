@@ -39,6 +39,7 @@ public class FallingStalactite : PlacementObject
 		{
 			// Start position is 8 units above the placed position, set only inside a game.
 			defaultPosition = myTransform.position + Vector3.up * 8f;
+			Ready();
 		}
 		base.Start();
 	}
