@@ -801,9 +801,9 @@ public class GlobalDataManager : Singleton<GlobalDataManager>
 			{
 				var checkedClock = DateTime.Parse(lastCheckLoginBonusClock);
 				DateTime now = DateTime.Now;
-				// Only the hour of day is compared. The same hour on a different day therefore
-				// reads as already checked, while any change of hour reads as due.
-				return (now.Hour != checkedClock.Hour) ? true : false;
+				// The date and the hour of day are compared, so any change of day or hour reads
+				// as due.
+				return (now.Date != checkedClock.Date || now.Hour != checkedClock.Hour) ? true : false;
 			}
 			catch(Exception)
 			{
