@@ -40,7 +40,7 @@ public class MonitoringCameraObjectFan : MonitoringCameraObjectBase
         base.Start();
         // The rest pose is turned by half the sweep, so the swing is centred on the placed
         // direction. Example: baseAngle 30 starts the camera at +15.
-        Quaternion newRot = startRotation * Quaternion.AngleAxis(baseAngle/2, myTransform.up);
+        Quaternion newRot = startRotation * Quaternion.AngleAxis(baseAngle/2, Vector3.up);
         myTransform.rotation = newRot;
         startRotation = newRot;
     }
@@ -55,7 +55,7 @@ public class MonitoringCameraObjectFan : MonitoringCameraObjectBase
         {
             // 右回転から左回転
             tmpAngle = Mathf.Lerp(tmpAngle, -baseAngle, t);
-            myTransform.rotation = startRotation * Quaternion.AngleAxis(tmpAngle, myTransform.up);
+            myTransform.rotation = startRotation * Quaternion.AngleAxis(tmpAngle, Vector3.up);
             // An even rotationCount swings toward -baseAngle; when Ftoi(baseAngle + tmpAngle)
             // drops to 0 or below, the direction flips.
             if (Util.Ftoi(baseAngle + tmpAngle) <= 0)
@@ -67,7 +67,7 @@ public class MonitoringCameraObjectFan : MonitoringCameraObjectBase
         {
             // 左回転から右回転
             tmpAngle = Mathf.Lerp(tmpAngle, 0, t);
-            myTransform.rotation = startRotation * Quaternion.AngleAxis(tmpAngle, myTransform.up);
+            myTransform.rotation = startRotation * Quaternion.AngleAxis(tmpAngle, Vector3.up);
             if (Util.Ftoi(tmpAngle) >= 0)
             {
                 rotationCount ++;
