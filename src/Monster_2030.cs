@@ -345,7 +345,7 @@ public class Monster_2030 : BossMonster
 					visibleLayerMask |= (1 << (LayerMask.NameToLayer ("HitStageOnly") & 31));
 
 					//自分の方向に対しRay を飛ばして補正をかける
-					Vector3 dir = (populatedCharacter.myTransform.position - this.myTransform.position);
+					Vector3 dir = (pos - this.myTransform.position);
 					Ray ray = new Ray (this.myTransform.position, dir);	
 					
 					RaycastHit hit = new RaycastHit ();
