@@ -360,7 +360,7 @@ public class Monster_2031 : BossMonster
 	// 乗算カラー
 	public override void SetMulColor(Color color)
 	{
-		base.SetAddColor(color);
+		base.SetMulColor(color);
 	
 		if(!Application.isPlaying) return;
 				
