@@ -553,8 +553,10 @@ public class MoveObject : PlacementObject {
     }
 
     private void ResetPosition() {
-        MoveEnd();
         CurrentPos = DefaultPos;
+        gameObject.transform.position = CurrentPos;
+        moveObjectData.isMove = false;
+        MoveEnd();
     }
 
     public void PositionCheck(Vector3 pos) {
@@ -579,6 +581,7 @@ public class MoveObject : PlacementObject {
                     var moveObjectIdle = model as Coop_Model_MoveObjectIdle;
                     var state = moveObjectIdle.ToState();
                     StateContext.SetState(state, false);
+                    currentStateId = StateID.Idle;
                 }
                 break;
 
