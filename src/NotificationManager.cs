@@ -292,7 +292,9 @@ public class NotificationManager : Singleton<NotificationManager>
 
 
 		// リプレース後に存在している可能性があるダブルスラッシュはここで緩和
-		url = url.Replace("//", "/");
+		int schemeIndex = url.IndexOf("://");
+		string head = (schemeIndex >= 0) ? url.Substring(0, schemeIndex + 3) : string.Empty;
+		url = head + url.Substring(head.Length).Replace("//", "/");
 
 		return url;
 	}
