@@ -31,6 +31,8 @@ public class ParticleRenderTexture : MonoBehaviour {
 		// A negative near plane and size 1 capture a 2x2 unit box centred on this object.
 		m_Camera.nearClipPlane					= -1.0f;
 		m_Camera.farClipPlane					= 1.0f;
+		m_Camera.clearFlags						= CameraClearFlags.SolidColor;
+		m_Camera.backgroundColor				= Color.clear;
 
 		var tex = new GameObject("ParticleTexture", typeof(UITexture));
 		m_UITexture = tex.GetComponent<UITexture>();
@@ -54,11 +56,18 @@ public class ParticleRenderTexture : MonoBehaviour {
 
 	/// <summary>
 	/// Each call takes a new temporary texture; calling again before the release coroutine ends
-	/// means only the last texture is released.
+	/// gives back the previous texture first.
 	/// </summary>
 	public void Play(bool withChildren) {
 		m_Camera.enabled						= true;
 		m_UITexture.enabled						= true;
+
+		StopAllCoroutines();
+		if(m_Camera.targetTexture != null) {
+			var previous = m_Camera.targetTexture;
+			m_Camera.targetTexture				= null;
+			RenderTexture.ReleaseTemporary(previous);
+		}
 
 		var texture = RenderTexture.GetTemporary(
 			(int)textureSize.x, (int)textureSize.y, 0, RenderTextureFormat.ARGB32);
@@ -80,7 +89,9 @@ public class ParticleRenderTexture : MonoBehaviour {
 			yield return null;
 		}
 
-		RenderTexture.ReleaseTemporary(m_Camera.targetTexture);
+		var released = m_Camera.targetTexture;
+		m_Camera.targetTexture					= null;
+		RenderTexture.ReleaseTemporary(released);
 
 		m_Camera.enabled						= false;
 		m_UITexture.enabled						= false;

@@ -11,6 +11,7 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; } = Color.black;
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
