@@ -784,7 +784,7 @@ public partial class Player
 		if (maxTapNumOnSkill <= 1 || tapIndexes[0] != 0) {
 			Debug.LogError("[Player.StartTapOnSkill2] インデックスの設定数が少ないか失敗アクションのインデックスが「0」になっていません");
 			IsSkipMissAction = true;
-			StopTapOnSkill2();
+			EndTapOnSkill2();
 			return;
 		}
 		//ミスアクションの分を最大タップ回数から除く
