@@ -715,8 +715,8 @@ public partial class Player : Character {
 
 		if(Singleton<InGameManager>.IsValid())
 		{
-			hpMaxRate *= (1 + Singleton<InGameManager>.I.InGameLeaderSkill.BuildingEffectUpRate);
-			spMaxRate *= (1 + Singleton<InGameManager>.I.InGameLeaderSkill.BuildingEffectUpRate);
+			hpMaxRate += unit.TownAddHPRate * Singleton<InGameManager>.I.InGameLeaderSkill.BuildingEffectUpRate;
+			spMaxRate += unit.TownAddSPRate * Singleton<InGameManager>.I.InGameLeaderSkill.BuildingEffectUpRate;
 		}
 
 		CrusadeCardModel crusadeCardData = new CrusadeCardModel();
@@ -730,13 +730,13 @@ public partial class Player : Character {
 		// HP
 		if (Singleton<InGameManager>.IsValid())
 		{
-			// Town and guild rates add before the leader building multiplier applies; for example
-			// card hp 1000, addHp 200, town 0.1, guild 0.05 and building 0.2 give 1200 * 1.15 *
-			// 1.2 = 1656.
+			// Only the town rate is scaled by the leader building multiplier before the guild rate
+			// adds; for example card hp 1000, addHp 200, town 0.1, guild 0.05 and building 0.2
+			// give 1200 * (1 + 0.12 + 0.05) = 1404.
 			var hp = Util.Ftoi(((int)unit.Card.hp + (int)unit.Card.addHp) * (hpMaxRate));
 			// Passive and leader HP rates are added together and applied once to the already
-			// scaled hp, then the flat hpUpValue is added; for example 1656 with rate 0.1 and
-			// value 50 gives 1656 + 215 = 1871.
+			// scaled hp, then the flat hpUpValue is added; for example 1404 with rate 0.1 and
+			// value 50 gives 1404 + 190 = 1594.
 			var hpIncrement = hp + Util.DtoI(hp * (hpUpRate + Singleton<InGameManager>.I.InGameLeaderSkill.GetHpUpRate(EquipWeapon.type, unit.Card.TribeTypes)) + hpUpValue);
 			// クルセイドカードだったら引き継がれるスキルの計算はしない
 			if (isCrusadeCardData)
