@@ -123,7 +123,7 @@ public class PlayerModel : BaseModel
 			while (enumerator.MoveNext())
 			{
 				DeckModel.Param current = enumerator.Current;
-				UnitModel.Param param = current.units.Find((UnitModel.Param o) => o.Card.cardId == 10100000);
+				UnitModel.Param param = current.units.Find((UnitModel.Param o) => o.Card != null && o.Card.cardId == 10100000);
 				if (param != null)
 				{
 					return param;
