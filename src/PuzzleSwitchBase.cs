@@ -226,8 +226,13 @@ public class PuzzleSwitchBase : SwitchBase
                     LogicChange(SymbolType.Gamma);
                 }
                 break;
-            // HIT is taken in and returns true without further action here.
+            // A forwarded HIT is handled the same way as a local hit, on the copy that runs the
+            // logic; a mirror that has become host would only forward it to itself again.
             case PACKET_TYPE.HIT:
+                if (CoopMode != StageObject.CoopModeType.MIRROR)
+                {
+                    SwitchReaction();
+                }
                 break;
             default:
                 return base.HandleCoopEvent(model);
