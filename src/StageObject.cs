@@ -1188,8 +1188,8 @@ public class StageObject : MonoBehaviour
 
 	public virtual float GetRadius() {
 		if( this.collider != null ) {
-			// _radius starts at negative infinity, which acts as the not-computed marker. An
-			// unsupported collider type leaves it there and returns it.
+			// _radius starts at negative infinity, which acts as the not-computed marker. Other
+			// collider types use the horizontal extent of their bounds.
 			if (_radius > -0.01f)
 			{
 				return _radius;
@@ -1206,6 +1206,13 @@ public class StageObject : MonoBehaviour
 				Vector3 size = collider.size;
 				size.y = 0;
 				_radius = ( size ).magnitude * 0.5f;
+			} else if( colliderType == typeof(CharacterController) ) {
+				CharacterController collider = this.collider as CharacterController;
+				_radius = collider.radius;
+			} else {
+				Vector3 extents = this.collider.bounds.extents;
+				extents.y = 0;
+				_radius = extents.magnitude;
 			}
 			return _radius;
 		} else {
@@ -1464,7 +1471,12 @@ public class StageObject : MonoBehaviour
 				}
 			}
 		}
-		// When the bullet data has no script name, bullet stays null and these lines throw.
+		// When the bullet data has no script name, bullet stays null and the spawned model is removed.
+		if( bullet == null ) {
+			bullets.Remove(burretModel);
+			Destroy(burretModel);
+			return null;
+		}
 		bullet.SkillId = GetCurrentSkillId();
 		bullet.AttackId = hitData.attackId;
 		

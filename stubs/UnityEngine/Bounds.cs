@@ -7,5 +7,7 @@ namespace UnityEngine
 		Vector3 s;
 
 		public Bounds(Vector3 center, Vector3 size) { c = center; s = size; }
+
+		public Vector3 extents { get { return s * 0.5f; } }
 	}
 }

@@ -16,6 +16,17 @@ namespace UnityEngine
 			return false;
 		}
 
+		// The axis-aligned world box around the shape; an empty box at the object for no shape.
+		public Bounds bounds
+		{
+			get
+			{
+				Vector3 min, max;
+				if (!GetWorldBox(out min, out max)) return new Bounds(transform.position, Vector3.zero);
+				return new Bounds((min + max) * 0.5f, max - min);
+			}
+		}
+
 		// The world box around a local box (centre, size) of this collider's transform.
 		internal bool LocalBoxToWorld(Vector3 center, Vector3 size, out Vector3 min, out Vector3 max)
 		{
