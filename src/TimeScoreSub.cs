@@ -176,8 +176,8 @@ public class TimeScoreSub : CachedObject
 
 		// The start point is worked out again every frame, so the pop-up follows the world point
 		// while the camera moves.
-		Vector4 startPos = this.transform.parent.worldToLocalMatrix * this.Get2DStartPosition();
-		Vector4 endPos = this.transform.parent.worldToLocalMatrix * this.parentLabel.transform.position;
+		Vector4 startPos = this.transform.parent.worldToLocalMatrix.MultiplyPoint3x4(this.Get2DStartPosition());
+		Vector4 endPos = this.transform.parent.worldToLocalMatrix.MultiplyPoint3x4(this.parentLabel.transform.position);
 
 		startPos.x = (endPos.x)*rateGetMove + (startPos.x)*(1f-rateGetMove);
 		startPos.y = (endPos.y)*rateGetMove + (startPos.y-timeDirection*100)*(1f-rateGetMove);

@@ -105,6 +105,15 @@ namespace UnityEngine
 			}
 		}
 
+		// A point moved by the matrix's rotation, scale and translation (no projection).
+		public Vector3 MultiplyPoint3x4(Vector3 p)
+		{
+			return new Vector3(
+				this[0, 0] * p.x + this[0, 1] * p.y + this[0, 2] * p.z + this[0, 3],
+				this[1, 0] * p.x + this[1, 1] * p.y + this[1, 2] * p.z + this[1, 3],
+				this[2, 0] * p.x + this[2, 1] * p.y + this[2, 2] * p.z + this[2, 3]);
+		}
+
 		public static Vector4 operator *(Matrix4x4 a, Vector4 v)
 		{
 			return new Vector4(
