@@ -284,7 +284,8 @@ public partial class UI_Area : UIController
 			iTween.MoveTo( m_BtnBack.gameObject, iTween.Hash(
 				"position", m_BtnBackPos,
 				"islocal", true,
-				"time", m_EaseTimeButtonIn ) );
+				"time", m_EaseTimeButtonIn,
+				"oncomplete", buttonComplete ) );
 		}
 
 		static Action bti;
@@ -311,7 +312,8 @@ public partial class UI_Area : UIController
 				"position", m_BtnBackPos + Vector3.down * m_EaseButtonDown,
 				"islocal", true,
 				"time", m_EaseTimeButtonOut * timescale,
-				"easetype", m_EaseTypeButtonOut ) );
+				"easetype", m_EaseTypeButtonOut,
+				"oncomplete", buttonComplete ) );
 
 		}
 
