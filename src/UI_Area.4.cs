@@ -627,6 +627,7 @@ public partial class UI_Area : UIController
 			}
 			// Pinch zoom is subscribed only while the map is shown. Every other case unsubscribes
 			// it. The Crusade case does neither, so it keeps whatever subscription the map left.
+			Gesture.onPinchE -= OnPinch;
 			Gesture.onPinchE += OnPinch;
 			break;
 		case Place.EventSelect:
