@@ -835,6 +835,14 @@ public partial class UI_Area : UIController
 		{
 			if( m_isClearActing )
 			{
+				if( Singleton<GlobalDataManager>.I.m_CurrentArea.questList.areaClear.card == null )
+				{
+					if (onComplete != null)
+					{
+						onComplete();
+					}
+					return;
+				}
 				if( Singleton<GlobalDataManager>.I.m_CurrentArea.questList.areaClear.card != null )
 				{
 					var unit = new UnitModel.Param();
