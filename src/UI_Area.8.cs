@@ -161,7 +161,7 @@ public partial class UI_Area : UIController
 							"time", m_EaseTimeListItemIn,
 							"delay", m_DelayTimeListItem * v.i,
 							"easetype", m_EaseTypeListItemIn,
-							"oncomplete", v.i >= nextActionIndex ? nextAction : loopAction));
+							"oncomplete", v.i == nextActionIndex ? nextAction : loopAction));
 					}
 				}
 
