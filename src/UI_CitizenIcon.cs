@@ -109,6 +109,10 @@ public class UI_CitizenIcon : MonoBehaviour
         }));
 
         // Touchイベント用ロゴ
+        if (null != eventLogoObject)
+        {
+            Destroy(eventLogoObject);
+        }
         eventLogoObject = Instantiate(eventLogoPrefab) as GameObject;
         eventLogoObject.transform.parent = Singleton<TownManager>.I.transform;
         eventLogoObject.transform.localScale = Vector3.one;
