@@ -18,7 +18,8 @@ public class UI_FlexibleButtonTextField : UI_FlexibleTextField {
 		m_Label.overflowMethod = UILabel.Overflow.ResizeHeight;
 		// The margin is the gap between the background top and the label top. It is used above and
 		// below the text.
-		m_MarginHeight = (int)(m_Background.worldCorners[1].y - m_Label.worldCorners[1].y);
+		Transform parent = m_Background.transform.parent;
+		m_MarginHeight = Mathf.RoundToInt(parent.InverseTransformPoint(m_Background.worldCorners[1]).y - parent.InverseTransformPoint(m_Label.worldCorners[1]).y);
 	}
 
 	public string text {
