@@ -11,13 +11,14 @@ public class UI_FlexibleTextField : MonoBehaviour {
 	protected int m_MarginHeight;
 	
 	void Awake() {
-		// The margin is measured in world corners, so both widgets need the same parent for the
+		// The margin is measured in the shared parent's space, so both widgets need the same parent for the
 		// values to match local sizes.
 		if (m_Background.transform.parent != m_Label.transform.parent) {
 			Debug.LogError("[UI_FlexibleTextField] m_Background and m_Label must be children of the same gameobject.");
 		}
 		m_Label.overflowMethod = UILabel.Overflow.ResizeHeight;
-		m_MarginHeight = (int)(m_Background.worldCorners[1].y - m_Label.worldCorners[1].y);
+		Transform space = m_Background.transform.parent;
+		m_MarginHeight = Mathf.RoundToInt(space.InverseTransformPoint(m_Background.worldCorners[1]).y - space.InverseTransformPoint(m_Label.worldCorners[1]).y);
 	}
 
 	public string text {
