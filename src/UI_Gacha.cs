@@ -1288,8 +1288,6 @@ public class UI_Gacha : UIController
                         }
                         cGachaCrystal.m_OnButton = (UI_GachaCharaCrystal item) =>
                         {
-                            // The tapped button is remembered so that "draw again" on the result
-                            // page can reuse its master.
                             uiCharaGacha = item;
                             RequestCharaGacha(item.m_GachaMaster);
                         };
@@ -1694,7 +1692,7 @@ public class UI_Gacha : UIController
             {
                 foreach (var deck in Singleton<GlobalDataManager>.I.m_Player.decks)
                 {
-                    unit = deck.units.Find(o => o.Card.cId == m_GachaResult.order[0].cId);
+                    unit = deck.units.Find(o => o.Card != null && o.Card.cId == m_GachaResult.order[0].cId);
                 }
             }
             else
@@ -2091,7 +2089,7 @@ public class UI_Gacha : UIController
                         if (Singleton<GlobalDataManager>.I.m_Tutorial.IsDeckSelectTutorial())
                         {
                             // チュートリアルとして引く
-                            RequestTutorialGachaRepull(uiCharaGacha.m_GachaMaster, (bool b) =>
+                            RequestTutorialGachaRepull(CurrentGachaMaster, (bool b) =>
                             {
                                 if (b == false)
                                 {
@@ -2109,7 +2107,7 @@ public class UI_Gacha : UIController
                         }
                         else
                         {
-                            RequestCharaGacha(uiCharaGacha.m_GachaMaster, (bool b) =>
+                            RequestCharaGacha(CurrentGachaMaster, (bool b) =>
                             {
                                 if (b == false)
                                 {
@@ -2275,7 +2273,7 @@ public class UI_Gacha : UIController
                 UnitModel.Param unit = null;
                 if(isNewChara)                     {
                     foreach(DeckModel.Param deck in Singleton<GlobalDataManager>.I.m_Player.decks){
-                        unit = deck.units.Find(o=>o.Card.cId ==order.cId );
+                        unit = deck.units.Find(o=>o.Card != null && o.Card.cId ==order.cId );
                     }
                 }
                 else{
@@ -2324,7 +2322,7 @@ public class UI_Gacha : UIController
                         bool isNewChara = (null == item);
                         UnitModel.Param unit = null;
                         foreach(DeckModel.Param deck in Singleton<GlobalDataManager>.I.m_Player.decks){
-                            unit = deck.units.Find(o=>o.Card.cId ==order.cId );
+                            unit = deck.units.Find(o=>o.Card != null && o.Card.cId ==order.cId );
                         }
                         {
                             int iRarity = unit.Card.rarity;
@@ -2386,7 +2384,7 @@ public class UI_Gacha : UIController
                         UnitModel.Param unit = null;
                         if(isNewChara){
                             foreach(DeckModel.Param deck in Singleton<GlobalDataManager>.I.m_Player.decks){
-                                unit = deck.units.Find(o=>o.Card.cId ==order.cId );
+                                unit = deck.units.Find(o=>o.Card != null && o.Card.cId ==order.cId );
                             }
                         }
                         else{
@@ -2467,7 +2465,7 @@ public class UI_Gacha : UIController
             UnitModel.Param unit = null;
             if(isNewChara){
                 foreach(DeckModel.Param deck in Singleton<GlobalDataManager>.I.m_Player.decks){
-                    unit = deck.units.Find(o=>o.Card.cId ==order.cId );
+                    unit = deck.units.Find(o=>o.Card != null && o.Card.cId ==order.cId );
                 }
             }
             else{
@@ -2815,7 +2813,7 @@ public class UI_Gacha : UIController
 
                     if (ret)
                     {
-                        RequestCharaGacha(uiCharaGacha.m_GachaMaster, (bool b) =>
+                        RequestCharaGacha(CurrentGachaMaster, (bool b) =>
                         {
                             if (b == false)
                             {
