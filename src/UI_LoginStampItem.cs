@@ -120,6 +120,7 @@ public class UI_LoginStampItem : MonoBehaviour
 	void setTexture(string path, Dictionary<string, UnityEngine.Texture2D> m_assetDictionary) {
         if (string.IsNullOrEmpty(path)) {
             Debug.Log("could not find texture : null");
+            return;
         }
 		if (m_assetDictionary.ContainsKey(path)) {
 			m_RewardIconTexture.gameObject.SetActive(true);
@@ -207,5 +208,8 @@ public class UI_LoginStampItem : MonoBehaviour
     {
 		Singleton<SoundManager>.I.Play(SoundManager.JINGLE.Result_itemget, false);
         m_Particle.SetActive(true);
+        if (m_OnComplete != null) {
+            m_OnComplete();
+        }
     }
 }
