@@ -1816,6 +1816,7 @@ public class UI_Result : MonoBehaviour {
 		}
 
 		// 画像パスの取得
+		m_CharaImagePaths.Clear();
 		foreach (QuestCompleteModel.UserCard card in m_Result.userCards)
 		{
 			// ストックカードから、一致するデータを検索する
