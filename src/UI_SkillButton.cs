@@ -33,7 +33,7 @@ public class UI_SkillButton : MonoBehaviour
 	}
 
 	public void SetUnlockSkill(bool isUnlock) {
-		notAvailableSkill.SetActive(isUnlock);
+		notAvailableSkill.SetActive(!isUnlock);
 	}
 	
 	/// <summary>
