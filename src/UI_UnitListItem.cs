@@ -576,7 +576,7 @@ public class UI_UnitListItem : MonoBehaviour
 		if (m_iconCardId == m_Unit.Card.cardId) { return; }
 
 		// The id is recorded before loading, so a failed load is retried only through the dialog
-		// below, which calls IconUpdate again with m_iconCardId already equal.
+		// below, which clears m_iconCardId before calling IconUpdate again.
 		m_iconCardId = m_Unit.Card.cardId;
 
 		List<string> paths = new List<string>();
@@ -599,6 +599,7 @@ public class UI_UnitListItem : MonoBehaviour
 						(Dialog.Result sel) => {
 							if(sel == Dialog.Result.Yes)
 							{
+								m_iconCardId = 0;
 								IconUpdate();
 							}
 							else
