@@ -123,6 +123,7 @@ public class UI_UnitMenu : MonoBehaviour
 		// Weapon-change and skill-board buttons are shown only when tutorial progress allows them;
 		// join and leave are always shown and only enabled or disabled.
 		m_ButtonSoulBoard.gameObject.SetActive(Singleton<GlobalDataManager>.I.m_Tutorial.IsEnableInnUnitEnhance());
+		EnableButtons();
 		EnableButton(m_ButtonJoin, enableJoin);
 		EnableButton(m_ButtonLeave, enableLeave);
 
