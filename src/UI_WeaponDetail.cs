@@ -460,6 +460,7 @@ public class UI_WeaponDetail : UIController
 			Destroy( m_WeaponObject );
 			m_WeaponObject = null;
 		}
+		m_LastPath = string.Empty;
 	}
 	void OnDestroy()
 	{
