@@ -899,7 +899,7 @@ public class UI_WeaponEditList : UIController
 		UnitModel.Param unit = null;
 		if (units != null)
 		{
-			var units2 = units.Where((u) => { return u.uwId == weapon.uwId; });
+			var units2 = units.Where((u) => { return u.UwId == weapon.uwId; });
 			if (units2.Count() > 0)
 			{
 				unit = units2.First();
@@ -1270,8 +1270,8 @@ public class UI_WeaponEditList : UIController
 	}
 
 	/// <summary>
-	/// Sorts and filters, trims the selection, picks the starting page and fills the current page
-	/// and the following one. The equipped weapon is only looked for when isOffset is true, and
+	/// Sorts and filters, trims the selection, picks the starting page and fills the current page,
+	/// the following one and, past page 0, the previous one. The equipped weapon is only looked for when isOffset is true, and
 	/// equipedWeapon must then not be null.
 	/// </summary>
 	protected void SetupWeapoListFirstTime(List<WeaponModel.Param> weapons, WeaponModel.Param equipedWeapon
@@ -1311,8 +1311,8 @@ public class UI_WeaponEditList : UIController
 			int i = 0;
 			if (isOffset)
 			{
-				// If the equipped weapon is not in the filtered list, i ends at the list count,
-				// which selects the page just after the last full page.
+				// If the equipped weapon is not in the filtered list, i ends at the list count; when
+				// that is a multiple of nine this is past the last page and is reset to 0 below.
 				foreach (var tk in ex.Select((v, i2) => new { v = v, i = i2 }))
 				{
 					if (tk.v.uwId == equipedWeapon.uwId)
@@ -1334,10 +1334,16 @@ public class UI_WeaponEditList : UIController
 			{
 				m_MaxListPageNum++;
 			}
-			if (m_CurrentListPageNum > m_MaxListPageNum)
+			if (m_CurrentListPageNum >= m_MaxListPageNum)
 			{
 				m_CurrentListPageNum = 0;
 			}
+
+			// Places the ring for the chosen page: previous on the left, current at the origin,
+			// next on the right.
+			m_PrevWeaponListObj.transform.localPosition = Vector3.left * 1000f;
+			m_CurrentWeaponListObj.transform.localPosition = Vector3.zero;
+			m_NextWeaponListObj.transform.localPosition = Vector3.right * 1000f;
 
 			offset = m_CurrentListPageNum * 9;
 			int limit = offset + LIST_VISIBLE_MAX;
@@ -1412,6 +1418,10 @@ public class UI_WeaponEditList : UIController
 					item.SetEquiped(equipedUnit != null, equipedUnit);
 					m_SpriteCursorRight.gameObject.SetActive(true);
 				}
+			}
+			if (m_CurrentListPageNum > 0)
+			{
+				PreLoadNextImage(false);
 			}
 		}
 	}
