@@ -286,6 +286,7 @@ public class UI_WeaponDetail : UIController
 					m_LabelElm.text = str + _m_Weapon.elemAtk.ToString( "#,0" );										// 属性値.
 					m_SpriteElmName.spriteName = _m_Weapon.GetSpriteElementName();		// 属性画像.
 					m_SpriteElm.gameObject.SetActive( true );						// 属性画像表示.
+					m_LabelElmAfter.gameObject.SetActive(true);
 				} else
 				{
 				    m_LabelElm.text = "        " + Singleton<MessageManager>.I.GetMessage( Common_msg.WEAPON_ATTRIBUTE_EFFECT_NONE );	// 属性効果なし.
@@ -306,6 +307,7 @@ public class UI_WeaponDetail : UIController
                     // 状態異常のアイコン画像.
                     m_SpriteBadName.spriteName = _m_Weapon.GetSpriteBadStatusName();
 					m_SpriteBad.gameObject.SetActive( true );
+					m_LabelBadAfter.gameObject.SetActive(true);
                 }
 				else
 				{

@@ -163,6 +163,7 @@ public class UI_WeaponEnhanceDetail : UIController
     {
         // The model is a scene instance, so it is destroyed whenever the screen is hidden as well
         // as when it is destroyed.
+        m_LastPath = string.Empty;
         if (m_WeaponObject != null)
         {
             Destroy(m_WeaponObject);
@@ -394,6 +395,8 @@ public class UI_WeaponEnhanceDetail : UIController
         {
             m_LabelElm.text     = _m_Weapon.elemAtk.ToString("#,0");           
             m_LabelElmName.text = _m_Weapon.GetElementName();
+            m_LabelElmAfter.gameObject.SetActive(true);
+            m_SpriteElm.gameObject.SetActive(true);
         }
         else
         {
@@ -406,6 +409,8 @@ public class UI_WeaponEnhanceDetail : UIController
         {
             m_LabelBad.text        = string.Format("{0}{1}", Singleton<MessageManager>.I.GetMessage(Message.Common_msg.CMN_LV), _m_Weapon.statLv); 
             m_LabelBadName.text    = _m_Weapon.GetBadStatusName();
+            m_LabelBadAfter.gameObject.SetActive(true);
+            m_SpriteBad.gameObject.SetActive(true);
         }
         else
         {
