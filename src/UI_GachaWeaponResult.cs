@@ -254,7 +254,7 @@ public class UI_GachaWeaponResult : UIController
 	}
 
 	/// <summary>
-	/// Fills one panel from m_Weapon. agi is never written here.
+	/// Fills one panel from m_Weapon.
 	/// </summary>
 	private void PutWeaponInfo(WeaponInfo weaponInfo)
 	{
@@ -269,6 +269,7 @@ public class UI_GachaWeaponResult : UIController
 		weaponInfo.hit.text = m_Weapon.hit.ToString();
 		weaponInfo.atk.text = m_Weapon.atk.ToString();
 		weaponInfo.def.text = m_Weapon.def.ToString();
+		weaponInfo.agi.text = m_Weapon.agi.ToString();
 		if (weaponInfo.weaponSkillName1 != null)
 		{
 			string message = Singleton<MessageManager>.I.GetMessage(Message.Common_msg.HUD_NOSKILL);

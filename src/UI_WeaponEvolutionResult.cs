@@ -33,6 +33,7 @@ public class UI_WeaponEvolutionResult : MonoBehaviour
 			m_LabelAtk.text = weapon.atk.ToString();
 			m_LabelDef.text = weapon.def.ToString();
 			m_LabelHit.text = weapon.hit.ToString();
+			m_LabelAgi.text = weapon.agi.ToString();
 			m_LabelElm.text = weapon.elem.ToString();
 			m_LabelBad.text = weapon.stat.ToString();
 			// Both branches set the element label again, so the raw value written above is always
