@@ -37,7 +37,7 @@ public class UI_WeaponSortList : MonoBehaviour
         m_FilterTypes = new List<ConfigModel.Param.FilterTypeWeapon>(defaultFilterTypes);
         m_OnClose = onClose;
 
-        var buttons = new List<UIButtonMessage>(gameObject.GetComponentsInChildren<UIButtonMessage>());
+        var buttons = new List<UIButtonMessage>(gameObject.GetComponentsInChildren<UIButtonMessage>(true));
         foreach (var button in buttons)
         {
             // Button names carry the enum names. "Button Sort X" has to match a SortTypeWeapon
