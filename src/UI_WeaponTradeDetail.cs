@@ -121,8 +121,8 @@ public class UI_WeaponTradeDetail : MonoBehaviour
     private string m_LastPath = string.Empty;
 
     /// <summary>
-    /// The model is destroyed when the screen is hidden. m_LastPath is not reset, so reopening with
-    /// the same weapon does not load it again.
+    /// The model is destroyed when the screen is hidden. m_LastPath is reset, so reopening with
+    /// the same weapon loads it again.
     /// </summary>
     private void OnDisable()
     {
@@ -131,6 +131,7 @@ public class UI_WeaponTradeDetail : MonoBehaviour
             GameObject.Destroy(m_WeaponObject);
             m_WeaponObject = null;
         }
+        m_LastPath = string.Empty;
     }
 
     private void OnDestroy()
