@@ -107,7 +107,8 @@ public class UnitModel : BaseModel
 			}
 			set
 			{
-				// The setter never touches uwId, only the slot for the current mode.
+				// The setter drops any pending uwId and writes only the slot for the current mode.
+				this.uwId = string.Empty;
 				if (GlobalDataManager.I.isCrusade)
 					this.ucwId = value;
 				else
