@@ -177,7 +177,7 @@ public class WeaponTests
 		Assert.Equal("W+", ItemsPlayer.Text(detail, "Info/Label Evolution Name"));
 
 		// OK evolves (the server takes the gold and the materials); a refused one sends nothing.
-		h.Reply("ajax/weapon/evolution", new { result = new { gold = gold - 500, weapons = new[] { new { uwId = "5", wId = 10002, name = "W+", level = 1, levelMax = 20 } } } });
+		h.Reply("ajax/weapon/evolution", new { result = new { gold = gold - 500, weapons = new[] { new { uwId = "5", wId = 10002, name = "W+", level = 1, levelMax = 20, agi = 7 } } } });
 		ItemsPlayer.Press(detail, canEvolve ? "Button OK" : "Button OK Disable");
 		if (!canEvolve)
 		{
@@ -186,6 +186,7 @@ public class WeaponTests
 			return;
 		}
 		Assert.Equal("W+", ItemsPlayer.Text(Screen<UI_WeaponEvolutionResult>(), "View/Label Name"));
+		Assert.Equal("7", ItemsPlayer.Text(Screen<UI_WeaponEvolutionResult>(), "View/Label Agi"));
 		Assert.Equal("{\"uwId\":\"5\"}", h.Server.Received.Single(r => r.Key == "ajax/weapon/evolution").Value);
 		Assert.Equal(0, player.status.gold);
 		Assert.Equal(10002, player.stockWeapons.Single().wId);
