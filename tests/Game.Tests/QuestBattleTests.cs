@@ -73,13 +73,15 @@ public class QuestBattleTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	[Fact]
-	public void LeaderAndPassiveSkillsRaiseTheMaxHp()
+	[Theory]
+	[InlineData(1900000, 1300)]	// HP up for all members: 20%
+	[InlineData(700000, 1100)]	// building effects up 20%, with no town bonus to raise
+	public void LeaderAndPassiveSkillsRaiseTheMaxHp(int leaderSkillId, int maxHp)
 	{
 		using var h = new GameHarness();
 		InGameSetup.Managers();
 		UnitModel.Param unit = InGameSetup.Unit(InGameSetup.SwordCardId, 0, hp: 1000);
-		unit.Card.lsId = 1900000;	// HP up for all members: 20%
+		unit.Card.lsId = leaderSkillId;
 		unit.Card.lsNum1 = 20;
 		unit.Card.lsNum2 = -1;
 		unit.Card.ps1Id = 1;		// passive HP up: 10%
@@ -88,7 +90,7 @@ public class QuestBattleTests
 		unit.Card.ps1Num2 = -1;
 		InGameSetup.Start(InGameSetup.Quest(InGameSetup.MonsterId), unit);
 
-		Assert.Equal(1300, Singleton<CharacterManager>.I.myChara.MaxHp);
+		Assert.Equal(maxHp, Singleton<CharacterManager>.I.myChara.MaxHp);
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
