@@ -136,7 +136,8 @@ public class StageGimmickTests
 		using var h = new GameHarness();
 		Player player = Begin(StalactiteStage);
 		Transform stone = Singleton<StageManager>.I.stageObjects.Single().transform;
-		Assert.True(GameHarness.RunUntil(() => stone.position.y == 8f, 120));
+		EngineLoop.RunFrames(30);
+		Assert.Equal(8f, stone.position.y);
 		int hp = player.Hp;
 		Assert.True(GameHarness.RunUntil(() => player.Hp < hp, 240));
 		Assert.Equal(hp - 1, player.Hp);
