@@ -130,6 +130,35 @@ public class GachaTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
+	// A draw started from an event banner, then drawn again from its result page: both reach the server.
+	[Fact]
+	public void ADrawFromABannerCanBeDrawnAgain()
+	{
+		using var h = new GameHarness();
+		ItemsPlayer.Boot();
+		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new[] {
+			new { id = 2, num = 1, crystalNum = 5, bannerImg = "story", linkType = 2, cardAds = new[] { new { cId = 10100000, name = "Ann", rar = 3 } } } } } });
+		h.Reply("ajax/gacha/exe", new { result = new { crystal = 95, userCards = new[] { Ann },
+			units = new[] { new { order = 1, ucId = "2", Card = Ann, Weapon = new { uwId = "0", wId = 10001 } } },
+			order = new[] { new { cId = 10100000, card = Ann } } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Gacha);
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaEventBanner>() != null));
+		ItemsPlayer.Find<UI_GachaEventBanner>().gameObject.SendMessage("OnClick");
+		OutGameSetup.Answer("OnButtonYes");
+		GameObject acting = ItemsPlayer.Find<UI_Gacha>().transform.Find("Page Acting").gameObject;
+		for (int i = 0; i < 3 && ItemsPlayer.Find<UI_GachaCharaResult>() == null; i++)
+		{
+			Assert.True(GameHarness.RunUntil(() => acting.activeSelf));
+			acting.SendMessage("OnClick");
+			GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaCharaResult>() != null, 120);
+		}
+
+		ItemsPlayer.Press(ItemsPlayer.Find<UI_GachaCharaResult>(), "Button Gacha");
+		OutGameSetup.Answer("OnButtonYes");
+		Assert.True(GameHarness.RunUntil(() => h.Server.Received.Count(r => r.Key == "ajax/gacha/exe") == 2));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
 	// A weapon draw: the reveal ends on the weapon's result; with a full stock (presentCnt) the weapon
 	// goes to the presents, not the stock, and the result says so.
 	[Theory]
