@@ -159,6 +159,21 @@ public class GachaTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
+	// A banner linking to a news page opens it on the game server's full address.
+	[Fact]
+	public void ANewsBannerOpensItsPage()
+	{
+		using var h = new GameHarness();
+		ItemsPlayer.Boot();
+		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new[] {
+			new { id = 2, num = 1, crystalNum = 5, bannerImg = "story", linkType = 1, linkUrl = "news/1", cardAds = new[] { new { cId = 10100000, name = "Ann", rar = 3 } } } } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Gacha);
+		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaEventBanner>() != null));
+		ItemsPlayer.Find<UI_GachaEventBanner>().gameObject.SendMessage("OnClick");
+		Assert.StartsWith(App.Network.NetworkManager.APP_HOST + "news/1", Singleton<NotificationManager>.I.GetComponent<WebViewObject>().Url);
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
 	// A weapon draw: the reveal ends on the weapon's result; with a full stock (presentCnt) the weapon
 	// goes to the presents, not the stock, and the result says so.
 	[Theory]
