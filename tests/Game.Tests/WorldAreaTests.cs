@@ -289,11 +289,15 @@ public class WorldAreaTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	[Fact]
-	public void TheLoginBonusShowsOnTheAreaMapUntilOK()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TheLoginBonusShowsOnTheAreaMapUntilOK(bool checkedYesterdayAtThisHour)
 	{
 		using var h = new GameHarness();
 		Start(h);
+		if (checkedYesterdayAtThisHour)
+			Singleton<GlobalDataManager>.I.m_CommonSaveData.lastCheckLoginBonusClock = DateTime.Now.AddDays(-1).ToString();
 		h.Reply("ajax/user/dailybonus", new { result = new { loginBonus = new[] { new { bonusType = 2, num = 500 } } } });
 		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
 		Assert.True(GameHarness.RunUntil(() => All<UI_DailyBonus>().Any(b => b.gameObject.activeInHierarchy)));
