@@ -309,6 +309,21 @@ public class WorldAreaTests
 	}
 
 	[Fact]
+	public void AnAreaClearTalkWithoutACardGivesTheMapBack()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/quest/list", new { result = new { locations = new[] { new { locationId = 1, name = "Forest" } },
+			quests = new[] { new { questId = 11, locationId = 1, questStatus = 4, areaEndFlag = 1 } }, areaClear = new { areaTalkEventName = "00000001" } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => All<UI_Talk>().Length == 1));
+		Tap(All<UI_Talk>().Single());
+		Tap(All<UI_Talk>().Single());
+		Assert.True(GameHarness.RunUntil(() => Idle(Area()) && All<UI_AreaLocation>().Length == 1));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
 	public void AfterTheNameIsSetTheTalkLeadsToTheAchievements()
 	{
 		using var h = new GameHarness();
