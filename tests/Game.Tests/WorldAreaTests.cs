@@ -289,11 +289,15 @@ public class WorldAreaTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	[Fact]
-	public void TheLoginBonusShowsOnTheAreaMapUntilOK()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TheLoginBonusShowsOnTheAreaMapUntilOK(bool checkedYesterdayAtThisHour)
 	{
 		using var h = new GameHarness();
 		Start(h);
+		if (checkedYesterdayAtThisHour)
+			Singleton<GlobalDataManager>.I.m_CommonSaveData.lastCheckLoginBonusClock = DateTime.Now.AddDays(-1).ToString();
 		h.Reply("ajax/user/dailybonus", new { result = new { loginBonus = new[] { new { bonusType = 2, num = 500 } } } });
 		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
 		Assert.True(GameHarness.RunUntil(() => All<UI_DailyBonus>().Any(b => b.gameObject.activeInHierarchy)));
@@ -301,6 +305,21 @@ public class WorldAreaTests
 		Assert.Equal("Gold x500", bonus.transform.Find("Label Bonus").GetComponent<UILabel>().text);
 		Tap(bonus, "Button OK");
 		Assert.True(GameHarness.RunUntil(() => All<UI_DailyBonus>().Length == 0 && Idle(Area())));
+		Assert.Empty(EngineLoop.exceptions);
+	}
+
+	[Fact]
+	public void AnAreaClearTalkWithoutACardGivesTheMapBack()
+	{
+		using var h = new GameHarness();
+		Start(h);
+		h.Reply("ajax/quest/list", new { result = new { locations = new[] { new { locationId = 1, name = "Forest" } },
+			quests = new[] { new { questId = 11, locationId = 1, questStatus = 4, areaEndFlag = 1 } }, areaClear = new { areaTalkEventName = "00000001" } } });
+		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Area);
+		Assert.True(GameHarness.RunUntil(() => All<UI_Talk>().Length == 1));
+		Tap(All<UI_Talk>().Single());
+		Tap(All<UI_Talk>().Single());
+		Assert.True(GameHarness.RunUntil(() => Idle(Area()) && All<UI_AreaLocation>().Length == 1));
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
