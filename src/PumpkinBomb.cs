@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// パンプキンボム: a part carried by a bullet. Its Id names it in the PUMPKINBOM_CRUSH packet, so
-/// a client that gets the packet bursts the same bomb (Character.6 finds it among the owner's
+/// a client that gets the packet bursts the same bomb (Character.HateAndStatus finds it among the owner's
 /// bullets).
 /// </summary>
 public class PumpkinBomb : MonoBehaviour
