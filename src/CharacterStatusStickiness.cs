@@ -17,11 +17,10 @@ public class CharacterStatusStickiness : CharacterStatus
 		remainTouchCount = 10;
 		owner.Idle(false);
 		// Only a UserController can tap free. Other controllers wait for the timer.
-		controller = (owner.controller as UserController);
+		controller = owner.controller as UserController;
 		if (controller != null)
 		{
-			UserController userController = controller;
-			userController.OnShortTapDelegate = (System.Action<Vector2>)System.Delegate.Combine(userController.OnShortTapDelegate, new System.Action<Vector2>(OnShortTap));
+			controller.OnShortTapDelegate += OnShortTap;
 			controller.ResetCharge();
 			controller.NormalAttackIndex = 0;
 		}
@@ -46,13 +45,12 @@ public class CharacterStatusStickiness : CharacterStatus
 			// subscribed again.
 			if (controller != null)
 			{
-				controller.OnShortTapDelegate = (System.Action<Vector2>)System.Delegate.Remove(controller.OnShortTapDelegate, new System.Action<Vector2>(OnShortTap));
+				controller.OnShortTapDelegate -= OnShortTap;
 			}
-			controller = (owner.controller as UserController);
+			controller = owner.controller as UserController;
 			if (controller != null)
 			{
-				UserController userController = controller;
-				userController.OnShortTapDelegate = (System.Action<Vector2>)System.Delegate.Combine(userController.OnShortTapDelegate, new System.Action<Vector2>(OnShortTap));
+				controller.OnShortTapDelegate += OnShortTap;
 			}
 		}
 	}
@@ -61,9 +59,7 @@ public class CharacterStatusStickiness : CharacterStatus
 	{
 		if (controller != null)
 		{
-			UserController userController = controller;
-			// Remove works with a fresh delegate because delegates compare by target and method.
-			userController.OnShortTapDelegate = (System.Action<Vector2>)System.Delegate.Remove(userController.OnShortTapDelegate, new System.Action<Vector2>(OnShortTap));
+			controller.OnShortTapDelegate -= OnShortTap;
 		}
 		owner.StatusColor = Color.white;
 		base.OnDestroy();
