@@ -77,6 +77,26 @@ public class GachaTests
 		return ItemsPlayer.Find<UI_Gacha>();
 	}
 
+	static void ReplyAnnDrawn(GameHarness h)
+	{
+		h.Reply("ajax/gacha/exe", new { result = new { crystal = 95, userCards = new[] { Ann },
+			units = new[] { new { order = 1, ucId = "2", Card = Ann, Weapon = new { uwId = "0", wId = 10001 } } },
+			order = new[] { new { cId = 10100000, card = Ann } } } });
+	}
+
+	// Taps through the reveal until the drawn card's result page shows.
+	static UI_GachaCharaResult TapThroughReveal(UI_Gacha gacha)
+	{
+		GameObject acting = gacha.transform.Find("Page Acting").gameObject;
+		for (int i = 0; i < 3 && ItemsPlayer.Find<UI_GachaCharaResult>() == null; i++)
+		{
+			Assert.True(GameHarness.RunUntil(() => acting.activeSelf));
+			acting.SendMessage("OnClick");
+			GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaCharaResult>() != null, 120);
+		}
+		return ItemsPlayer.Find<UI_GachaCharaResult>();
+	}
+
 	// A story banner plays its talk over the gacha; after the last page the gacha page is back.
 	[Fact]
 	public void AStoryBannerPlaysItsTalk()
@@ -103,23 +123,13 @@ public class GachaTests
 		using var h = new GameHarness();
 		PlayerModel.Param player = ItemsPlayer.Boot();
 		UI_Gacha gacha = OpenGacha(h, 5);
-		h.Reply("ajax/gacha/exe", new { result = new { crystal = 95, userCards = new[] { Ann },
-			units = new[] { new { order = 1, ucId = "2", Card = Ann, Weapon = new { uwId = "0", wId = 10001 } } },
-			order = new[] { new { cId = 10100000, card = Ann } } } });
+		ReplyAnnDrawn(h);
 
 		ItemsPlayer.Press(ItemsPlayer.Find<UI_GachaCharaCrystal>(), "Button Root/Button Exec");
 		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => player.status.crystal == 95));
 		Assert.Equal("{\"id\":2,\"nowCrystal\":100}", h.Server.Received.Last(r => r.Key == "ajax/gacha/exe").Value);
-		GameObject acting = gacha.transform.Find("Page Acting").gameObject;
-		for (int i = 0; i < 3 && ItemsPlayer.Find<UI_GachaCharaResult>() == null; i++)
-		{
-			Assert.True(GameHarness.RunUntil(() => acting.activeSelf));
-			acting.SendMessage("OnClick");
-			GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaCharaResult>() != null, 120);
-		}
-
-		UI_GachaCharaResult result = ItemsPlayer.Find<UI_GachaCharaResult>();
+		UI_GachaCharaResult result = TapThroughReveal(gacha);
 		Assert.NotNull(result);
 		Assert.Equal("Ann", ItemsPlayer.Text(result, "Label Name"));
 		Assert.Equal(new[] { "1", "2" }, player.stockCards.Select(c => c.ucId));
@@ -138,22 +148,12 @@ public class GachaTests
 		ItemsPlayer.Boot();
 		h.Reply("ajax/gacha/info", new { result = new { gachaMasterList = new[] {
 			new { id = 2, num = 1, crystalNum = 5, bannerImg = "story", linkType = 2, cardAds = new[] { new { cId = 10100000, name = "Ann", rar = 3 } } } } } });
-		h.Reply("ajax/gacha/exe", new { result = new { crystal = 95, userCards = new[] { Ann },
-			units = new[] { new { order = 1, ucId = "2", Card = Ann, Weapon = new { uwId = "0", wId = 10001 } } },
-			order = new[] { new { cId = 10100000, card = Ann } } } });
+		ReplyAnnDrawn(h);
 		Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.Gacha);
 		Assert.True(GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaEventBanner>() != null));
 		ItemsPlayer.Find<UI_GachaEventBanner>().gameObject.SendMessage("OnClick");
 		OutGameSetup.Answer("OnButtonYes");
-		GameObject acting = ItemsPlayer.Find<UI_Gacha>().transform.Find("Page Acting").gameObject;
-		for (int i = 0; i < 3 && ItemsPlayer.Find<UI_GachaCharaResult>() == null; i++)
-		{
-			Assert.True(GameHarness.RunUntil(() => acting.activeSelf));
-			acting.SendMessage("OnClick");
-			GameHarness.RunUntil(() => ItemsPlayer.Find<UI_GachaCharaResult>() != null, 120);
-		}
-
-		ItemsPlayer.Press(ItemsPlayer.Find<UI_GachaCharaResult>(), "Button Gacha");
+		ItemsPlayer.Press(TapThroughReveal(ItemsPlayer.Find<UI_Gacha>()), "Button Gacha");
 		OutGameSetup.Answer("OnButtonYes");
 		Assert.True(GameHarness.RunUntil(() => h.Server.Received.Count(r => r.Key == "ajax/gacha/exe") == 2));
 		Assert.Empty(EngineLoop.exceptions);
