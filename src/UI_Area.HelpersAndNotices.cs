@@ -835,14 +835,6 @@ public partial class UI_Area : UIController
 		{
 			if( m_isClearActing )
 			{
-				if( Singleton<GlobalDataManager>.I.m_CurrentArea.questList.areaClear.card == null )
-				{
-					if (onComplete != null)
-					{
-						onComplete();
-					}
-					return;
-				}
 				if( Singleton<GlobalDataManager>.I.m_CurrentArea.questList.areaClear.card != null )
 				{
 					var unit = new UnitModel.Param();
@@ -861,6 +853,10 @@ public partial class UI_Area : UIController
 						Singleton<OutGameManager>.I.ChangeScene(OutGameManager.Scene.World, true);
 					} );
 
+				}
+				else if (onComplete != null)
+				{
+					onComplete();
 				}
 		
 			}
