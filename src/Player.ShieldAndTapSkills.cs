@@ -783,7 +783,6 @@ public partial class Player
 		// After the decrement the maximum counts only real taps: "0,3,4" gives a maximum of 2.
 		if (maxTapNumOnSkill <= 1 || tapIndexes[0] != 0) {
 			Debug.LogError("[Player.StartTapOnSkill2] インデックスの設定数が少ないか失敗アクションのインデックスが「0」になっていません");
-			IsSkipMissAction = true;
 			EndTapOnSkill2();
 			return;
 		}
