@@ -181,8 +181,8 @@ public partial class UI_Area : UIController
 													gameObject.transform.parent = Singleton<UIManager>.I.CommonUI.m_ObjectLayer[6].transform;
 													gameObject.transform.localScale = Vector3.one;
 													gameObject.transform.localPosition = Vector3.zero;
-													UI_ReviewDialog component = gameObject.GetComponent<UI_ReviewDialog>();
-													component.Open();
+													UI_ReviewDialog reviewDialog = gameObject.GetComponent<UI_ReviewDialog>();
+													reviewDialog.Open();
 												}
 											});
 										});
@@ -214,8 +214,8 @@ public partial class UI_Area : UIController
 			// Only the first event drives the common background's news link.
 			if (Singleton<GlobalDataManager>.I.m_CurrentEvent.events.Count > 0)
 			{
-				LocationEventModel.Param item2 = Singleton<GlobalDataManager>.I.m_CurrentEvent.events[0];
-				SetLinkCommonBGNews(item2);
+				LocationEventModel.Param firstEvent = Singleton<GlobalDataManager>.I.m_CurrentEvent.events[0];
+				SetLinkCommonBGNews(firstEvent);
 			}
 			foreach (UI_EventLocationListItem eventLocationListItem in m_EventSelectInfo.m_EventLocationListItems)
 			{
@@ -224,8 +224,8 @@ public partial class UI_Area : UIController
 			m_EventSelectInfo.m_EventLocationListItems.Clear();
 			if (Singleton<GlobalDataManager>.I.m_CurrentEvent.events.Count > 0)
 			{
-				IEnumerable<tk<LocationEventModel.Param, int>> enumerable = Singleton<GlobalDataManager>.I.m_CurrentEvent.events.Select((LocationEventModel.Param v, int i) => new tk<LocationEventModel.Param, int>(v, i));
-				foreach (tk<LocationEventModel.Param, int> item in enumerable)
+				IEnumerable<tk<LocationEventModel.Param, int>> indexedEvents = Singleton<GlobalDataManager>.I.m_CurrentEvent.events.Select((LocationEventModel.Param v, int i) => new tk<LocationEventModel.Param, int>(v, i));
+				foreach (tk<LocationEventModel.Param, int> item in indexedEvents)
 				{
 					GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_EventLocationListItem"));
 					gameObject.transform.parent = m_EventSelectInfo.m_EventLocationList.transform;
@@ -233,15 +233,15 @@ public partial class UI_Area : UIController
 					// Items are stacked downward 190 units apart, starting at y = 160. For
 					// example, index 2 sits at 160 - 380 = -220.
 					gameObject.transform.localPosition = Vector3.up * 160f + Vector3.down * 190f * (float)item.i;
-					UI_EventLocationListItem component = gameObject.GetComponent<UI_EventLocationListItem>();
-					component.Open(item.v, delegate(LocationEventModel.Param ret)
+					UI_EventLocationListItem eventListItem = gameObject.GetComponent<UI_EventLocationListItem>();
+					eventListItem.Open(item.v, delegate(LocationEventModel.Param ret)
 					{
 						Singleton<GlobalDataManager>.I.m_CurrentLocation = ret;
 						m_LocationInfo.m_Quests = Singleton<GlobalDataManager>.I.m_CurrentEvent.quests;
 						SetLinkCommonBGNews(null);
 						ChangePlace(Place.Location);
 					});
-					m_EventSelectInfo.m_EventLocationListItems.Add(component);
+					m_EventSelectInfo.m_EventLocationListItems.Add(eventListItem);
 					// Only the first event loads a background, either an image texture or a
 					// location prefab.
 					if (item.i != 0)
@@ -385,30 +385,30 @@ public partial class UI_Area : UIController
 				// preset deck.
 				m_DeckInfo.m_DeckList.gameObject.GetComponent<UIScrollView>().enabled = false;
 			}
-			IEnumerable<tk<DeckModel.Param, int>> enumerable2 = Singleton<GlobalDataManager>.I.m_Player.decks.Select((DeckModel.Param v, int i) => new tk<DeckModel.Param, int>(v, i));
-			foreach (tk<DeckModel.Param, int> item2 in enumerable2)
+			IEnumerable<tk<DeckModel.Param, int>> indexedDecks = Singleton<GlobalDataManager>.I.m_Player.decks.Select((DeckModel.Param v, int i) => new tk<DeckModel.Param, int>(v, i));
+			foreach (tk<DeckModel.Param, int> deckEntry in indexedDecks)
 			{
 				UI_DeckListItem deckListItem = null;
 				// Deck list items are reused across visits and only created when there are more
 				// decks than items. Items past the current deck count are kept as they are.
-				if (item2.i >= m_DeckInfo.m_DeckListItems.Count)
+				if (deckEntry.i >= m_DeckInfo.m_DeckListItems.Count)
 				{
-					GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_DeckListItem"));
-					gameObject2.name = "UI_DeckListItem" + item2.i;
-					gameObject2.transform.parent = m_DeckInfo.m_DeckList.transform;
-					gameObject2.transform.localScale = Vector3.one;
+					GameObject deckListItemObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/UI_DeckListItem"));
+					deckListItemObject.name = "UI_DeckListItem" + deckEntry.i;
+					deckListItemObject.transform.parent = m_DeckInfo.m_DeckList.transform;
+					deckListItemObject.transform.localScale = Vector3.one;
 					// Cards are laid out 720 units apart, relative to the saved deck, so the saved
 					// deck starts at x = 0. For example, with deckNo 1, deck 0 sits at -720.
-					gameObject2.transform.localPosition = Vector3.right * 720f * (float)(item2.i - Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo);
-					deckListItem = gameObject2.GetComponent<UI_DeckListItem>();
+					deckListItemObject.transform.localPosition = Vector3.right * 720f * (float)(deckEntry.i - Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo);
+					deckListItem = deckListItemObject.GetComponent<UI_DeckListItem>();
 					m_DeckInfo.m_DeckListItems.Add(deckListItem);
 				}
 				else
 				{
-					deckListItem = m_DeckInfo.m_DeckListItems[item2.i];
+					deckListItem = m_DeckInfo.m_DeckListItems[deckEntry.i];
 				}
-				deckListItem.Open(item2.v, Singleton<GlobalDataManager>.I.m_HelperInfo, m_PlaceDeck);
-				if (item2.i == Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo)
+				deckListItem.Open(deckEntry.v, Singleton<GlobalDataManager>.I.m_HelperInfo, m_PlaceDeck);
+				if (deckEntry.i == Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo)
 				{
 					OnCenterOfChild(deckListItem.gameObject);
 				}
@@ -505,9 +505,9 @@ public partial class UI_Area : UIController
 			StartCoroutine(LoadAsyncCrusadeTopData(delegate
 			{
 				PlayBackground();
-				foreach (CrusadeBosssInfo info2 in Singleton<GlobalDataManager>.I.m_CrusadeStatus.bossMonster.infos)
+				foreach (CrusadeBosssInfo bossInfo in Singleton<GlobalDataManager>.I.m_CrusadeStatus.bossMonster.infos)
 				{
-					StartCoroutine(PlayMonsterAnimation(info2));
+					StartCoroutine(PlayMonsterAnimation(bossInfo));
 				}
 			}));
 		};
@@ -544,10 +544,10 @@ public partial class UI_Area : UIController
 			else if (m_CurrentPlace == Place.EventSelect)
 			{
 				m_CommonBG.SetActive(is_active: true);
-				UI_CommonBG component = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-				component.Init();
-				component.SetCommonBGMode(is_crusade: false);
-				component.LinkUrl = string.Empty;
+				UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+				commonBG.Init();
+				commonBG.SetCommonBGMode(is_crusade: false);
+				commonBG.LinkUrl = string.Empty;
 				m_PlaceEventSelect.SetActive(is_active: true);
 				m_EventSelectInfo.AnimateToBackward(delegate
 				{
@@ -602,10 +602,10 @@ public partial class UI_Area : UIController
 				// Unlike the other branches, the crusade panel is not deactivated here. It is only
 				// hidden by the next onStart action that clears it.
 				m_CommonBG.SetActive(is_active: true);
-				UI_CommonBG component2 = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-				component2.Init();
-				component2.SetCommonBGMode(is_crusade: false);
-				component2.LinkUrl = string.Empty;
+				UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+				commonBG.Init();
+				commonBG.SetCommonBGMode(is_crusade: false);
+				commonBG.LinkUrl = string.Empty;
 				m_CrusadeInfo.AnimateToBackward(delegate
 				{
 					m_CommonBG.SetActive(is_active: false);
@@ -658,9 +658,9 @@ public partial class UI_Area : UIController
 				m_MapInfo.AnimateToForWard(delegate
 				{
 					m_CommonBG.SetActive(is_active: true);
-					UI_CommonBG component3 = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-					component3.Init();
-					component3.SetCommonBGMode(is_crusade: false);
+					UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+					commonBG.Init();
+					commonBG.SetCommonBGMode(is_crusade: false);
 					m_LocationInfo.m_WindowImage.SetActive(is_active: true);
 					onStartToEventSelect();
 					m_EventSelectInfo.AnimateFromBackWard(delegate
@@ -679,9 +679,9 @@ public partial class UI_Area : UIController
 					// the background and animating the event list in.
 					StartCoroutine(WaitOneFrame(delegate
 					{
-						UI_CommonBG component4 = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-						component4.Init();
-						component4.SetCommonBGMode(is_crusade: false);
+						UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+						commonBG.Init();
+						commonBG.SetCommonBGMode(is_crusade: false);
 						m_EventSelectInfo.AnimateFromForward(delegate
 						{
 							// After the forward animation, the back button, title and list items
@@ -694,9 +694,9 @@ public partial class UI_Area : UIController
 							m_EventSelectInfo.m_LocationName.transform.localPosition = localPosition;
 							foreach (UI_EventLocationListItem eventLocationListItem in m_EventSelectInfo.m_EventLocationListItems)
 							{
-								Vector3 localPosition2 = eventLocationListItem.transform.localPosition;
-								localPosition2.x = 0f;
-								eventLocationListItem.transform.localPosition = localPosition2;
+								Vector3 itemPosition = eventLocationListItem.transform.localPosition;
+								itemPosition.x = 0f;
+								eventLocationListItem.transform.localPosition = itemPosition;
 							}
 							onStartToEventSelect();
 							onCompleteToEventSelect();
@@ -741,10 +741,10 @@ public partial class UI_Area : UIController
 						m_PlaceLocation.SetActive(is_active: true);
 						m_CommonBG.SetActive(is_active: true);
 						m_LocationInfo.m_WindowImage.SetActive(is_active: true);
-						UI_CommonBG component3 = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-						component3.Init();
-						component3.Height = 0f;
-						component3.LinkUrl = string.Empty;
+						UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+						commonBG.Init();
+						commonBG.Height = 0f;
+						commonBG.LinkUrl = string.Empty;
 						m_LocationInfo.AnimateFromBackWard(delegate
 						{
 							onCompleteToLocation();
@@ -768,9 +768,9 @@ public partial class UI_Area : UIController
 					{
 						StartCoroutine(WaitOneFrame(delegate
 						{
-							UI_CommonBG component3 = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-							component3.Init();
-							component3.SetCommonBGMode(is_crusade: false);
+							UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+							commonBG.Init();
+							commonBG.SetCommonBGMode(is_crusade: false);
 							onStartToLocation();
 							StartCoroutine(WaitLocationTextureLoad(delegate
 							{
@@ -817,13 +817,13 @@ public partial class UI_Area : UIController
 						m_LocationInfo.m_LocationName.transform.localPosition = localPosition;
 						foreach (UI_QuestListItem questListItem in m_LocationInfo.m_QuestListItems)
 						{
-							Vector3 localPosition2 = questListItem.transform.localPosition;
-							localPosition2.x = 0f;
-							questListItem.transform.localPosition = localPosition2;
+							Vector3 itemPosition = questListItem.transform.localPosition;
+							itemPosition.x = 0f;
+							questListItem.transform.localPosition = itemPosition;
 						}
-						UI_CommonBG component3 = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-						component3.Height = m_LocationInfo.CommonBGHeight;
-						component3.HeightLocationImg = m_LocationInfo.CommonBGHeight;
+						UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+						commonBG.Height = m_LocationInfo.CommonBGHeight;
+						commonBG.HeightLocationImg = m_LocationInfo.CommonBGHeight;
 						onCompleteToLocation();
 					});
 				});
@@ -848,13 +848,13 @@ public partial class UI_Area : UIController
 						m_LocationInfo.m_LocationName.transform.localPosition = localPosition;
 						foreach (UI_QuestListItem questListItem in m_LocationInfo.m_QuestListItems)
 						{
-							Vector3 localPosition2 = questListItem.transform.localPosition;
-							localPosition2.x = 0f;
-							questListItem.transform.localPosition = localPosition2;
+							Vector3 itemPosition = questListItem.transform.localPosition;
+							itemPosition.x = 0f;
+							questListItem.transform.localPosition = itemPosition;
 						}
-						UI_CommonBG component3 = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-						component3.Height = m_LocationInfo.CommonBGHeight;
-						component3.HeightLocationImg = m_LocationInfo.CommonBGHeight;
+						UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+						commonBG.Height = m_LocationInfo.CommonBGHeight;
+						commonBG.HeightLocationImg = m_LocationInfo.CommonBGHeight;
 						onCompleteToLocation();
 					});
 				});
@@ -862,8 +862,8 @@ public partial class UI_Area : UIController
 			else
 			{
 				// A direct entry with no animation still resets the common background first.
-				UI_CommonBG component3 = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-				component3.Init();
+				UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+				commonBG.Init();
 				onStartToLocation();
 				onCompleteToLocation();
 			}
@@ -907,13 +907,13 @@ public partial class UI_Area : UIController
 						m_FriendInfo.m_LocationName.transform.localPosition = localPosition;
 						foreach (UI_FriendListItem friendListItem in m_FriendInfo.m_FriendListItems)
 						{
-							Vector3 localPosition2 = friendListItem.transform.localPosition;
-							localPosition2.x = 0f;
-							friendListItem.transform.localPosition = localPosition2;
+							Vector3 itemPosition = friendListItem.transform.localPosition;
+							itemPosition.x = 0f;
+							friendListItem.transform.localPosition = itemPosition;
 						}
-						UI_CommonBG component3 = m_FriendInfo.CommonBG.GetComponent<UI_CommonBG>();
-						component3.Height = m_FriendInfo.CommonBGHeight;
-						component3.HeightLocationImg = m_FriendInfo.CommonBGHeight;
+						UI_CommonBG commonBG = m_FriendInfo.CommonBG.GetComponent<UI_CommonBG>();
+						commonBG.Height = m_FriendInfo.CommonBGHeight;
+						commonBG.HeightLocationImg = m_FriendInfo.CommonBGHeight;
 						onCompleteToFriend();
 					});
 				});
@@ -935,13 +935,13 @@ public partial class UI_Area : UIController
 						m_FriendInfo.m_LocationName.transform.localPosition = localPosition;
 						foreach (UI_FriendListItem friendListItem in m_FriendInfo.m_FriendListItems)
 						{
-							Vector3 localPosition2 = friendListItem.transform.localPosition;
-							localPosition2.x = 0f;
-							friendListItem.transform.localPosition = localPosition2;
+							Vector3 itemPosition = friendListItem.transform.localPosition;
+							itemPosition.x = 0f;
+							friendListItem.transform.localPosition = itemPosition;
 						}
-						UI_CommonBG component3 = m_FriendInfo.CommonBG.GetComponent<UI_CommonBG>();
-						component3.Height = m_FriendInfo.CommonBGHeight;
-						component3.HeightLocationImg = m_FriendInfo.CommonBGHeight;
+						UI_CommonBG commonBG = m_FriendInfo.CommonBG.GetComponent<UI_CommonBG>();
+						commonBG.Height = m_FriendInfo.CommonBGHeight;
+						commonBG.HeightLocationImg = m_FriendInfo.CommonBGHeight;
 						onCompleteToFriend();
 					});
 				});
@@ -1120,9 +1120,9 @@ public partial class UI_Area : UIController
 				});
 				m_MapInfo.AnimateToForWard(delegate
 				{
-					UI_CommonBG component5 = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
-					component5.Init();
-					component5.SetCommonBGMode(is_crusade: false);
+					UI_CommonBG commonBG = m_LocationInfo.CommonBG.GetComponent<UI_CommonBG>();
+					commonBG.Init();
+					commonBG.SetCommonBGMode(is_crusade: false);
 					m_LocationInfo.m_WindowImage.SetActive(is_active: true);
 					onStartToCrusade();
 					m_EventSelectInfo.AnimateFromBackWard(delegate
