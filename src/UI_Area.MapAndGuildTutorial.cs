@@ -141,8 +141,8 @@ public partial class UI_Area : UIController
     }
 
 	IList GetLocationPath(int startNo, int endNo) {
-		List<int> list1 = new List<int> (); 
-		List<int> list2 = new List<int> ();
+		List<int> startPath = new List<int> (); 
+		List<int> endPath = new List<int> ();
 		Dictionary<int, int> dic = new Dictionary<int, int> ();
 		foreach(var d in m_AreaLocations.Select((v,i)=>new tk<UI_AreaLocation, int>(v, i))) {
             if (d.v.m_Location == null)
@@ -155,7 +155,7 @@ public partial class UI_Area : UIController
 		// startNo+1 steps, so a cyclic chain cannot spin forever. It also stops at a null location
 		// or at a prev id with no entry.
 		for(int i = startNo, n = 0; n <= startNo; ++n) {
-			list1.Add (i);
+			startPath.Add (i);
             if (m_AreaLocations[i].m_Location == null)
                 break;
 			int prev = m_AreaLocations[i].m_Location.prevLocationId;
@@ -165,7 +165,7 @@ public partial class UI_Area : UIController
 			i = dic [prev];
 		}
 		for(int i = endNo, n = 0; n <= endNo; ++n) {
-			list2.Add (i);
+			endPath.Add (i);
             if (m_AreaLocations[i].m_Location == null)
                 break;
 			int prev = m_AreaLocations[i].m_Location.prevLocationId;
@@ -174,21 +174,21 @@ public partial class UI_Area : UIController
 			}
 			i = dic [prev];
 		}
-		// Reversed so list2 reads root first and ends at endNo.
-		list2.Reverse ();
-		int head = 0, tail = list1.Count - 1, head2 = 0, tail2 = list2.Count - 1;
-		// The first entry of list1 that is also in list2 is the nearest shared ancestor. Example:
-		// links 2→1→0 and 3→1→0, start 2, end 3: list1 is [2,1,0] and list2 is [0,1,3]. The shared
+		// Reversed so endPath reads root first and ends at endNo.
+		endPath.Reverse ();
+		int head = 0, tail = startPath.Count - 1, head2 = 0, tail2 = endPath.Count - 1;
+		// The first entry of startPath that is also in endPath is the nearest shared ancestor. Example:
+		// links 2→1→0 and 3→1→0, start 2, end 3: startPath is [2,1,0] and endPath is [0,1,3]. The shared
 		// entry is 1, giving [2,1] + [1,3], and Distinct makes that [2,1,3]. With no shared entry,
-		// all of list1 is followed by all of list2.
-		foreach (var e in list1) {
-			if (list2.Contains(e)) {
-				tail = list1.IndexOf (e);
-				head2 = list2.IndexOf (e);
+		// all of startPath is followed by all of endPath.
+		foreach (var e in startPath) {
+			if (endPath.Contains(e)) {
+				tail = startPath.IndexOf (e);
+				head2 = endPath.IndexOf (e);
 				break;
 			}
 		}
-		var pathList = list1.GetRange (head, tail - head + 1).Concat (list2.GetRange (head2, tail2 - head2 + 1)).Distinct().ToList();
+		var pathList = startPath.GetRange (head, tail - head + 1).Concat (endPath.GetRange (head2, tail2 - head2 + 1)).Distinct().ToList();
 		return pathList;
 	}
 
@@ -255,17 +255,17 @@ public partial class UI_Area : UIController
             // "UI_DeckListItem3" gives 3. A name whose rest isn't a number leaves the current deck
             // unchanged.
             string name_ = centeredObject.name.Replace("UI_DeckListItem", string.Empty);
-            int num = 0;
-            if (Int32.TryParse(name_, out num) == true)
+            int deckNo = 0;
+            if (Int32.TryParse(name_, out deckNo) == true)
             {
-                m_DeckInfo.m_CurrentDeckNo = num;
+                m_DeckInfo.m_CurrentDeckNo = deckNo;
 
                 //左矢印
                 iTween.StopByName(m_DeckInfo.m_SpriteArrowL.gameObject, "ArrowLAnimation");
                 // Hidden on the first page. Otherwise the arrow loops from 10 units outward back
                 // to its rest spot every 2 seconds. The named loop is stopped first so repeated
                 // centering never stacks loops.
-                if (num <= 0)
+                if (deckNo <= 0)
                 {
 					m_DeckInfo.m_SpriteArrowL.gameObject.SetActive(false);
                 }
@@ -288,7 +288,7 @@ public partial class UI_Area : UIController
                 //右矢印
                 iTween.StopByName(m_DeckInfo.m_SpriteArrowR.gameObject, "ArrowRAnimation");
                 // Hidden on the last page, index Count-1, mirroring the left arrow.
-                if (num >= m_DeckInfo.m_SpritePageIcons.Count - 1)
+                if (deckNo >= m_DeckInfo.m_SpritePageIcons.Count - 1)
                 {
 					m_DeckInfo.m_SpriteArrowR.gameObject.SetActive(false);
                 }
@@ -310,9 +310,9 @@ public partial class UI_Area : UIController
 
                 //ページ番号
                 foreach(var e in m_DeckInfo.m_SpritePageIcons.Select((v,i)=>new tk<UISprite, int>(v, i))) {
-					e.v.spriteName = e.i == num ? "quest_deck_on" : "quest_deck_off";
+					e.v.spriteName = e.i == deckNo ? "quest_deck_on" : "quest_deck_off";
                 }
-				m_DeckInfo.SetQuestRestricted(num);
+				m_DeckInfo.SetQuestRestricted(deckNo);
             }
         }
     }
