@@ -1308,15 +1308,15 @@ public class UI_Gacha : UIController
                 default:
 
                     // プレハブインスタンス生成
-                    GameObject obj2 = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/Gacha/UI_GachaCharaCrystal")) as GameObject;
+                    GameObject crystalObj = UnityEngine.Object.Instantiate(Resources.Load("UI/Prefabs/Gacha/UI_GachaCharaCrystal")) as GameObject;
                     // スクリプト取得
-                    UI_GachaCharaCrystal cGachaCrystal2 = obj2.GetComponent<UI_GachaCharaCrystal>();
+                    UI_GachaCharaCrystal cGachaCrystal2 = crystalObj.GetComponent<UI_GachaCharaCrystal>();
 
-                    m_ObjectListItems.Add(obj2);
-                    obj2.transform.parent = m_PanelGacha.transform;
+                    m_ObjectListItems.Add(crystalObj);
+                    crystalObj.transform.parent = m_PanelGacha.transform;
                     // 拡大するのをなめらかに
-                    obj2.transform.localScale = Vector3.one;
-                    obj2.transform.localPosition = new Vector3(0, posUi, 0);
+                    crystalObj.transform.localScale = Vector3.one;
+                    crystalObj.transform.localPosition = new Vector3(0, posUi, 0);
                     cGachaCrystal2.Setup(gachaMaster);
                     if (!String.IsNullOrEmpty(gachaMaster.buttonImg))
                     {
@@ -1337,7 +1337,7 @@ public class UI_Gacha : UIController
                     cGachaCrystal2.IsPlayVoice = isSoundPlayed;
                     posUi -= cGachaCrystal2.Height;
                     posUi -= 10;
-                    obj2.SetActive(false);
+                    crystalObj.SetActive(false);
                     break;
             }
             // Only the first listed draw gets its voice enabled; isSoundPlayed is false for every
@@ -3010,14 +3010,14 @@ public class UI_Gacha : UIController
             string path = Singleton<GlobalDataManager>.I.m_Player.IsEnableWeaponSkill ? "UI/Prefabs/Gacha/UI_GachaWeaponCrystal_v2" : "UI/Prefabs/Gacha/UI_GachaWeaponCrystal";
 
             // プレハブインスタンス生成
-            GameObject obj2 = UnityEngine.Object.Instantiate(Resources.Load(path)) as GameObject;
+            GameObject crystalObj = UnityEngine.Object.Instantiate(Resources.Load(path)) as GameObject;
             // スクリプト取得
-            UI_GachaWeaponCrystal cGachaCrystal2 = obj2.GetComponent<UI_GachaWeaponCrystal>();
-            m_ObjectListItems.Add(obj2);
-            obj2.transform.parent = m_PanelGacha.transform;
+            UI_GachaWeaponCrystal cGachaCrystal2 = crystalObj.GetComponent<UI_GachaWeaponCrystal>();
+            m_ObjectListItems.Add(crystalObj);
+            crystalObj.transform.parent = m_PanelGacha.transform;
             // 拡大するのをなめらかに
-            obj2.transform.localScale = Vector3.one;
-            obj2.transform.localPosition = new Vector3(0, posUi, 0);
+            crystalObj.transform.localScale = Vector3.one;
+            crystalObj.transform.localPosition = new Vector3(0, posUi, 0);
             cGachaCrystal2.SetupSpriteBottom(isLast);
 
             cGachaCrystal2.Setup(gachaInfo, (info) =>
@@ -3052,7 +3052,7 @@ public class UI_Gacha : UIController
             posUi -= cGachaCrystal2.Height;
             // Weapon items use a 12 unit gap instead of the 10 used on the character page.
             posUi -= 12;
-            obj2.SetActive(false);
+            crystalObj.SetActive(false);
         }
 
 
