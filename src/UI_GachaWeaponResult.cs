@@ -384,14 +384,14 @@ public class UI_GachaWeaponResult : UIController
 		}
 		// Turns on one star per rarity point. Example: rarity 3 shows stars 0 to 2. Every star,
 		// shown or not, gets the same sprite.
-		foreach (var item2 in weaponInfo.rarity.Select((UISprite v, int i) => new
+		foreach (var star in weaponInfo.rarity.Select((UISprite v, int i) => new
 		{
 			v,
 			i
 		}))
 		{
-			item2.v.gameObject.SetActive(item2.i < m_Weapon.rarity);
-			item2.v.spriteName = m_Weapon.GetRarityStarSpriteName(false);
+			star.v.gameObject.SetActive(star.i < m_Weapon.rarity);
+			star.v.spriteName = m_Weapon.GetRarityStarSpriteName(false);
 		}
 	}
 
