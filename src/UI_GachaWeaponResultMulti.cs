@@ -226,12 +226,12 @@ public class UI_GachaWeaponResultMulti : MonoBehaviour
 		gameObject.transform.localPosition = Vector3.zero;
 		gameObject.transform.localScale = Vector3.one;
 		gameObject.transform.localRotation = Quaternion.identity;
-		UI_GachaWeaponResult component = gameObject.GetComponent<UI_GachaWeaponResult>();
-		component.Owner = Owner;
+		UI_GachaWeaponResult weaponResult = gameObject.GetComponent<UI_GachaWeaponResult>();
+		weaponResult.Owner = Owner;
 		// A detail screen opened from here has no gem count. Both its buttons end in the callback
 		// below, which restores the grid and destroys the screen.
-		component.ButtonEnable = false;
-		component.Open(weapon, false, false, delegate(bool ret)
+		weaponResult.ButtonEnable = false;
+		weaponResult.Open(weapon, false, false, delegate(bool ret)
 		{
 			if (m_ButtonRoot != null)
 			{
@@ -244,7 +244,7 @@ public class UI_GachaWeaponResultMulti : MonoBehaviour
 			UnityEngine.Object.Destroy(m_WeaponResult.gameObject);
 			m_WeaponResult = null;
 		});
-		m_WeaponResult = component;
+		m_WeaponResult = weaponResult;
 	}
 
 	private void CloseGachaWeaponResult()
