@@ -2038,7 +2038,7 @@ public class UI_WeaponEditList : UIController
 		if (m_CurrentWeaponListItems != null)
 		{
 			int page = m_CurrentListPageNum + 1;
-			int num = m_CurrentWeaponListItems.Where(x => x.m_Weapon.weaponId > 0).Count();
+			int pageWeaponCount = m_CurrentWeaponListItems.Where(x => x.m_Weapon.weaponId > 0).Count();
 			int max = Singleton<GlobalDataManager>.I.m_Player.status.maxWeapon;
 
 			m_LabelWeaponCount.text = m_TotalWeaponCount.ToString("#,0");
