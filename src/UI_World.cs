@@ -274,10 +274,10 @@ public class UI_World : UIController
 		Vector3 shipPosition = Vector3.zero;
 		// Only opened areas are searched. If the last area is missing or not opened, the map and
 		// ship stay centred at zero.
-		UI_WorldArea item2 = m_WorldAreas.Where(a => a.m_Area.areaId == Singleton<GlobalDataManager>.I.m_CommonSaveData.lastAreaId).FirstOrDefault();
-		if (item2 != null)
+		UI_WorldArea lastArea = m_WorldAreas.Where(a => a.m_Area.areaId == Singleton<GlobalDataManager>.I.m_CommonSaveData.lastAreaId).FirstOrDefault();
+		if (lastArea != null)
 		{
-			shipPosition = position = item2.transform.localPosition;
+			shipPosition = position = lastArea.transform.localPosition;
 			// The clamp keeps the map view inside the map edges. Only the camera is clamped, while
 			// the ship keeps the unclamped position.
 			position.x = Mathf.Clamp(position.x, -674f, 674f);
@@ -370,8 +370,8 @@ public class UI_World : UIController
 			return false;
 		}
 
-		List<AreaModel.Param> list1 = spawnAreas.ToList();
-		var spawn = list1.Where(a => !Singleton<GlobalDataManager>.I.m_CommonSaveData.read.IsAreaSpawn(a.areaId));
+		List<AreaModel.Param> newAreas = spawnAreas.ToList();
+		var spawn = newAreas.Where(a => !Singleton<GlobalDataManager>.I.m_CommonSaveData.read.IsAreaSpawn(a.areaId));
 		if (spawn.Count() <= 0)
 		{
 			return false;
