@@ -739,12 +739,12 @@ public partial class UI_Area : UIController
         // -1000 with zero rotation and raises the horizon to y 128 as the starting pose.
         m_doesNeedMapInAnimation = true;
 
-        Vector3 localPosition = new Vector3(m_MapInfo.m_3DCamera.transform.localPosition.x, 0f, -1000f);
-        Quaternion localRotation = Quaternion.Euler(Vector3.zero);
-        Vector3 localPosition2 = new Vector3(m_MapInfo.m_Holizon.transform.localPosition.x, 128f, m_MapInfo.m_Holizon.transform.localPosition.z);
-        m_MapInfo.m_3DCamera.transform.localPosition = localPosition;
-        m_MapInfo.m_3DCamera.transform.localRotation = localRotation;
-        m_MapInfo.m_Holizon.transform.localPosition = localPosition2;
+        Vector3 cameraPosition = new Vector3(m_MapInfo.m_3DCamera.transform.localPosition.x, 0f, -1000f);
+        Quaternion cameraRotation = Quaternion.Euler(Vector3.zero);
+        Vector3 horizonPosition = new Vector3(m_MapInfo.m_Holizon.transform.localPosition.x, 128f, m_MapInfo.m_Holizon.transform.localPosition.z);
+        m_MapInfo.m_3DCamera.transform.localPosition = cameraPosition;
+        m_MapInfo.m_3DCamera.transform.localRotation = cameraRotation;
+        m_MapInfo.m_Holizon.transform.localPosition = horizonPosition;
     }
 
     private void MapInAnimationFirst(float sec = 3f, float delay = 0f, Action onComplete = null)
