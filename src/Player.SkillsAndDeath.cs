@@ -18,9 +18,9 @@ public partial class Player : Character
 		Sp = (XorInt)((int)Sp - needSPforActionSkill);
 		// In coop the SP change is sent as a negative delta addressed to this object's stage ID.
 		// Only the original instance broadcasts it, so remote copies do not send the cost again.
-		bool flag = Singleton<CoopManager>.IsValid() && Singleton<CoopManager>.I.IsCoop;
+		bool isCoop = Singleton<CoopManager>.IsValid() && Singleton<CoopManager>.I.IsCoop;
 		Coop_Model_Sp coop_Model_Sp;
-		if (flag)
+		if (isCoop)
 		{
 			coop_Model_Sp = new Coop_Model_Sp(-needSPforActionSkill);
 			coop_Model_Sp.dest_object_id = Singleton<StageManager>.I.GetStageObjectId(this);
@@ -29,18 +29,18 @@ public partial class Player : Character
 				Singleton<CoopManager>.I.SendInGameEventPacketBroadcast(coop_Model_Sp, false, null);
 			}
 		}
-		float num = actionUpRateTmp;
-		float num2 = 0f;
+		float upRate = actionUpRateTmp;
+		float chargeUpRate = 0f;
 		if (EquipWeapon != null)
 		{
 			// Weapon type enum values start at 1, so subtracting 1 gives a zero-based index into
 			// the per-weapon boost lists.
-			int num3 = (int)(EquipWeapon.type - 1);
+			int weaponTypeIndex = (int)(EquipWeapon.type - 1);
 			// The charge-shot boost applies only when a charge mode is set (not -1) and the
-			// configured lists are long enough. Otherwise num2 stays 0 and adds no charge bonus.
-			if (Singleton<GlobalDataManager>.I.m_Player.info.chargeShotAtkBoost.Count > num3 && chargeMode != -1 && Singleton<GlobalDataManager>.I.m_Player.info.chargeShotAtkBoost[num3].boost.Count > chargeMode)
+			// configured lists are long enough. Otherwise chargeUpRate stays 0 and adds no charge bonus.
+			if (Singleton<GlobalDataManager>.I.m_Player.info.chargeShotAtkBoost.Count > weaponTypeIndex && chargeMode != -1 && Singleton<GlobalDataManager>.I.m_Player.info.chargeShotAtkBoost[weaponTypeIndex].boost.Count > chargeMode)
 			{
-				num2 = Singleton<GlobalDataManager>.I.m_Player.info.chargeShotAtkBoost[num3].boost[chargeMode];
+				chargeUpRate = Singleton<GlobalDataManager>.I.m_Player.info.chargeShotAtkBoost[weaponTypeIndex].boost[chargeMode];
 			}
 		}
 		if (ActionSkillTable.Datas[actionSkillId].IsActionSkill())
@@ -68,7 +68,7 @@ public partial class Player : Character
 			}
 			PlayEffect(EffectManager.Effect.SkillCam, base.name, Vector3.zero);
 		}
-		CharacterStateAction characterStateAction = Skill(actionSkillId, skillType, num, num2);
+		CharacterStateAction characterStateAction = Skill(actionSkillId, skillType, upRate, chargeUpRate);
 		// The playing flag is set even when Skill() returns null. A rejected skill still blocks
 		// further PlaySkill calls until the flag is cleared elsewhere.
 		IsSkillPlaying = true;
@@ -122,34 +122,34 @@ public partial class Player : Character
 		{
 			return stageEnemyData.param.range;
 		}
-		float num = 4f;
+		float baseRadius = 4f;
 		// The multiplier defaults to 1, so with no matching boost the skilled radius is returned
 		// unchanged.
-		float num2 = 1f;
+		float rangeBoost = 1f;
 		if (EquipWeapon != null)
 		{
-			int num3 = (int)(EquipWeapon.type - 1);
-			if (Singleton<GlobalDataManager>.I.m_Player.info.sensorRadius.Count > num3)
+			int weaponTypeIndex = (int)(EquipWeapon.type - 1);
+			if (Singleton<GlobalDataManager>.I.m_Player.info.sensorRadius.Count > weaponTypeIndex)
 			{
-				num = Singleton<GlobalDataManager>.I.m_Player.info.sensorRadius[num3];
+				baseRadius = Singleton<GlobalDataManager>.I.m_Player.info.sensorRadius[weaponTypeIndex];
 			}
 			else
 			{
 				Refer.WeaponType type = EquipWeapon.type;
 				if (type == Refer.WeaponType.Rod || type == Refer.WeaponType.Bow)
 				{
-					num = 6f;
+					baseRadius = 6f;
 				}
 			}
 			// This local shadows the field. An active action state supplies its own charge mode,
 			// and the field is used only when no action state is running.
 			int chargeMode = -1;
-			bool flag = false;
+			bool isActionSkill = false;
 			if (StateContext.CurrentState != null && StateContext.CurrentState is PlayerStateAction)
 			{
 				PlayerStateAction playerStateAction = StateContext.CurrentState as PlayerStateAction;
 				chargeMode = playerStateAction.ActionChargeMode;
-				flag = IsActionSkill(playerStateAction.SkillId);
+				isActionSkill = IsActionSkill(playerStateAction.SkillId);
 			}
 			else
 			{
@@ -157,21 +157,21 @@ public partial class Player : Character
 			}
 			// Action skills read the action range table and plain charge shots read the shot range
 			// table. Both require a charge mode other than -1.
-			if (flag)
+			if (isActionSkill)
 			{
-				if (Singleton<GlobalDataManager>.I.m_Player.info.chargeActionRangeBoost.Count > num3 && -1 != chargeMode && Singleton<GlobalDataManager>.I.m_Player.info.chargeActionRangeBoost[num3].boost.Count > chargeMode)
+				if (Singleton<GlobalDataManager>.I.m_Player.info.chargeActionRangeBoost.Count > weaponTypeIndex && -1 != chargeMode && Singleton<GlobalDataManager>.I.m_Player.info.chargeActionRangeBoost[weaponTypeIndex].boost.Count > chargeMode)
 				{
-					num2 = Singleton<GlobalDataManager>.I.m_Player.info.chargeActionRangeBoost[num3].boost[chargeMode];
+					rangeBoost = Singleton<GlobalDataManager>.I.m_Player.info.chargeActionRangeBoost[weaponTypeIndex].boost[chargeMode];
 				}
 			}
-			else if (Singleton<GlobalDataManager>.I.m_Player.info.chargeShotRangeBoost.Count > num3 && -1 != chargeMode && Singleton<GlobalDataManager>.I.m_Player.info.chargeShotRangeBoost[num3].boost.Count > chargeMode)
+			else if (Singleton<GlobalDataManager>.I.m_Player.info.chargeShotRangeBoost.Count > weaponTypeIndex && -1 != chargeMode && Singleton<GlobalDataManager>.I.m_Player.info.chargeShotRangeBoost[weaponTypeIndex].boost.Count > chargeMode)
 			{
-				num2 = Singleton<GlobalDataManager>.I.m_Player.info.chargeShotRangeBoost[num3].boost[chargeMode];
+				rangeBoost = Singleton<GlobalDataManager>.I.m_Player.info.chargeShotRangeBoost[weaponTypeIndex].boost[chargeMode];
 			}
 		}
 		// Worked example: radius 4, sensorUpRate 0.5, sensorUpValue 1, no action bonus, boost 1.2
 		// gives ((1.5 * 4) + 1) * 1.2 = 8.4.
-		return GetSensorRadiusSkilled(num) * num2;
+		return GetSensorRadiusSkilled(baseRadius) * rangeBoost;
 	}
 
 	private float GetSensorRadiusSkilled(float radius)
@@ -202,8 +202,8 @@ public partial class Player : Character
 		float spHealUpRate = Singleton<InGameManager>.I.InGameLeaderSkill.GetSpHealUpRate(EquipWeapon.type);
 		spHealValue += Util.Ftoi((float)spHealValue * spHealUpRate);
 		// The result is clamped to [0, MaxSp], so a negative heal cannot push SP below zero.
-		int num = Mathf.Min((int)MaxSp, (int)Sp + spHealValue);
-		Sp = (XorInt)Mathf.Max(0, num);
+		int newSp = Mathf.Min((int)MaxSp, (int)Sp + spHealValue);
+		Sp = (XorInt)Mathf.Max(0, newSp);
 		if (isDrawFont)
 		{
 			DrawSpHealText(spHealValue);
@@ -230,9 +230,9 @@ public partial class Player : Character
 			{
 				// Slot 4 holding a helper outside 2-player coop, or the buddy slot in 2-player
 				// coop, uses the helper icon instead of a character icon.
-				bool flag = !Singleton<CoopManager>.I.IsCoop2p && PlayerSlotNo == 4 && IsHelper;
-				bool flag2 = Singleton<CoopManager>.I.IsCoop2p && PlayerSlotNo == Singleton<CoopManager>.I.buddyPlayerSlotNo;
-				if (flag || flag2)
+				bool isHelperSlot = !Singleton<CoopManager>.I.IsCoop2p && PlayerSlotNo == 4 && IsHelper;
+				bool isBuddySlot = Singleton<CoopManager>.I.IsCoop2p && PlayerSlotNo == Singleton<CoopManager>.I.buddyPlayerSlotNo;
+				if (isHelperSlot || isBuddySlot)
 				{
 					Singleton<InGameManager>.I.InGameUI.ShakeHelperIcon();
 				}
@@ -254,14 +254,14 @@ public partial class Player : Character
 		// portrait instead. In 2-player coop the slot number must first be mapped to a UI slot.
 		if (!base.gameObject.activeInHierarchy)
 		{
-			int num = PlayerSlotNo;
+			int uiSlotNo = PlayerSlotNo;
 			if (Singleton<CoopManager>.I.IsCoop2p)
 			{
-				num = Singleton<InGameManager>.I.InGameUI.GetUISlotNo(num);
+				uiSlotNo = Singleton<InGameManager>.I.InGameUI.GetUISlotNo(uiSlotNo);
 			}
-			if (num >= 0 && num < Singleton<InGameManager>.I.InGameUI.playerInfos.Length)
+			if (uiSlotNo >= 0 && uiSlotNo < Singleton<InGameManager>.I.InGameUI.playerInfos.Length)
 			{
-				UI_InGamePlayer uI_InGamePlayer = Singleton<InGameManager>.I.InGameUI.playerInfos[num];
+				UI_InGamePlayer uI_InGamePlayer = Singleton<InGameManager>.I.InGameUI.playerInfos[uiSlotNo];
 				if (null != uI_InGamePlayer)
 				{
 					return uI_InGamePlayer.transform.position;
@@ -338,8 +338,8 @@ public partial class Player : Character
 
 	public bool HasSkillSp(int actionSkillId)
 	{
-		int num = GetNeedSPforActionSkill(actionSkillId);
-		if ((int)Sp < num)
+		int needSp = GetNeedSPforActionSkill(actionSkillId);
+		if ((int)Sp < needSp)
 		{
 			return false;
 		}
@@ -353,13 +353,13 @@ public partial class Player : Character
 			// The cost multiplier is floored at 0.1, so reductions can never make a skill cost
 			// less than 10% of its table SP. For example, table SP 50 with reduction 0.95 gives 50
 			// * 0.1 = 5.
-			float num = 1f - SpCostReductionRate + spConditionRate + spLeaderSkillRate;
-			if (num < 0.1f)
+			float costRate = 1f - SpCostReductionRate + spConditionRate + spLeaderSkillRate;
+			if (costRate < 0.1f)
 			{
-				num = 0.1f;
+				costRate = 0.1f;
 			}
-			float num2 = (float)ActionSkillTable.Datas[actionSkillId].sp * num;
-			return Util.Ftoi(num2);
+			float spCost = (float)ActionSkillTable.Datas[actionSkillId].sp * costRate;
+			return Util.Ftoi(spCost);
 		}
 		// An unknown skill ID costs 0, so HasSkillSp reports true for it.
 		Debug.LogError("Key not Found! : " + actionSkillId);
@@ -445,14 +445,14 @@ public partial class Player : Character
 	{
 		get
 		{
-			int num = base.MaxHp;
+			int maxHp = base.MaxHp;
 			// A player controlled as an enemy puppet has five times its normal HP. SetupPuppet
 			// fills Hp and the enemy HP from this enlarged value.
 			if (IsEnemyPuppet)
 			{
-				num *= 5;
+				maxHp *= 5;
 			}
-			return num;
+			return maxHp;
 		}
 		set
 		{
@@ -508,9 +508,9 @@ public partial class Player : Character
 		enemy.smonId = -1;
 		enemy.appear = 6;
 		enemy.boss = 1;
-		InGameManager.Enemy enemy2 = new InGameManager.Enemy(enemyParam, enemy);
-		enemy2.isItemDroped = true;
-		stageEnemyData = enemy2;
+		InGameManager.Enemy enemyData = new InGameManager.Enemy(enemyParam, enemy);
+		enemyData.isItemDroped = true;
+		stageEnemyData = enemyData;
 		TeamID = 1;
 		IsTargetable = true;
 		HateMap.Clear();
@@ -645,12 +645,12 @@ public partial class Player : Character
 		{
 			hpBar.DispOff();
 		}
-		bool flag = false;
+		bool isHandled = false;
 		// No controller means there is no user to hand control to, so the handover below is
 		// skipped.
 		if (controller == null)
 		{
-			flag = true;
+			isHandled = true;
 		}
 		// The puppet is cleared first so the controller checks below see the restored controller
 		// rather than the enemy AI.
@@ -663,17 +663,17 @@ public partial class Player : Character
 			{
 				base.OnCompleteDead();
 			}
-			flag = true;
+			isHandled = true;
 		}
-		bool flag2 = Singleton<CoopManager>.IsValid() && Singleton<CoopManager>.I.IsCoop4;
-		if (flag2)
+		bool isCoop4 = Singleton<CoopManager>.IsValid() && Singleton<CoopManager>.I.IsCoop4;
+		if (isCoop4)
 		{
 			Singleton<CoopManager>.I.OnCoopCharacterDeath(this);
-			flag = true;
+			isHandled = true;
 		}
 		if (Singleton<CharacterManager>.I.myChara != this)
 		{
-			flag = true;
+			isHandled = true;
 		}
 		// In 2-player coop the local character's death moves to the next live party member, and
 		// another character's death is handled as a buddy death.
@@ -682,15 +682,15 @@ public partial class Player : Character
 			if (Singleton<CoopManager>.I.IsMyChara(PlayerSlotNo))
 			{
 				OnCompleteDeadCoopParty();
-				flag = true;
+				isHandled = true;
 			}
 			else
 			{
 				OnBuddyDead();
-				flag = true;
+				isHandled = true;
 			}
 		}
-		if (flag)
+		if (isHandled)
 		{
 			return;
 		}
@@ -700,32 +700,32 @@ public partial class Player : Character
 		List<Character> list = Singleton<CharacterManager>.I.SearchAliveFriends();
 		if (list.Count > 0)
 		{
-			int num = 0;
+			int candidateIndex = 0;
 			foreach (Player item in list)
 			{
 				if (item.IsHelper || item.IsEventHelper)
 				{
 					continue;
 				}
-				if (num == 0)
+				if (candidateIndex == 0)
 				{
-					// num2 is the candidate's index in the players list, which AppearPlayer
+					// playerIndex is the candidate's index in the players list, which AppearPlayer
 					// expects.
 					Player player = (Player)(character = item);
-					int num2 = 0;
+					int playerIndex = 0;
 					if (Singleton<InGameManager>.IsValid())
 					{
-						foreach (Player player2 in Singleton<InGameManager>.I.players)
+						foreach (Player listedPlayer in Singleton<InGameManager>.I.players)
 						{
-							if (player2 == player)
+							if (listedPlayer == player)
 							{
 								break;
 							}
-							num2++;
+							playerIndex++;
 						}
 						InGameManager.AppearPlayerInfo appearPlayerInfo = new InGameManager.AppearPlayerInfo();
 						appearPlayerInfo.noDamageTimer = 2f;
-						Singleton<InGameManager>.I.AppearPlayer(num2, appearPlayerInfo);
+						Singleton<InGameManager>.I.AppearPlayer(playerIndex, appearPlayerInfo);
 					}
 				}
 				else
@@ -735,7 +735,7 @@ public partial class Player : Character
 						((FriendAIController)item.controller).SetLeaderCharacter(character);
 					}
 				}
-				num++;
+				candidateIndex++;
 			}
 		}
 		// When no successor exists, the local character is remembered as the last played and
@@ -757,31 +757,31 @@ public partial class Player : Character
 		List<Player> list = Singleton<InGameManager>.I.partyMembers;
 		if (list.Count > 0)
 		{
-			int num = 0;
+			int candidateIndex = 0;
 			foreach (Player item in list)
 			{
 				if (!item.IsAlive())
 				{
 					continue;
 				}
-				if (num == 0)
+				if (candidateIndex == 0)
 				{
 					Player player = (Player)(character = item);
-					int num2 = 0;
+					int playerIndex = 0;
 					if (Singleton<InGameManager>.IsValid())
 					{
-						foreach (Player player2 in Singleton<InGameManager>.I.players)
+						foreach (Player listedPlayer in Singleton<InGameManager>.I.players)
 						{
-							if (player2 == player)
+							if (listedPlayer == player)
 							{
 								break;
 							}
-							num2++;
+							playerIndex++;
 						}
 						InGameManager.AppearPlayerInfo appearPlayerInfo = new InGameManager.AppearPlayerInfo();
 						appearPlayerInfo.noDamageTimer = 2f;
-						Singleton<InGameManager>.I.AppearPlayer(num2, appearPlayerInfo);
-						Singleton<CoopManager>.I.OnCoopCharacterChange(num2, true);
+						Singleton<InGameManager>.I.AppearPlayer(playerIndex, appearPlayerInfo);
+						Singleton<CoopManager>.I.OnCoopCharacterChange(playerIndex, true);
 					}
 				}
 				else if (item.controller != null)
@@ -792,7 +792,7 @@ public partial class Player : Character
 						friendAIController.SetLeaderCharacter(character);
 					}
 				}
-				num++;
+				candidateIndex++;
 			}
 		}
 		// No live party member means the whole party is down. Otherwise this character is hidden
@@ -820,26 +820,26 @@ public partial class Player : Character
 			List<Player> list = Singleton<InGameManager>.I.buddyMembers;
 			if (list.Count > 0)
 			{
-				int num = 0;
+				int candidateIndex = 0;
 				foreach (Player item in list)
 				{
 					if (!item.IsAlive())
 					{
 						continue;
 					}
-					if (num == 0)
+					if (candidateIndex == 0)
 					{
-						Player player2 = (Player)(character = item);
-						int num2 = 0;
+						Player newBuddy = (Player)(character = item);
+						int playerIndex = 0;
 						if (Singleton<InGameManager>.IsValid())
 						{
-							foreach (Player player3 in Singleton<InGameManager>.I.players)
+							foreach (Player listedPlayer in Singleton<InGameManager>.I.players)
 							{
-								if (player3 == player2)
+								if (listedPlayer == newBuddy)
 								{
 									break;
 								}
-								num2++;
+								playerIndex++;
 							}
 							// The buddy's existing controller is replaced with friend AI in
 							// standalone mode. The buddy slot is updated, and the buddy spawns at
@@ -851,8 +851,8 @@ public partial class Player : Character
 							friendAIController.SetupAIController(player4.EquipWeapon.type);
 							player4.controller = friendAIController;
 							player4.CoopMode = StageObject.CoopModeType.STANDALONE;
-							Singleton<CoopManager>.I.buddyPlayerSlotNo = num2;
-							Singleton<CoopManager>.I.buddyPlayer = Singleton<InGameManager>.I.players[num2].unit;
+							Singleton<CoopManager>.I.buddyPlayerSlotNo = playerIndex;
+							Singleton<CoopManager>.I.buddyPlayer = Singleton<InGameManager>.I.players[playerIndex].unit;
 							player4.transform.position = base.transform.position;
 							Singleton<InGameManager>.I.PlayAppearAnimation(player4);
 							Singleton<InGameManager>.I.InGameUI.PlayAppearBuddyChara(player4);
@@ -863,13 +863,13 @@ public partial class Player : Character
 					// player.
 					if (item.controller != null)
 					{
-						FriendAIController friendAIController2 = item.controller as FriendAIController;
-						if (friendAIController2 != null)
+						FriendAIController buddyAIController = item.controller as FriendAIController;
+						if (buddyAIController != null)
 						{
-							friendAIController2.SetLeaderCharacter(player);
+							buddyAIController.SetLeaderCharacter(player);
 						}
 					}
-					num++;
+					candidateIndex++;
 				}
 			}
 		}
@@ -947,14 +947,14 @@ public partial class Player : Character
 		// args holds [hit data index, scale]. The bullet spawns 5 units above the target, or 2
 		// units in front of the player when there is no target, and falls straight down using
 		// bullet ID 17.
-		int num = (int)args[0];
+		int hitIndex = (int)args[0];
 		float scale = (float)args[1];
-		Vector3 vector = myTransform.position + myTransform.rotation * (Vector3.forward * 2f);
+		Vector3 startPos = myTransform.position + myTransform.rotation * (Vector3.forward * 2f);
 		if (TargetObject != null)
 		{
-			vector = TargetObject.myTransform.position;
+			startPos = TargetObject.myTransform.position;
 		}
-		vector += Vector3.up * 5f;
+		startPos += Vector3.up * 5f;
 		int skillId = -1;
 		if (StateContext != null && StateContext.CurrentState != null)
 		{
@@ -964,8 +964,8 @@ public partial class Player : Character
 				skillId = characterStateAction.SkillId;
 			}
 		}
-		int attackValue = GetAttackValue(currentAttack.hitDatas[num]);
-		BulletController bulletController = Shoot(currentAttack.hitDatas[num], 17, scale, vector, Util.LookRotation(Vector3.down), attackValue, Hit, myTransform);
+		int attackValue = GetAttackValue(currentAttack.hitDatas[hitIndex]);
+		BulletController bulletController = Shoot(currentAttack.hitDatas[hitIndex], 17, scale, startPos, Util.LookRotation(Vector3.down), attackValue, Hit, myTransform);
 		if (bulletController.attackCollision != null)
 		{
 			bulletController.attackCollision.skillId = skillId;
@@ -980,26 +980,26 @@ public partial class Player : Character
 	/// </summary>
 	private void DropBullet(object[] args)
 	{
-		int num = (int)args[0];
+		int hitIndex = (int)args[0];
 		float scale = (float)args[1];
-		int num2 = (int)args[2];
-		float num3 = 5f;
-		int num4 = 0;
-		float num5 = 0f;
-		int num6 = -1;
+		int bulletType = (int)args[2];
+		float height = 5f;
+		int yawMode = 0;
+		float extraYaw = 0f;
+		int overrideBulletId = -1;
 		if (6 < args.Length)
 		{
-			num3 = (float)args[3];
-			num4 = (int)args[4];
-			num5 = (float)args[5];
-			num6 = (int)args[6];
+			height = (float)args[3];
+			yawMode = (int)args[4];
+			extraYaw = (float)args[5];
+			overrideBulletId = (int)args[6];
 		}
-		Vector3 vector = myTransform.position + myTransform.rotation * (Vector3.forward * 2f);
+		Vector3 startPos = myTransform.position + myTransform.rotation * (Vector3.forward * 2f);
 		if (TargetObject != null)
 		{
-			vector = TargetObject.myTransform.position;
+			startPos = TargetObject.myTransform.position;
 		}
-		vector += Vector3.up * num3;
+		startPos += Vector3.up * height;
 		int skillId = -1;
 		if (StateContext != null && StateContext.CurrentState != null)
 		{
@@ -1009,9 +1009,9 @@ public partial class Player : Character
 				skillId = characterStateAction.SkillId;
 			}
 		}
-		int attackValue = GetAttackValue(currentAttack.hitDatas[num]);
+		int attackValue = GetAttackValue(currentAttack.hitDatas[hitIndex]);
 		Quaternion rhs = Util.LookRotation(Vector3.down);
-		switch (num4)
+		switch (yawMode)
 		{
 		case 1:
 			rhs.eulerAngles = rhs.eulerAngles + Vector3.up * myTransform.localEulerAngles.y;
@@ -1032,16 +1032,16 @@ public partial class Player : Character
 			}
 			break;
 		}
-		rhs.eulerAngles += Vector3.up * num5;
-		BulletController bulletController = Shoot(currentAttack.hitDatas[num], num2, scale, vector, rhs, attackValue, Hit, myTransform);
+		rhs.eulerAngles += Vector3.up * extraYaw;
+		BulletController bulletController = Shoot(currentAttack.hitDatas[hitIndex], bulletType, scale, startPos, rhs, attackValue, Hit, myTransform);
 		if (bulletController.attackCollision != null)
 		{
 			bulletController.attackCollision.skillId = skillId;
 		}
 		// A negative optional ID leaves the bullet's own ID unchanged.
-		if (0 <= num6)
+		if (0 <= overrideBulletId)
 		{
-			bulletController.bulletId = num6;
+			bulletController.bulletId = overrideBulletId;
 		}
 	}
 }
