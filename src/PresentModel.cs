@@ -88,12 +88,12 @@ public class PresentModel : BaseModel
 					break;
 				case PresentModel.Param.TypeIndex.Item:
 				{
-					string[] array = this.val.Split(new char[]
+					string[] fields = this.val.Split(new char[]
 					{
 						','
 					});
 					int result = 0;
-					if (array.Length > 1 && int.TryParse(array[1], out result))
+					if (fields.Length > 1 && int.TryParse(fields[1], out result))
 					{
 						return result;
 					}
@@ -125,12 +125,12 @@ public class PresentModel : BaseModel
 				{
 				case PresentModel.Param.TypeIndex.Card:
 				{
-					string[] array = this.val.Split(new char[]
+					string[] fields = this.val.Split(new char[]
 					{
 						','
 					});
 					int result = 0;
-					if (int.TryParse(array[1], out result))
+					if (int.TryParse(fields[1], out result))
 					{
 						return result;
 					}
@@ -138,12 +138,12 @@ public class PresentModel : BaseModel
 				}
 				case PresentModel.Param.TypeIndex.Weapon:
 				{
-					string[] array2 = this.val.Split(new char[]
+					string[] fields = this.val.Split(new char[]
 					{
 						','
 					});
 					int result2 = 0;
-					if (int.TryParse(array2[2], out result2))
+					if (int.TryParse(fields[2], out result2))
 					{
 						return result2;
 					}
@@ -163,12 +163,12 @@ public class PresentModel : BaseModel
 			{
 				if (this.PresentType == PresentModel.Param.TypeIndex.Card)
 				{
-					string[] array = this.val.Split(new char[]
+					string[] fields = this.val.Split(new char[]
 					{
 						','
 					});
 					int result = 0;
-					if (int.TryParse(array[0], out result))
+					if (int.TryParse(fields[0], out result))
 					{
 						return result;
 					}
@@ -186,12 +186,12 @@ public class PresentModel : BaseModel
 			{
 				if (this.PresentType == PresentModel.Param.TypeIndex.Weapon)
 				{
-					string[] array = this.val.Split(new char[]
+					string[] fields = this.val.Split(new char[]
 					{
 						','
 					});
 					int result = 0;
-					if (int.TryParse(array[0], out result))
+					if (int.TryParse(fields[0], out result))
 					{
 						return result;
 					}
@@ -209,12 +209,12 @@ public class PresentModel : BaseModel
 			{
 				if (this.PresentType == PresentModel.Param.TypeIndex.Item)
 				{
-					string[] array = this.val.Split(new char[]
+					string[] fields = this.val.Split(new char[]
 					{
 						','
 					});
 					int result = 0;
-					if (int.TryParse(array[0], out result))
+					if (int.TryParse(fields[0], out result))
 					{
 						return result;
 					}
@@ -233,13 +233,13 @@ public class PresentModel : BaseModel
 			{
 				if (this.PresentType == PresentModel.Param.TypeIndex.Building)
 				{
-					string[] array = this.val.Split(new char[]
+					string[] fields = this.val.Split(new char[]
 					{
 						','
 					});
-					if (array.Length > 1)
+					if (fields.Length > 1)
 					{
-						return array[1];
+						return fields[1];
 					}
 				}
 				return string.Empty;
@@ -255,12 +255,12 @@ public class PresentModel : BaseModel
 			{
 				if (this.PresentType == PresentModel.Param.TypeIndex.Weapon)
 				{
-					string[] array = this.val.Split(new char[]
+					string[] fields = this.val.Split(new char[]
 					{
 						','
 					});
 					int result = 0;
-					if (array.Length > 1 && int.TryParse(array[1], out result))
+					if (fields.Length > 1 && int.TryParse(fields[1], out result))
 					{
 						return result;
 					}
