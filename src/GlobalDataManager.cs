@@ -850,12 +850,12 @@ public class GlobalDataManager : Singleton<GlobalDataManager>
 		public int GetTownBuildingHaveNum(int bId)
 		{
 			// A building with no entry counts as zero built.
-			int num = 0;
+			int builtCount = 0;
 			var haveNum = townBuildingHaveNum.Find(i => i.bId.n == bId);
 			if(haveNum != null) {
-				num = haveNum.num.n;
+				builtCount = haveNum.num.n;
 			}
-			return num;
+			return builtCount;
 		}
 
 		/// <summary>
@@ -1932,8 +1932,8 @@ public class GlobalDataManager : Singleton<GlobalDataManager>
 							int pos = 0;
 							// The file begins with an int32 entry count, followed by that many
 							// length-prefixed strings.
-							int num = br.ReadInt32(); pos += 4;
-							for(int n = 0; n < num; ++n) {
+							int entryCount = br.ReadInt32(); pos += 4;
+							for(int n = 0; n < entryCount; ++n) {
 								list.Add(GetStringAndStep(br, ref pos));
 							}
 						}
