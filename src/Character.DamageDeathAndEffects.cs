@@ -827,10 +827,10 @@ public partial class Character : StageObject
 		// slots.
 		for(int loopCnt = 0; loopCnt < 5; loopCnt++)
 		{
-			int num = (int)args[loopCnt];
-			if(0 <= num)
+			int voiceNum = (int)args[loopCnt];
+			if(0 <= voiceNum)
 			{
-				playList.Add(num);
+				playList.Add(voiceNum);
 			}
 		}
 
