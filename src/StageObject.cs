@@ -982,18 +982,18 @@ public class StageObject : MonoBehaviour
 		}
 		// Split count is 2 to 5; Random.Range with ints excludes the upper bound 6.
 		var split_gold = UnityEngine.Random.Range(2, 6);
-		var num = gold / split_gold;
-		// When gold is smaller than the split count, num is 0 and the whole amount becomes one
+		var chunkGold = gold / split_gold;
+		// When gold is smaller than the split count, chunkGold is 0 and the whole amount becomes one
 		// item. Without this guard the loop would never end.
-		if(num > 0) {
+		if(chunkGold > 0) {
 			// Peels off equal chunks while a full chunk is still less than what is left, so the
-			// last item takes the remainder. Example: gold 10, split 3 gives num 3 and items 3, 3,
+			// last item takes the remainder. Example: gold 10, split 3 gives chunkGold 3 and items 3, 3,
 			// then 4.
-			while(num < gold) {
+			while(chunkGold < gold) {
 				var item = new Item ();
 				item.type = Refer.ItemType.Gold;
-				item.num = num;
-				gold -= num;
+				item.num = chunkGold;
+				gold -= chunkGold;
 				_items.Add (item);
 			}
 		}
