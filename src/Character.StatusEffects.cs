@@ -858,9 +858,9 @@ public partial class Character : StageObject {
 		// The component is looked up by the stored instance's type and destroyed before the slot
 		// is cleared. Unity destroys it at the end of the frame, so it still exists for the rest
 		// of this one.
-		Component component = gameObject.GetComponent( statusList[ (int)statusId ].GetType() );
-		if ( component != null ) {
-			GameObject.Destroy( component );
+		Component statusComponent = gameObject.GetComponent( statusList[ (int)statusId ].GetType() );
+		if ( statusComponent != null ) {
+			GameObject.Destroy( statusComponent );
 		}
 
 		statusList[ (int)statusId ] = null;
