@@ -101,14 +101,14 @@ public class CharacterStatusSpPartyRegen : CharacterStatusSpaceTimeEffectBase
 
 	private void SetPartyPlayer()
 	{
-		// flag means the owner is on the party side or the game is not co-op. flag2 means the
+		// isPartySide means the owner is on the party side or the game is not co-op. isBuddy means the
 		// owner is a buddy in 2-player co-op.
-		bool flag = false;
-		bool flag2 = false;
+		bool isPartySide = false;
+		bool isBuddy = false;
 		Player player = base.owner as Player;
 		if (!Singleton<CoopManager>.I.IsCoop)
 		{
-			flag = true;
+			isPartySide = true;
 		}
 		else if (Singleton<CoopManager>.I.IsCoop2p)
 		{
@@ -116,7 +116,7 @@ public class CharacterStatusSpPartyRegen : CharacterStatusSpaceTimeEffectBase
 			{
 				if (player == partyMember)
 				{
-					flag = true;
+					isPartySide = true;
 					break;
 				}
 			}
@@ -124,12 +124,12 @@ public class CharacterStatusSpPartyRegen : CharacterStatusSpaceTimeEffectBase
 			{
 				if (player == buddyMember)
 				{
-					flag2 = true;
+					isBuddy = true;
 					break;
 				}
 			}
 		}
-		if (flag)
+		if (isPartySide)
 		{
 			foreach (Character character in Singleton<CharacterManager>.I.characters)
 			{
@@ -137,10 +137,10 @@ public class CharacterStatusSpPartyRegen : CharacterStatusSpaceTimeEffectBase
 				{
 					continue;
 				}
-				Player player2 = character as Player;
+				Player otherPlayer = character as Player;
 				// Skips the owner and the helper. In 2-player co-op, only party members receive a
 				// copy.
-				if (player != player2 && (!Singleton<CoopManager>.I.IsCoop2p || Singleton<InGameManager>.I.partyMembers.Exists((Player n) => n == player2)) && !(character == Singleton<CharacterManager>.I.helper))
+				if (player != otherPlayer && (!Singleton<CoopManager>.I.IsCoop2p || Singleton<InGameManager>.I.partyMembers.Exists((Player n) => n == otherPlayer)) && !(character == Singleton<CharacterManager>.I.helper))
 				{
 					// Copies are built with partyFlag false, so they never spread further.
 					CharacterStatusSpPartyRegen status = character.SetupPartySpRegen(spHealData, hit, false);
@@ -151,21 +151,21 @@ public class CharacterStatusSpPartyRegen : CharacterStatusSpaceTimeEffectBase
 		else
 		{
 			// In co-op that is not 2-player, both flags stay false and nothing is shared.
-			if (!flag2)
+			if (!isBuddy)
 			{
 				return;
 			}
-			foreach (Character character2 in Singleton<CharacterManager>.I.characters)
+			foreach (Character otherCharacter in Singleton<CharacterManager>.I.characters)
 			{
-				if (!(character2 == null) && !character2.IsEnemy())
+				if (!(otherCharacter == null) && !otherCharacter.IsEnemy())
 				{
-					Player player3 = character2 as Player;
+					Player otherPlayer = otherCharacter as Player;
 					// The buddy branch excludes the local character and does not skip dead
 					// characters.
-					if (!(player == player3) && (!Singleton<CoopManager>.I.IsCoop2p || Singleton<InGameManager>.I.buddyMembers.Exists((Player n) => n == player3)) && !(character2 == Singleton<CharacterManager>.I.myChara))
+					if (!(player == otherPlayer) && (!Singleton<CoopManager>.I.IsCoop2p || Singleton<InGameManager>.I.buddyMembers.Exists((Player n) => n == otherPlayer)) && !(otherCharacter == Singleton<CharacterManager>.I.myChara))
 					{
-						CharacterStatusSpPartyRegen status2 = character2.SetupPartySpRegen(spHealData, hit, false);
-						character2.SetStatusList(status2);
+						CharacterStatusSpPartyRegen status = otherCharacter.SetupPartySpRegen(spHealData, hit, false);
+						otherCharacter.SetStatusList(status);
 					}
 				}
 			}
