@@ -487,13 +487,13 @@ public class StatusAilments
 	/// </summary>
 	void UpdateAilmentRegist( StatusAilmentsType type )
 	{
-		int num = ( int )type;
-		float ratio = this.currentRegistFactors[num];
+		int typeIndex = ( int )type;
+		float ratio = this.currentRegistFactors[typeIndex];
 		// Each call multiplies the current factor by the player's gain ratio, so repeated ailments
 		// compound, e.g. 1.0 then 0.8, 0.64, 0.512 with a ratio of 0.8, never dropping below
 		// GainRegistFacterMinimum.
-		ratio = Mathf.Max( ratio * gainRegistFactors[num], GainRegistFacterMinimum );
-		this.currentRegistFactors[num] = ratio;
+		ratio = Mathf.Max( ratio * gainRegistFactors[typeIndex], GainRegistFacterMinimum );
+		this.currentRegistFactors[typeIndex] = ratio;
 	}
 
 	/// <summary>
@@ -507,10 +507,10 @@ public class StatusAilments
 		{
 			return 0;
 		}
-		int num = ( int )type;
+		int typeIndex = ( int )type;
 		// The product is truncated, then lifted to at least 1, so any nonzero gain always adds
 		// something; for example, a factor of 0.3 on a gain of 2 gives 0, which becomes 1.
-		int result = ( int )(currentRegistFactors[num] * gain);
+		int result = ( int )(currentRegistFactors[typeIndex] * gain);
 		return Mathf.Max( 1, result );
 	}
 
