@@ -104,12 +104,12 @@ public class PlayerModel : BaseModel
 				{
 					return null;
 				}
-				int num = Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo;
-				if (num < 0 || num >= this.decks.Count)
+				int deckIndex = Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo;
+				if (deckIndex < 0 || deckIndex >= this.decks.Count)
 				{
-					Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo = (num = 0);
+					Singleton<GlobalDataManager>.I.m_CommonSaveData.deckNo = (deckIndex = 0);
 				}
-				return this.decks[num];
+				return this.decks[deckIndex];
 			}
 		}
 
@@ -137,17 +137,17 @@ public class PlayerModel : BaseModel
 		/// </summary>
 		public int GetStockItemNum(int iId)
 		{
-			int num = 0;
+			int heldCount = 0;
 			foreach (ItemModel.Param item in this.stockItems)
 			{
 				Debug.Log("!!!!!!!!!!!:" + item.iId);
 				if (item.iId == iId)
 				{
-					num = item.num;
+					heldCount = item.num;
 					break;
 				}
 			}
-			return num;
+			return heldCount;
 		}
 	}
 }
