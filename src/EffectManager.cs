@@ -735,8 +735,8 @@ public partial class EffectManager : Singleton<EffectManager>
 
     public EffectController SearchEffect(int id)
     {
-        EffectController[] array = this.GetComponentsInChildren<EffectController>();
-        foreach (EffectController effect in array)
+        EffectController[] effects = this.GetComponentsInChildren<EffectController>();
+        foreach (EffectController effect in effects)
         {
             if (effect.Id == id)
                 return effect;
