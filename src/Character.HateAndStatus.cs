@@ -654,12 +654,12 @@ public partial class Character : StageObject
 	/// </summary>
 	protected bool IsInsideRadius(StageObject obj, float radius, float degree = 360f)
 	{
-		Vector3 vector = obj.GetWeakPointTransform(null).position - base.transform.position;
-		vector.y = 0f;
+		Vector3 toTarget = obj.GetWeakPointTransform(null).position - base.transform.position;
+		toTarget.y = 0f;
 		float range = radius + obj.GetWeakPointRadius();
-		if (vector.sqrMagnitude < range * range)
+		if (toTarget.sqrMagnitude < range * range)
 		{
-			float dot = Vector3.Dot(myTransform.forward, vector.normalized);
+			float dot = Vector3.Dot(myTransform.forward, toTarget.normalized);
 			return dot > Mathf.Cos(degree * ((float)Math.PI / 180f) * 0.5f);
 		}
 		return false;
