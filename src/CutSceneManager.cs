@@ -88,10 +88,10 @@ public class CutSceneManager : Singleton<CutSceneManager>
 
         this.playingGameObject = cut;
 		// 一応　*_cam　を検索。
-		Animator[] array = this.playingGameObject.GetComponentsInChildren<Animator>();
+		Animator[] childAnimators = this.playingGameObject.GetComponentsInChildren<Animator>();
 		// Only the first child Animator whose name contains "_cam" drives the end check; other
 		// animators in the cut are not watched.
-		foreach(Animator anim in array){
+		foreach(Animator anim in childAnimators){
 			if(anim.name.Contains("_cam")){
 				this.animator = anim;
 				break;
