@@ -64,9 +64,7 @@ public class ParticleRenderTexture : MonoBehaviour {
 
 		StopAllCoroutines();
 		if(m_Camera.targetTexture != null) {
-			var previous = m_Camera.targetTexture;
-			m_Camera.targetTexture				= null;
-			RenderTexture.ReleaseTemporary(previous);
+			RenderTexture.ReleaseTemporary(m_Camera.targetTexture);
 		}
 
 		var texture = RenderTexture.GetTemporary(
