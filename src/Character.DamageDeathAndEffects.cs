@@ -933,8 +933,8 @@ public partial class Character : StageObject
 		// args must hold an int effect id at index 0 and a string node name at index 1.
 		int id = (int)args[0];
 		string parentNodeName = (string)args[1];
-		EffectController ec = this.PlayEffect(id, parentNodeName, Vector3.zero);
-		if (ec != null && !playingEffects.Contains(ec)) playingEffects.Add(ec);
+		// PlayEffect adds the effect to playingEffects itself.
+		this.PlayEffect(id, parentNodeName, Vector3.zero);
 	}
 
 	public EffectController PlayEffect(EffectManager.Effect effect, string parent_node_name, Vector3 offset)
