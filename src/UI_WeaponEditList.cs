@@ -694,12 +694,6 @@ public class UI_WeaponEditList : UIController
 			m_TempWeapon = null;
 		}
 
-		// Sets the ring layout for page 0: the previous page 1000 units to the left, the current
-		// page at the origin and the next page 1000 units to the right.
-		m_PrevWeaponListObj.transform.localPosition = Vector3.left * 1000f;
-		m_CurrentWeaponListObj.transform.localPosition = Vector3.zero;
-		m_NextWeaponListObj.transform.localPosition = Vector3.right * 1000f;
-
 		// The items must exist before either setup pass, because both setups index into the item
 		// lists.
 		SetUpWeaponPrefabs();
