@@ -2484,7 +2484,7 @@ public class UI_WeaponEditList : UIController
 	}
 
 	/// <summary>
-	/// Toggles a weapon in the sell selection. Equipped or favourite weapons are refused, and so is
+	/// Toggles a weapon in the sell selection. Equipped, favourite or exchanged weapons are refused, and so is
 	/// any addition beyond SEQ_SELL_MAX.
 	/// </summary>
 	private void OnAttachWeaponSellList(WeaponModel.Param weapon)
@@ -2543,12 +2543,13 @@ public class UI_WeaponEditList : UIController
 				return;
 			}
 
-			// These two only show a dialog; the weapon is still added below.
+			// An exchanged weapon is refused; a rare one only shows a dialog and is still added below.
 			if (weapon.mTradeType == WeaponModel.Param.TradeType.IsExchanged)
 			{
 				//Crusade武器交換済みは削除不可
 				string msg4 = string.Format(MessageManager.I.GetMessage(Common_msg.WEAPON_SELL_WARN_EXCHANGED));
 				UIManager.I.CommonUI.OpenDialog(Dialog.Type.OK, msg4, null);
+				return;
 			}
 			else if (weapon.rar > RARITY_SELL_WARN)
 			{

@@ -195,7 +195,7 @@ public class WeaponTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	// The inn's sale: an equipped or favourite weapon cannot be chosen, a chosen one can be taken back,
+	// The inn's sale: an equipped, favourite or traded weapon cannot be chosen, a chosen one can be taken back,
 	// and a rare one asks before the list closes; the price is confirmed, the sale sent, and the
 	// reply's weapons and gold are the player's.
 	[Fact]
@@ -204,6 +204,7 @@ public class WeaponTests
 		using var h = new GameHarness();
 		PlayerModel.Param player = Stock();
 		player.stockWeapons[1].favorite = true;
+		player.stockWeapons[5].tradeType = (int)WeaponModel.Param.TradeType.IsExchanged;
 		UI_WeaponEditList list = Inn("Sell");
 		GameObject ok = list.transform.Find("Anchor Bottom/Button Decide").gameObject;
 		Tap(list, "11");
@@ -217,6 +218,8 @@ public class WeaponTests
 		Tap(list, "103");
 		Tap(list, "103");
 		Tap(list, "104");
+		Tap(list, "105");
+		OutGameSetup.Answer("OnButtonOK");	// one given in a trade cannot go
 		Assert.Equal(new[] { "102", "104" }, list.m_SelectWeapons.Select(w => w.uwId));
 		ok.SendMessage("OnClick");
 		OutGameSetup.Answer("OnButtonNo");	// W102 has rarity 4
