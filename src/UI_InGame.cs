@@ -1007,8 +1007,8 @@ public class UI_InGame : UIController
 				} else {
 					label.gameObject.SetActive(false);
 				}
-				// Integer division drops the digit just handled. The loop only decides which
-				// labels are visible; number is computed but never assigned to a sprite here.
+				label.spriteName = "battle_font_" + number;
+				// Integer division drops the digit just handled.
 				val /= 10;
 			}
 			myCharaShieldGauge1.color = !myPlayer.IsShieldBreak ? Color.cyan : Color.red;

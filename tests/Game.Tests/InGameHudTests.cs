@@ -18,6 +18,7 @@ public class InGameHudTests
 	{
 		using var h = new GameHarness();
 		InGameSetup.Managers();
+		Singleton<GlobalDataManager>.I.m_Player.info.shieldVitalRate[(int)Refer.WeaponType.Sword] = 1.5f;	// the server's table may give swords a shield
 		InGameManager igm = InGameSetup.Start(InGameSetup.Quest(InGameSetup.MonsterId), InGameSetup.Unit(InGameSetup.SwordCardId, 0), InGameSetup.Unit(InGameSetup.SwordCardId, 1, hp: 800));
 		Player player = (Player)Singleton<CharacterManager>.I.myChara;
 		Character monster = Singleton<CharacterManager>.I.GetEnemies().Single();
@@ -29,6 +30,8 @@ public class InGameHudTests
 		Assert.Equal(player.Hp.ToString(), Hud.myCharaHpLabel.text);
 		Assert.Equal("/" + player.MaxHp, Hud.myCharaMaxHpLabel.text);
 		Assert.Equal((float)player.Hp / player.MaxHp, Hud.myCharaHpGauge1.transform.localScale.x, 3);
+		// The shield in digits, ones first: full, so 100.
+		Assert.Equal(new[] { "battle_font_0", "battle_font_0", "battle_font_1" }, Hud.myCharaShieldLabel.Select(l => l.spriteName));
 		// The waiting member's portrait: its own gauge, shown; the controlled one's is hidden.
 		Assert.Same(igm.players[1], Hud.playerInfos[1].Player);
 		Assert.True(Hud.playerInfos[1].gameObject.activeSelf);
