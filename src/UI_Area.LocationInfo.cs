@@ -337,6 +337,12 @@ public partial class UI_Area : UIController
 					"easetype", m_EaseTypeBGOut));
 			};
 			
+			// As on the way back, with no items the background collapse is started directly.
+			if (this.m_QuestListItems.Count == 0)
+			{
+				onListItem();
+			}
+			
 			System.Action emptyAction = () => {};
 			
 			// Same bound as on the way in: 0 up to QuestListItemTweenCount - 1, and -1 for an
