@@ -27,14 +27,14 @@ public class UI_LineDialog : MonoBehaviour
     /// </summary>
     public void Open(string text, LineDialogOpenInfo info, Action onComplete = null)
     {
-        // Replaces any earlier callback, so only the latest caller is notified when the panel
-        // closes.
+        iTween.StopAndCompleteByName(gameObject, "OpenLineDialog1");
+        iTween.StopAndCompleteByName(gameObject, "OpenLineDialog2");
+
+        // Set once the earlier slide has closed and notified its own caller, so only this caller
+        // is notified when this panel closes.
         m_CompleteHandle = onComplete;
 
         gameObject.SetActive(true);
-
-        iTween.StopAndCompleteByName(gameObject, "OpenLineDialog1");
-        iTween.StopAndCompleteByName(gameObject, "OpenLineDialog2");
 
         gameObject.transform.localPosition = info.m_BeginPosition;
 
