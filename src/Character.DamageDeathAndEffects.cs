@@ -1188,7 +1188,7 @@ public partial class Character : StageObject
 		{
 			if(render == null) continue;
 			
-			render.material.SetColor("_ Color", Color.red);
+			render.material.SetColor("_OutlineColor", Color.red);
 		}
 	}
 }
