@@ -2484,8 +2484,8 @@ public class UI_WeaponEditList : UIController
 	}
 
 	/// <summary>
-	/// Toggles a weapon in the sell selection. Equipped, favourite or exchanged weapons are refused, and so is
-	/// any addition beyond SEQ_SELL_MAX.
+	/// Toggles a weapon in the sell selection. Equipped, favourite or exchanged weapons are refused,
+	/// and so is any addition beyond SEQ_SELL_MAX.
 	/// </summary>
 	private void OnAttachWeaponSellList(WeaponModel.Param weapon)
 	{

@@ -195,9 +195,9 @@ public class WeaponTests
 		Assert.Empty(EngineLoop.exceptions);
 	}
 
-	// The inn's sale: an equipped, favourite or traded weapon cannot be chosen, a chosen one can be taken back,
-	// and a rare one asks before the list closes; the price is confirmed, the sale sent, and the
-	// reply's weapons and gold are the player's.
+	// The inn's sale: an equipped, favourite or traded weapon cannot be chosen, a chosen one can be
+	// taken back, and a rare one asks before the list closes; the price is confirmed, the sale sent,
+	// and the reply's weapons and gold are the player's.
 	[Fact]
 	public void TheInnSellsOnlyWeaponsThatMayGo()
 	{
